@@ -73,7 +73,7 @@ public class LobbyIconLeague : LobbyIcon {
 
         if (MonoSingleton<PlayerDataManager>.Instance.IsEnableLeague()) {
 			// With no network only the connection-lost popup opens and no league request is sent.
-			if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == IRVManager.NetStatus.NoNet) {
+			if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline) {
 				MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
 			} else {
 				NetRequestLeagueSetCookie.Request(0);

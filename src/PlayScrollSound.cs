@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Sirenix.OdinInspector;
 
 public class PlayScrollSound : MonoBehaviour, IBeginDragHandler
 {

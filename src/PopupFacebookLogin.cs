@@ -52,7 +52,7 @@ public class PopupFacebookLogin : PopupCombination
         SoundSFX.Play(SFXIndex.ButtonClick);
 
         // When offline, the connection-lost popup opens instead and no loading indicator is shown.
-        if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == IRVManager.ConnectionStatus.NOT_CONNECTED)
+        if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline)
         {
             MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
             return;

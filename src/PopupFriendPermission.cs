@@ -10,7 +10,7 @@ public class PopupFriendPermission : Popup
     public override void OnEventOK()
     {
         // When offline, the base OK handling and the permission request are both skipped.
-        if(MonoSingleton<IRVManager>.Instance.CurrentNetStatus == IRVManager.ConnectionStatus.NOT_CONNECTED)
+        if(MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline)
         {
             MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
             return;

@@ -129,7 +129,7 @@ public class PopupShopLife2 : Popup
 	{
 		SoundSFX.Play(SFXIndex.ButtonClick);
 
-		if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == IRVManager.NetworkStatus.Bad)
+		if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline)
 		{
 			MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
 			return;

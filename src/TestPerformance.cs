@@ -1,12 +1,8 @@
-using Coffee.UIExtensions;
 using DG.Tweening;
-using JsonFx.Json;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 public class TestPerformance : MonoBehaviour
 {

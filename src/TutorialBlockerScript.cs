@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Jam;
 
 /// <summary>
 /// Serializable so Unity can store and edit tutorial steps as plain field data.

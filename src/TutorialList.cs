@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using DG.Tweening;
-using Coffee.UIExtensions;
-using Developers;
 
 /// <summary>
 /// Each list is an ordered step script for one feature. [NonSerialized] keeps Unity from saving

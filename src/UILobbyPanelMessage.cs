@@ -68,7 +68,7 @@ public class UILobbyPanelMessage : MonoSingleton<UILobbyPanelMessage>, IEventDyn
             objLoading.SetActive(true);
         }
 
-        if (IRVManager.NetStatus.Off == MonoSingleton<IRVManager>.Instance.CurrentNetStatus)
+        if (InternetReachabilityVerifier.Status.Offline == MonoSingleton<IRVManager>.Instance.CurrentNetStatus)
         {
             if (objLoading)
             {
@@ -413,7 +413,7 @@ public class UILobbyPanelMessage : MonoSingleton<UILobbyPanelMessage>, IEventDyn
     {
         SoundSFX.Play(SFXIndex.ButtonClick);
 
-        if (IRVManager.NetStatus.Off == MonoSingleton<IRVManager>.Instance.CurrentNetStatus)
+        if (InternetReachabilityVerifier.Status.Offline == MonoSingleton<IRVManager>.Instance.CurrentNetStatus)
         {
             MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
         }

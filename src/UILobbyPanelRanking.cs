@@ -236,7 +236,7 @@ public class UILobbyPanelRanking : MonoBehaviour, IEventDynamicScrollRect
         reqPacketUsersInfo.app_users = uids.ToString();
 
         // When offline no request is sent and the list stays empty after RemoveAllListObjects.
-        if (IRVManager.NetStatus.Off == MonoSingleton<IRVManager>.Instance.CurrentNetStatus)
+        if (InternetReachabilityVerifier.Status.Offline == MonoSingleton<IRVManager>.Instance.CurrentNetStatus)
         {
             if (objLoading)
             {
@@ -271,7 +271,7 @@ public class UILobbyPanelRanking : MonoBehaviour, IEventDynamicScrollRect
     {
         SoundSFX.Play(SFXIndex.ButtonClick);
 
-        if (IRVManager.NetStatus.Off == MonoSingleton<IRVManager>.Instance.CurrentNetStatus)
+        if (InternetReachabilityVerifier.Status.Offline == MonoSingleton<IRVManager>.Instance.CurrentNetStatus)
         {
             MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
         }

@@ -242,7 +242,7 @@ public class ViewLeagueList : MonoBehaviour, IEventDynamicScrollRect
 	{
 		SoundSFX.Play(SFXIndex.ButtonClick);
 		
-		if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == NetworkStatus.NetworkClosed)
+		if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline)
 		{
 			MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
 			return;
@@ -272,7 +272,7 @@ public class ViewLeagueList : MonoBehaviour, IEventDynamicScrollRect
 	{
 		SoundSFX.Play(SFXIndex.ButtonClick);
 		
-		if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == NetworkStatus.NetworkClosed)
+		if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline)
 		{
 			MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
 			return;
@@ -302,7 +302,7 @@ public class ViewLeagueList : MonoBehaviour, IEventDynamicScrollRect
 	public void OnPressButtonInvite() {
 		SoundSFX.Play(SFXIndex.ButtonClick);
 		
-		if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == NetworkStatus.NetworkClosed)
+		if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline)
 		{
 			MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
 			return;

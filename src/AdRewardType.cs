@@ -1,0 +1,9 @@
+public enum AdRewardType
+{
+    Life,
+    Help,
+    Package,
+    Coin,
+    GuestBonus,
+    OneCoinRetry
+}

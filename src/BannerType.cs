@@ -1,0 +1,6 @@
+public enum BannerType
+{
+    GettingToken,
+    BannerUpdate,
+    CompleteQuest
+}

@@ -1,0 +1,9 @@
+public enum BlockerCameraType
+{
+    Popup,
+    CoinCurrency,
+    Lobby,
+    GretelsTree,
+    GameUI,
+    Game,
+}

@@ -1,0 +1,5 @@
+public enum ChipType
+{
+    Normal,
+    BringDown,
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class LevelBallJSON
+{
+    public float[] normal;
+}

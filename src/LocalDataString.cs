@@ -1,0 +1,7 @@
+public static class LocalDataString
+{
+    public static string GetString(StringIndex index)
+    {
+        return index.ToString();
+    }
+}

@@ -1,0 +1,5 @@
+public enum MapGameType
+{
+    Normal,
+    OneCoinClear,
+}

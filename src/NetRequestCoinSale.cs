@@ -1,0 +1,9 @@
+using System;
+
+public static class NetRequestCoinSale
+{
+    public static void Request(Action<ResPacketCoinSale> callback)
+    {
+        NetTransport.Post("coin_sale", null, callback);
+    }
+}

@@ -1,0 +1,8 @@
+namespace ServerPacketInfo
+{
+    public class PacketDataGachaItemList
+    {
+        public int item_id;
+        public int reward_count;
+    }
+}

@@ -1,0 +1,5 @@
+public class PacketDataHelpLevel
+{
+    public string f_uid;
+    public int gid;
+}

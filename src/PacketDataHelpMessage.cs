@@ -1,0 +1,5 @@
+public class PacketDataHelpMessage
+{
+    public int gid;
+    public int expire;
+}

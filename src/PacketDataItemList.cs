@@ -1,0 +1,5 @@
+public class PacketDataItemList
+{
+    public int item_idx;
+    public int item_count;
+}

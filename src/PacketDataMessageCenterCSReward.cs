@@ -1,0 +1,6 @@
+public class PacketDataMessageCenterCSReward
+{
+    public int idx;
+    public int value;
+    public int mid;
+}

@@ -1,0 +1,5 @@
+public class PacketDataNotice
+{
+    public string n_txt;
+    public PacketDataItemList[] item_list;
+}

@@ -1,0 +1,5 @@
+public class PacketDataRankInfo
+{
+    public string uid;
+    public int score;
+}

@@ -1,0 +1,18 @@
+using UnityEngine.UI;
+
+public class PopupCohortSale : Popup
+{
+    public Text TextRemainTime;
+
+    public void SetPopup(PacketDataCohortSale data)
+    {
+        // ContentsEventManager holds set_flag at 1 until the sale has been shown.
+        data.set_flag = 0;
+        Update();
+    }
+
+    void Update()
+    {
+        TextRemainTime.text = Utils.GetTimeFormat(MonoSingleton<ContentsEventManager>.Instance.GetCohortSaleRemainTimeSec());
+    }
+}

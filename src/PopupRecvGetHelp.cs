@@ -1,0 +1,6 @@
+using UnityEngine.UI;
+
+public class PopupRecvGetHelp : Popup
+{
+    public Text TextMessage;
+}

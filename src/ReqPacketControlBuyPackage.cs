@@ -1,0 +1,5 @@
+public class ReqPacketControlBuyPackage
+{
+    public int lid;
+    public string receipt;
+}

@@ -1,0 +1,4 @@
+public class ReqPacketControlSetCohortSaleTime
+{
+    public int cid;
+}

@@ -1,0 +1,5 @@
+public class ReqPacketLogin
+{
+    public string uid;
+    public string fb_id;
+}

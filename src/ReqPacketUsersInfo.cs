@@ -1,0 +1,4 @@
+public class ReqPacketUsersInfo
+{
+    public string app_users;
+}

@@ -1,0 +1,9 @@
+public class ResPacketCSRewarded : ResPacketBase
+{
+    public Data m_NOTICE_CHECK;
+
+    public class Data
+    {
+        public PacketDataMyInfo myinfo;
+    }
+}

@@ -1,0 +1,4 @@
+public class ResPacketCoinSale : ResPacketBase
+{
+    public PacketDataCoinSale m_COIN_SALE;
+}

@@ -1,0 +1,4 @@
+public class ResPacketControlCohortTime : ResPacketBase
+{
+    public PacketDataCohortSale m_COHORT_TIME;
+}

@@ -1,0 +1,12 @@
+using ServerPacketInfo;
+
+public class ResPacketGachaResult : ResPacketBase
+{
+    public Data m_GIFT_BOX_RESULT;
+
+    public class Data
+    {
+        public PacketDataMyInfo myinfo;
+        public PacketDataGachaItemList[] item_list;
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+public class ResPacketGameRank : ResPacketBase
+{
+    public Data m_GAME_RANK;
+
+    public class Data
+    {
+        public int gid;
+        public List<PacketDataRankInfo> rank;
+    }
+}

@@ -1,0 +1,11 @@
+public class ResPacketGiftSend : ResPacketBase
+{
+    public Data m_GIFT_SEND;
+
+    public class Data
+    {
+        public string result;
+        public string uid;
+        public PacketDataMyInfo myinfo;
+    }
+}

@@ -1,0 +1,12 @@
+public class ResPacketLeagueResult : ResPacketBase
+{
+    public Data m_LEAGUE_RESULT;
+
+    public class Data
+    {
+        public int rank;
+        public PacketDataItemList[] reward;
+        public PacketDataMyInfo myinfo;
+        public PacketDataLeague league;
+    }
+}

@@ -1,0 +1,11 @@
+public class ResPacketOneCoinChallengeStart : ResPacketBase
+{
+    public Data m_ONECOIN_START;
+
+    public class Data
+    {
+        public int oid;
+        public int gid;
+        public int play_count;
+    }
+}

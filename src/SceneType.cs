@@ -1,0 +1,10 @@
+public enum SceneType
+{
+    None,
+    Title,
+    Lobby,
+    Game,
+    OneCoinChallenge,
+    GretelsTree,
+    MapTool,
+}

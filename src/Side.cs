@@ -1,0 +1,12 @@
+public enum Side
+{
+    Null,
+    Top,
+    Bottom,
+    Left,
+    Right,
+    TopLeft,
+    TopRight,
+    BottomLeft,
+    BottomRight,
+}

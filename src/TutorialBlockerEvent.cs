@@ -1,0 +1,98 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Runs one of TutorialList's step lists over a blocker object. After its delay each step shows the
+/// blocker: a message step shows its text and ends on a tap on the blocker; any other step names the
+/// event it waits for and ends when OnEvent reports that event. currentBlockerType is NONE when idle.
+/// </summary>
+public class TutorialBlockerEvent : MonoBehaviour
+{
+    public TutorialBlockerType currentBlockerType = TutorialBlockerType.NONE;
+
+    TutorialList tutorialList;
+    GameObject objBlocker;
+    Text textMessage;
+    TutorialBlockerScript currentStep;
+    bool stepDone;
+
+    void Awake()
+    {
+        tutorialList = gameObject.AddComponent<TutorialList>();
+        objBlocker = new GameObject("TutorialBlocker");
+        objBlocker.transform.SetParent(transform, false);
+        objBlocker.AddComponent<Button>().onClick.AddListener(OnTapBlocker);
+        GameObject objText = new GameObject("Message");
+        objText.transform.SetParent(objBlocker.transform, false);
+        textMessage = objText.AddComponent<Text>();
+        objBlocker.SetActive(false);
+    }
+
+    public void StartBlockerEvent(TutorialBlockerType type)
+    {
+        List<TutorialBlockerScript> steps = GetSteps(type);
+        if (currentBlockerType != TutorialBlockerType.NONE || steps == null)
+            return;
+
+        currentBlockerType = type;
+        StartCoroutine(RunSteps(steps));
+    }
+
+    public void OnEvent(TutorialBlockerEventType eventType)
+    {
+        if (currentStep != null && !IsMessage(currentStep) && currentStep.eventType == eventType)
+            stepDone = true;
+    }
+
+    IEnumerator RunSteps(List<TutorialBlockerScript> steps)
+    {
+        foreach (TutorialBlockerScript step in steps)
+        {
+            yield return new WaitForSeconds(step.delay);
+
+            currentStep = step;
+            stepDone = false;
+            textMessage.text = IsMessage(step)
+                ? MonoSingleton<ServerDataTable>.Instance.GetLangValue(step.nForceTutorialMessageKey)
+                : step.eventType + " (" + step.arrowDirection + ")";
+            objBlocker.SetActive(true);
+
+            while (!stepDone)
+                yield return null;
+            objBlocker.SetActive(false);
+        }
+        currentStep = null;
+        currentBlockerType = TutorialBlockerType.NONE;
+    }
+
+    void OnTapBlocker()
+    {
+        if (currentStep != null && IsMessage(currentStep))
+            stepDone = true;
+    }
+
+    static bool IsMessage(TutorialBlockerScript step)
+    {
+        return step.eventType == TutorialBlockerEventType.Message || step.eventType == TutorialBlockerEventType.MessageEnableOverlapPopup;
+    }
+
+    List<TutorialBlockerScript> GetSteps(TutorialBlockerType type)
+    {
+        switch (type)
+        {
+            case TutorialBlockerType.Buy5Move: return tutorialList.listScriptBuy5Move;
+            case TutorialBlockerType.BuyCoin: return tutorialList.listScriptBuyCoin;
+            case TutorialBlockerType.BuyLife: return tutorialList.listScriptBuyLife;
+            case TutorialBlockerType.GretelsTreeFirst: return tutorialList.listScriptGretelsTreeFirst;
+            case TutorialBlockerType.InGameItemStoreCandyCranes: return tutorialList.listScriptInGameItemStoreCandyCranes;
+            case TutorialBlockerType.InGameItemStoreCandyPack: return tutorialList.listScriptInGameItemStoreCandyPack;
+            case TutorialBlockerType.InGameItemStoreHammer: return tutorialList.listScriptInGameItemStoreHammer;
+            case TutorialBlockerType.InGameItemStoreShuffle: return tutorialList.listScriptInGameItemStoreShuffle;
+            case TutorialBlockerType.PreBooster: return tutorialList.listScriptPreBooster;
+            case TutorialBlockerType.StepSpin: return tutorialList.listScriptStepSpin;
+            default: return null;
+        }
+    }
+}

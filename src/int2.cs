@@ -1,0 +1,5 @@
+public class int2
+{
+    public int x;
+    public int y;
+}

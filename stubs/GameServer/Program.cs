@@ -1,0 +1,40 @@
+// Stand-in for the game's server: starts the service on the port from GameSetting.json ("ServerPort") or --port N.
+using System;
+using System.IO;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            int port = -1;
+            string settings = null;
+            for (int i = 0; i + 1 < args.Length; i++)
+            {
+                if (args[i] == "--port")
+                    port = int.Parse(args[i + 1]);
+                else if (args[i] == "--settings")
+                    settings = args[i + 1];
+            }
+            if (port < 0)
+                port = (int)JObject.Parse(File.ReadAllText(settings ?? FindSettings()))["ServerPort"];
+            GameServerHost host = GameServerHost.Start(port);
+            Console.WriteLine("game server stand-in listening on " + host.Url);
+            Thread.Sleep(Timeout.Infinite);
+        }
+
+        static string FindSettings()
+        {
+            for (DirectoryInfo dir = new DirectoryInfo(Directory.GetCurrentDirectory()); dir != null; dir = dir.Parent)
+            {
+                string path = Path.Combine(dir.FullName, "src", "Resources", "GameSetting.json");
+                if (File.Exists(path))
+                    return path;
+            }
+            throw new FileNotFoundException("src/Resources/GameSetting.json not found above the current directory; pass --settings or --port");
+        }
+    }
+}

@@ -1,0 +1,160 @@
+// Stand-in for the Unity engine (uGUI's UnityEngine.EventSystems: event data, handlers, EventSystem, EventTrigger), written for this project.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+
+namespace UnityEngine.EventSystems;
+
+public abstract class UIBehaviour : MonoBehaviour
+{
+    protected virtual void Awake() { }
+    protected virtual void OnEnable() { }
+    protected virtual void Start() { }
+    protected virtual void OnDisable() { }
+    protected virtual void OnDestroy() { }
+    public virtual bool IsActive() => isActiveAndEnabled;
+}
+
+public interface IEventSystemHandler { }
+public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+
+public abstract class AbstractEventData
+{
+    public bool used { get; private set; }
+    public virtual void Use() => used = true;
+}
+
+public class BaseEventData : AbstractEventData
+{
+    public BaseEventData(EventSystem eventSystem) { currentEventSystem = eventSystem; }
+    public EventSystem currentEventSystem { get; }
+    public GameObject selectedObject { get; set; }
+}
+
+public struct RaycastResult
+{
+    public GameObject gameObject { get; set; }
+}
+
+public class PointerEventData : BaseEventData
+{
+    public enum InputButton { Left, Right, Middle }
+    public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+    public GameObject pointerPress { get; set; }
+    public GameObject pointerEnter { get; set; }
+    public int pointerId { get; set; } = -1;
+    public Vector2 position { get; set; }
+    public Vector2 delta { get; set; }
+    public int clickCount { get; set; }
+    public bool dragging { get; set; }
+    public InputButton button { get; set; }
+}
+
+/// <summary>current is the last enabled EventSystem; if none exists at all, reading current creates one
+/// (DontDestroyOnLoad). A disabled EventSystem means no UI input: the player refuses taps then.</summary>
+public class EventSystem : UIBehaviour
+{
+    static EventSystem s_Current;
+    public static EventSystem current
+    {
+        get
+        {
+            if (s_Current == null && FindObjectOfType<EventSystem>(true) == null)
+            {
+                var go = new GameObject("EventSystem");
+                DontDestroyOnLoad(go);
+                go.AddComponent<EventSystem>();
+            }
+            return s_Current;
+        }
+        set => s_Current = value;
+    }
+    public GameObject currentSelectedGameObject { get; private set; }
+    public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+    public bool IsPointerOverGameObject() => false;
+    /// <summary>Nothing is drawn, so nothing is hit.</summary>
+    public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) => raycastResults.Clear();
+    protected override void OnEnable() => s_Current = this;
+    protected override void OnDisable() { if (s_Current == this) s_Current = null; }
+}
+
+public enum EventTriggerType
+{
+    PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select,
+    Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel
+}
+
+public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
+{
+    [Serializable]
+    public class TriggerEvent : UnityEvent<BaseEventData> { }
+
+    [Serializable]
+    public class Entry
+    {
+        public EventTriggerType eventID = EventTriggerType.PointerClick;
+        public TriggerEvent callback = new TriggerEvent();
+    }
+
+    [SerializeField] List<Entry> m_Delegates;
+    public List<Entry> triggers { get => m_Delegates ??= new List<Entry>(); set => m_Delegates = value; }
+
+    void Execute(EventTriggerType id, BaseEventData eventData)
+    {
+        foreach (Entry e in triggers.ToArray())
+            if (e.eventID == id)
+                e.callback?.Invoke(eventData);
+    }
+
+    public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
+    public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
+    public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
+    public virtual void OnBeginDrag(PointerEventData eventData) => Execute(EventTriggerType.BeginDrag, eventData);
+    public virtual void OnDrag(PointerEventData eventData) => Execute(EventTriggerType.Drag, eventData);
+    public virtual void OnEndDrag(PointerEventData eventData) => Execute(EventTriggerType.EndDrag, eventData);
+}
+
+public static class ExecuteEvents
+{
+    public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+    public static EventFunction<IPointerDownHandler> pointerDownHandler => (h, e) => h.OnPointerDown((PointerEventData)e);
+    public static EventFunction<IPointerUpHandler> pointerUpHandler => (h, e) => h.OnPointerUp((PointerEventData)e);
+    public static EventFunction<IPointerClickHandler> pointerClickHandler => (h, e) => h.OnPointerClick((PointerEventData)e);
+
+    /// <summary>Calls functor on target's enabled handlers; exceptions are logged as Unity does.</summary>
+    public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+    {
+        T[] handlers = CanHandleEvent<T>(target) ? target.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray() : new T[0];
+        foreach (T h in handlers)
+        {
+            try { functor(h, eventData); }
+            catch (Exception e) { EngineLoop.ReportException(e); }
+        }
+        return handlers.Length > 0;
+    }
+
+    public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
+    {
+        GameObject go = GetEventHandler<T>(root);
+        if (go != null)
+            Execute(go, eventData, callbackFunction);
+        return go;
+    }
+
+    public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler =>
+        go != null && go.activeInHierarchy && go.GetComponents<T>().Any(h => !(h is Behaviour b) || b.isActiveAndEnabled);
+
+    public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+    {
+        for (Transform t = root?.transform; t != null; t = t.parent)
+            if (CanHandleEvent<T>(t.gameObject))
+                return t.gameObject;
+        return null;
+    }
+}
