@@ -146,6 +146,8 @@ public static class Commands
                 return " input=\"" + f.text + "\"";
             case Animator a when a.enabled:
                 return " state=" + a.StateName;
+            case AudioSource a when a.isPlaying:
+                return " playing=" + a.clip.name;
             default:
                 return "";
         }
@@ -214,6 +216,15 @@ public static class Commands
             if (selectable is InputField f)
             {
                 f.Type(option);
+                return null;
+            }
+            if (go.GetComponent<ScrollRect>() is ScrollRect scroll && float.TryParse(option, NumberStyles.Float, CultureInfo.InvariantCulture, out float to))
+            {
+                // A drag of 1 s: begin-drag handlers, the content moved to the position, the velocity of the move.
+                ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.beginDragHandler);
+                float from = scroll.content != null ? scroll.content.anchoredPosition.y : 0;
+                scroll.verticalNormalizedPosition = to;
+                scroll.velocity = new Vector2(0, ((scroll.content != null ? scroll.content.anchoredPosition.y : 0) - from));
                 return null;
             }
             return "error: " + go.name + " takes no option";

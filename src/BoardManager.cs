@@ -60,6 +60,7 @@ public class BoardManager : MonoBehaviour
                 slots[x, y].x = x;
                 slots[x, y].y = y;
                 obj.AddComponent<SlotForChip>();
+                obj.AddComponent<BoxCollider2D>();
             }
         }
 
@@ -88,6 +89,8 @@ public class BoardManager : MonoBehaviour
                 wall.parentSlot = slot;
                 wall.side = side;
                 wall.Initialize();
+                // A tap turns the wall a quarter clockwise about its slot.
+                obj.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => { wall.RotationWall(true); wall.name = "Wall_" + wall.side; });
             }
             if (boardData.teleports[slot.x, slot.y] > 0)
                 slot.gameObject.AddComponent<SlotTeleport>().targetID = boardData.teleports[slot.x, slot.y];

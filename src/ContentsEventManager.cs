@@ -104,8 +104,6 @@ public class ContentsEventManager : MonoSingleton<ContentsEventManager> {
 	/// </summary>
 	public void SetCohortSaleInfo(PacketDataCohortSale cohortInfo) {
 		// Assign before the check so a null or cid 0 packet also clears the held data.
-		// OffCohortSale then stamps the tick, which keeps later time calculations from starting
-		// from an old value.
 		this.CohortData = cohortInfo;
 		if (this.CohortData == null || this.IsThereCohortData() == false) {
 			// 데이터가 없으니.
@@ -179,7 +177,6 @@ public class ContentsEventManager : MonoSingleton<ContentsEventManager> {
 
 	public void OffCohortSale() {
 		this.isOnCohortSale = false;
-		this.LastCohortValidTimeTick = Utils.ConvertToTimestamp(DateTime.UtcNow);
 	}
 
 	/// <summary>
@@ -261,6 +258,8 @@ public class ContentsEventManager : MonoSingleton<ContentsEventManager> {
 				oid = res.m_ONECOIN_INFO.oid;
 				PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.OCCID), oid);
 				PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.OCCIsClearOneCoinChallenge), 0);
+				PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.OCCIsOpeningDungeon), 0);
+				PlayerPrefs.DeleteKey(LocalDataString.GetString(StringIndex.OCCLastDungeonOpenTime));
 				IsChangedOCCID = true;
 			}
 
@@ -276,6 +275,8 @@ public class ContentsEventManager : MonoSingleton<ContentsEventManager> {
 			ParseOCCGids(res.m_ONECOIN_INFO.gids);
 
 			// 1코인 챌린지 최종보상
+			listOCCRewards.Clear();
+			listOCCMidRewards.Clear();
 			AddOCCRewardList(listOCCRewards, res.m_ONECOIN_INFO.reward_kind_1, res.m_ONECOIN_INFO.reward_count_1);
 			AddOCCRewardList(listOCCRewards, res.m_ONECOIN_INFO.reward_kind_2, res.m_ONECOIN_INFO.reward_count_2);
 			AddOCCRewardList(listOCCRewards, res.m_ONECOIN_INFO.reward_kind_3, res.m_ONECOIN_INFO.reward_count_3);
@@ -369,10 +370,10 @@ public class ContentsEventManager : MonoSingleton<ContentsEventManager> {
 	}
 
 	public void CloseOCCEvent() {
-		OCCEventOnOff = false;
-		if (!isClearOneCoinChallenge) {
+		if (!isClearOneCoinChallenge && OCCEventOnOff) {
 			IsOpeningPopupEventEnd = true;
 		}
+		OCCEventOnOff = false;
 		OCCResetLocalData();
 	}
 
@@ -437,7 +438,7 @@ public class ContentsEventManager : MonoSingleton<ContentsEventManager> {
 	/// 레벨은 1부터 MaxOCCLevelCount까지.
 	/// </summary>
 	public int GetOCCGid(int index) {
-		return OCCGids[index];
+		return OCCGids[index - 1];
 	}
 
 	public int GetOCCLevel(int gid) {
@@ -770,7 +771,7 @@ public class ContentsEventManager : MonoSingleton<ContentsEventManager> {
 		// The sale counts as enabled only for players with at least one payment, even when the
 		// server reported it active.
 		return isOnCoinSale &&
-			CoinSaleEndTime > 0 &&
+			CoinSaleEndTime > Utils.ConvertToTimestamp(DateTime.UtcNow) &&
 			MonoSingleton<PlayerDataManager>.Instance.myInfo.pay_cnt > 0;
 	}
 

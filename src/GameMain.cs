@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Runs the Game scene: builds the board of MapData.main (level 1 when none was chosen) and starts its
-/// tutorial guide when the level has one.
+/// Runs the Game scene: builds the board of MapData.main (level 1 when none was chosen), shows its tutorial
+/// card, starts its tutorial guide when the level has one, and swaps chips on slot taps.
 /// </summary>
 public class GameMain : MonoBehaviour
 {
@@ -11,6 +11,8 @@ public class GameMain : MonoBehaviour
     public Camera UIGameCamera;
     public TutorialGuide tutorialGuide;
     public bool isGameResult;
+
+    Slot selectedSlot;
 
     // The four 2x2 squares that hold a cell: up-right, up-left, down-left, down-right.
     public int[] findBoxCombinationOffsetX = { 1, -1, -1, 1 };
@@ -34,8 +36,44 @@ public class GameMain : MonoBehaviour
         isGameResult = false;
         BoardManager.main.CreateBoard(MapData.main.CurrentMapBoardData);
 
+        // A level with a tutorial card shows it first; its skip starts the guide.
+        if (MapData.main.tutorial >= 0)
+            (MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupTutorial) as PopupTutorial).SetPopup(MapData.main.tutorial, StartGuide);
+        else
+            StartGuide();
+    }
+
+    void StartGuide()
+    {
         if (tutorialGuide && MapData.main.CurrentMapBoardData.listTutorialGuide.Count > 0)
             tutorialGuide.StartGuide();
+    }
+
+    /// <summary>
+    /// A tap on a slot: the first picks it, the next swaps the two chips when that slot is its neighbour
+    /// (not behind a wall) and neither has a swap blocker. A swap that makes no match on either slot is undone;
+    /// one that does moves the tutorial guide on.
+    /// </summary>
+    public void OnPressSlot(Slot slot)
+    {
+        Slot picked = selectedSlot;
+        selectedSlot = picked ? null : slot;
+        if (!picked || Mathf.Abs(picked.x - slot.x) + Mathf.Abs(picked.y - slot.y) != 1 || !picked.nearSlot.ContainsValue(slot)
+            || picked.transform.Find("SwapBlocker") || slot.transform.Find("SwapBlocker") || !picked.GetChip() || !slot.GetChip())
+            return;
+
+        SwapChips(picked, slot);
+        if (picked.GetComponent<SlotForChip>().MatchAnaliz() == null && slot.GetComponent<SlotForChip>().MatchAnaliz() == null)
+            SwapChips(picked, slot);
+        else if (tutorialGuide && tutorialGuide.isGuidePlaying)
+            tutorialGuide.NextGuide();
+    }
+
+    static void SwapChips(Slot a, Slot b)
+    {
+        Chip chip = a.GetChip();
+        AnimationAssistant.main.TeleportChip(b.GetChip(), a);
+        AnimationAssistant.main.TeleportChip(chip, b);
     }
 
     public bool CanIGravity()

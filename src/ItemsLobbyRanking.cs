@@ -95,7 +95,7 @@ public class ItemsLobbyRanking : MonoBehaviour {
 		buttonSend.GetComponent<Button>().interactable = true;
 
 		// On failure the button is enabled again and left visible so the player can retry.
-		if (res.m_GIFT_SEND.result == "fail") {
+		if (res.IsError() || res.m_GIFT_SEND.result == "fail") {
 			return;
 		}
 

@@ -25,9 +25,6 @@ public class LobbyClickAnimation : MonoBehaviour {
 			if (obj != null)
 			{
 				Animator anim = obj.GetComponent<Animator>();
-				// Invoke is a MonoBehaviour method, so it keeps running on this component even
-				// while its object is inactive.
-				gameObject.SetActive(false);
 				if (obj != null)
 				{
 					obj.SetActive(true);
@@ -40,6 +37,9 @@ public class LobbyClickAnimation : MonoBehaviour {
 							int hash = animinfo.fullPathHash;
 							float duration = clipInfo[0].clip.length;
 							anim.Play(hash, 0, 0);
+							// Invoke is a MonoBehaviour method, so it keeps running on this component even
+							// while its object is inactive.
+							gameObject.SetActive(false);
 							// Cancelling first stops an earlier tap's timer from ending this
 							// animation early.
 							CancelInvoke();

@@ -8,7 +8,6 @@ public class LobbyIconLeague : LobbyIcon {
 	public GameObject ObjNotice;
 
 	private bool isActiveNoti;
-	private bool isOnNoticeAndAni;
 
     LobbyIconType type = LobbyIconType.League;
 
@@ -20,7 +19,7 @@ public class LobbyIconLeague : LobbyIcon {
 	{
 		ani.enabled = true;
 		ObjNotice.SetActive(false);
-		isOnNoticeAndAni = false;
+		isActiveNoti = false;
 	}
 
 	private void Update()
@@ -97,14 +96,12 @@ public class LobbyIconLeague : LobbyIcon {
     }
 
     public override void SetOnNoticeAndAnimation() {
-        isOnNoticeAndAni = true;
         isActiveNoti = true;
         ani.enabled = isActiveNoti;
         ObjNotice.SetActive(isActiveNoti);
     }
 
     public override void SetOffNoticeAndAnimation() {
-        isOnNoticeAndAni = false;
         isActiveNoti = false;
         ani.enabled = isActiveNoti;
         ObjNotice.SetActive(isActiveNoti);

@@ -274,12 +274,13 @@ public class LobbyManager : MonoSingleton<LobbyManager>
         else
         {
             int curPlayerLevel;
-            curPlayerLevel = (MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo - 1) % LEVEL_COUNT_BY_EPISODE;
-            // If the current level is locked, the player marker stays on the previous ball. At
-            // episode start this gives index -1, which the indexer below would reject.
+            int markerLevel = MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo;
+            // If the current level is locked, the player marker stays on the previous level's ball,
+            // which at an episode's start is the previous episode's last ball.
             if (ServerDataTable.IsLockedLevel(MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo) == true)
-                curPlayerLevel -= 1;
-            yield return StartCoroutine(LoadEpisodeMap(MonoSingleton<PlayerDataManager>.Instance.CurrentEpisode));
+                markerLevel -= 1;
+            curPlayerLevel = (markerLevel - 1) % LEVEL_COUNT_BY_EPISODE;
+            yield return StartCoroutine(LoadEpisodeMap((markerLevel - 1) / LEVEL_COUNT_BY_EPISODE + 1));
             Canvas.ForceUpdateCanvases();
 
             Vector2 contentPosition = mapScrollContent.anchoredPosition;
@@ -992,14 +993,15 @@ public class LobbyManager : MonoSingleton<LobbyManager>
             return;
         }
 
-        // The marker shows only on the player's own episode map; other maps hide it.
-        if (CurrentEpisodeMapNo == MonoSingleton<PlayerDataManager>.Instance.CurrentEpisode)
+        // The marker shows only on the player's own episode map; other maps hide it. If the current
+        // level is locked, the marker goes on the previous level's ball, which at an episode's first
+        // ball is the previous map's last ball.
+        bool isLockedLevel = ServerDataTable.IsLockedLevel(MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo);
+        if (CurrentEpisodeMapNo == (isLockedLevel ? (MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo - 2) / LEVEL_COUNT_BY_EPISODE + 1 : MonoSingleton<PlayerDataManager>.Instance.CurrentEpisode))
         {
-            if (ServerDataTable.IsLockedLevel(MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo))
+            if (isLockedLevel)
             {
-                // If the current level is locked, the marker goes on the previous ball. This can
-                // give -1 on an episode's first ball, which the indexer would reject.
-                levelBallIndex -= 1;
+                levelBallIndex = (levelBallIndex + LEVEL_COUNT_BY_EPISODE - 1) % LEVEL_COUNT_BY_EPISODE;
             }
             if (levelBallIndex < listLevelBallButton.Count)
             {
@@ -1436,7 +1438,7 @@ public class LobbyManager : MonoSingleton<LobbyManager>
     void LoadComingSoonCloud()
     {
         // The clouds show on the last open episode, chosen by LockedStageNum 1–3. Other values
-        // leave them unchanged.
+        // leave them unchanged. The button shows with the clouds again after another map hid it.
         if(ServerDataTable.LockedEpisodeNum == CurrentEpisodeMapNo)
         {
             switch(ServerDataTable.LockedStageNum)
@@ -1444,12 +1446,14 @@ public class LobbyManager : MonoSingleton<LobbyManager>
                 case 1:
                 ComingSoonCloud[0].SetActive(true);
                 ComingSoonCloud[1].SetActive(true);
+                ButtonComingSoon.SetActive(true);
                 ButtonComingSoon.transform.localPosition = ComingSoonCloud[0].transform.localPosition;
                 break;
 
                 case 2:
                 ComingSoonCloud[0].SetActive(false);
                 ComingSoonCloud[1].SetActive(true);
+                ButtonComingSoon.SetActive(true);
                 ButtonComingSoon.transform.localPosition = ComingSoonCloud[1].transform.localPosition;
                 break;
 

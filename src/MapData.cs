@@ -19,6 +19,8 @@ public class MapData
     public bool hard;
     public bool collectMakeSpecial;
     public MapGameType gameType;
+    // The ServerDataTable tutorial card shown when the level starts (-1: none).
+    public int tutorial = -1;
     public MapBoardData CurrentMapBoardData;
 
     public MapData()
@@ -35,6 +37,7 @@ public class MapData
         hard = level.hard;
         collectMakeSpecial = level.collectMakeSpecial;
         gameType = level.gameType;
+        tutorial = level.tutorial;
         CurrentMapBoardData = level.CurrentMapBoardData ?? table["Default"].CurrentMapBoardData;
     }
 

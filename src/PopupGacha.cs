@@ -131,8 +131,8 @@ public class PopupGacha : Popup
             }
 
             //Completed
-            MonoSingleton<PlayerDataManager>.Instance.SetCoin(res.m_GIFT_BOX_RESULT.myinfo.coin);
             MonoSingleton<PlayerDataManager>.Instance.RewardServerItem((ServerItemIndex)itemList[rewardedItemIndex].item_id, itemList[rewardedItemIndex].reward_count, AppEventManager.ItemEarnedBy.Random_Box);
+            MonoSingleton<PlayerDataManager>.Instance.SetCoin(res.m_GIFT_BOX_RESULT.myinfo.coin);
             MonoSingleton<UIManager>.Instance.StartCoroutine(ProcessSelectEffect());
         }
     }
@@ -237,8 +237,8 @@ public class PopupGacha : Popup
                 }
             }
 
-            MonoSingleton<PlayerDataManager>.Instance.SetCoin(res.m_GIFT_BOX_RESULT.myinfo.coin);
             MonoSingleton<PlayerDataManager>.Instance.RewardServerItem((ServerItemIndex)itemList[rewardedItemIndex].item_id, itemList[rewardedItemIndex].reward_count, AppEventManager.ItemEarnedBy.Random_Box);
+            MonoSingleton<PlayerDataManager>.Instance.SetCoin(res.m_GIFT_BOX_RESULT.myinfo.coin);
             MonoSingleton<UIManager>.Instance.StartCoroutine(ProcessPurchaseEffect());
         }
     }

@@ -31,7 +31,7 @@ public class PopupOneCoinChallengeReward : Popup
 
         if (isFinalReward)
         {
-            StartCoroutine(SetSound());
+            MonoSingleton<UIManager>.Instance.StartCoroutine(SetSound());
             // Each reward type takes the next slot, so ObjsRewardItems needs at least as many
             // slots as there are reward types.
             foreach (int nTypeNum in MonoSingleton<ContentsEventManager>.Instance.listOCCRewards.Keys)

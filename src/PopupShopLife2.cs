@@ -64,7 +64,8 @@ public class PopupShopLife2 : Popup
 		MonoSingleton<UIManager>.Instance.SetCoinCurrencyMenuLayer(true);
 
         orderIndex = 12;
-        packageData = MonoSingleton<ServerDataTable>.Instance.m_dicTablePackage[packageIndex];
+        if (!MonoSingleton<ServerDataTable>.Instance.m_dicTablePackage.TryGetValue(packageIndex, out packageData))
+            return;
 
         // The package list needs a coin entry and a life-time entry; with fewer, fixed fallback
         // texts are shown.
@@ -262,6 +263,7 @@ public class PopupShopLife2 : Popup
             && res.m_BUY_PACKAGE.myinfo != null
             && res.m_BUY_PACKAGE.cs != null)
         {
+            int coinBeforeChargingThePack = MonoSingleton<PlayerDataManager>.Instance.Coin;
             //@ 보상 처리
             if (res.m_BUY_PACKAGE.item != null)
             {
@@ -272,9 +274,8 @@ public class PopupShopLife2 : Popup
                 }
             }
 
-            // Coins received is the difference across SetCoin, e.g. 120 before and 170 after gives
-            // 50.
-            int coinBeforeChargingThePack = MonoSingleton<PlayerDataManager>.Instance.Coin;
+            // Coins received is the difference across the rewards and SetCoin, e.g. 120 before and
+            // 170 after gives 50.
             MonoSingleton<PlayerDataManager>.Instance.SetCoin(res.m_BUY_PACKAGE.myinfo.coin);
             int numberOfCoinsReceived = MonoSingleton<PlayerDataManager>.Instance.Coin - coinBeforeChargingThePack;
 

@@ -45,16 +45,11 @@ public class QuestManager : MonoSingleton<QuestManager>
     {
     }
 
-    /// <summary>
-    /// The quest list is written only when it has entries. The all-clear flag is written on every
-    /// call.
-    /// </summary>
     public void SaveData()
     {
         string json = JsonFx.Json.JsonWriter.Serialize(m_QuestUserData.ToArray());
         
-        if (m_QuestUserData.Count > 0)
-            ObscuredPrefs.SetString("QuestData", JsonFx.Json.JsonWriter.Serialize(m_QuestUserData.ToArray()));
+        ObscuredPrefs.SetString("QuestData", json);
      
         ObscuredPrefs.SetBool("QuestAll", isRecvAllClearReward);
     }
@@ -193,9 +188,7 @@ public class QuestManager : MonoSingleton<QuestManager>
 
         int howManyDayRecvQuest = ObscuredPrefs.GetInt("DayRecvQuestCount", 0);
         int lastQuestTimeStamp = ObscuredPrefs.GetInt("LastQuestDay", 0);
-        // Only the day of month is compared. So two draws on the 5th of different months keep
-        // counting instead of restarting.
-        if (System.DateTime.Now.Day != Utils.UnixTimeStampToDateTime(lastQuestTimeStamp).Day)
+        if (System.DateTime.Now.Date != Utils.UnixTimeStampToDateTime(lastQuestTimeStamp).Date)
         {
             howManyDayRecvQuest = 0;
         }
@@ -554,13 +547,10 @@ public class QuestManager : MonoSingleton<QuestManager>
         DateTime DateTime7DBeforeLastResetQuest = Utils.UnixTimeStampToDateTime(timeStampLastResetQuestCount);
 
         //초기화 시간 7일 + 월요일 체크
-        if ((DateTime.UtcNow - DateTime7DBeforeLastResetQuest).TotalDays >= 7 ||
-            (((int)(DateTime.UtcNow.DayOfWeek) + 6) % 7) < (((int)(DateTime7DBeforeLastResetQuest.DayOfWeek) + 6) % 7))
+        if (DateTime7DBeforeLastResetQuest < DateTime.UtcNow.Date.AddDays(-(((int)DateTime.UtcNow.DayOfWeek + 6) % 7)))
         {
-            // The weekly count restarts after 7 or more days, or when today falls earlier in a
-            // Monday-first week. (DayOfWeek+6)%7 maps Monday to 0 and Sunday to 6. With Saturday
-            // stored (5) and today Tuesday (1), 1 < 5 starts a new week. The stored time moves
-            // only here, so it marks the week's first reset.
+            // The weekly count restarts when the stored time is before this week's Monday 00:00
+            // (UTC). The stored time moves only here, so it marks the week's first reset.
             howManyTimesInAWeek = 0;
             ObscuredPrefs.SetInt(LocalDataString.GetString(StringIndex.LastResetQuestCountTime), Utils.ConvertToTimestamp(DateTime.UtcNow));
         }

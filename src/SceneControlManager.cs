@@ -22,6 +22,7 @@ public class SceneControlManager : MonoSingleton<SceneControlManager>
 
     public void LoadScene(SceneType sceneType, SceneChangeEffect effect = SceneChangeEffect.None, Color color = default(Color))
     {
+        MonoSingleton<PopupManager>.Instance.CloseAllPopup();
         SceneManager.LoadScene(sceneType.ToString());
     }
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The one-coin challenge map: entering opens the dungeon, one ball per challenge level, and the
-/// current level's start popup opens at once when ContentsEventManager asked for it.
+/// current level's start popup opens at once when ContentsEventManager asked for it (the mid reward popup first).
 /// </summary>
 public class SceneOneCoinChallenge : MonoBehaviour
 {
@@ -16,10 +16,14 @@ public class SceneOneCoinChallenge : MonoBehaviour
         events.OpenDungeon();
         for (int i = 0; i < LevelBalls.Length; i++)
         {
-            LevelBalls[i].m_LevelBallType = UILevelBallButton.LevelBallType.OneCoinChallenge;
-            LevelBalls[i].SetLevelBallOCC(i + 1, events.GetOCCGid(i), events.IsLockedLevel(i + 1));
+            LevelBalls[i].SetLevelBallOCC(i + 1, events.GetOCCGid(i + 1), events.IsLockedLevel(i + 1));
         }
-        if (events.CheckDoesOpenStartPopupByForce())
+        if (events.IsOpeningPopupRewardMid)
+        {
+            events.IsOpeningPopupRewardMid = false;
+            (MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupOneCoinChallengeReward) as PopupOneCoinChallengeReward).SetData(false);
+        }
+        else if (events.CheckDoesOpenStartPopupByForce())
         {
             LevelBalls[events.OCCGetCurrentLevel() - 1].OnPressButton();
         }

@@ -14,6 +14,7 @@ public class SceneTitle : MonoBehaviour
         MonoSingleton<GameDataLoadManager>.Instance.RefreshSpecTable();
         MonoSingleton<QuestManager>.Instance.LoadData();
         IsGameServerLogined = false;
+        LobbyManager.onAskLoginPopup = true;
         if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus != InternetReachabilityVerifier.Status.NetVerified)
         {
             MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Lobby);

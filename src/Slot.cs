@@ -22,6 +22,11 @@ public class Slot : MonoBehaviour
         return slotForChip ? slotForChip.GetChip() : null;
     }
 
+    void OnMouseUpAsButton()
+    {
+        GameMain.main.OnPressSlot(this);
+    }
+
     public GameObject GetBlock()
     {
         return block;

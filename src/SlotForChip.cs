@@ -128,6 +128,7 @@ public class SlotForChip : MonoBehaviour
                 pairedSlots[2] = BoardManager.main.GetSlot(offsetX, y);
 
                 int matchingPoint = 0;
+                potentialBonus2Pair = 0;
 
                 // The first partner that is missing, uncrushable, empty, unmatchable or of another
                 // id stops the count, so matchingPoint reaches 3 only when all three pass.
@@ -160,6 +161,8 @@ public class SlotForChip : MonoBehaviour
 
                     solution.x = this.slot.x;
                     solution.y = this.slot.y;
+                    solution.count = 4;
+                    solution.color = chip.id;
                     solution.boxCombinationCount++;
                     // boxCombinationPos records which of the four squares matched, using the same
                     // index as the offset tables.

@@ -23,7 +23,8 @@ public class SlotTeleport : MonoBehaviour
     {
         int2 point = ConvertIDtoPosition(targetID);
         target = BoardManager.main.GetSlot(point.x, point.y);
-        target.teleportTarget = true;
+        if (target)
+            target.teleportTarget = true;
     }
 
     // Update is called once per frame

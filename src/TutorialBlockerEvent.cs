@@ -4,9 +4,10 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Runs one of TutorialList's step lists over a blocker object. After its delay each step shows the
-/// blocker: a message step shows its text and ends on a tap on the blocker; any other step names the
-/// event it waits for and ends when OnEvent reports that event. currentBlockerType is NONE when idle.
+/// Runs one of TutorialList's step lists. After its delay a message step opens PopupTutorial with its text
+/// (over the open popup for MessageEnableOverlapPopup) and ends when that is skipped; any other step shows the
+/// blocker naming the event it waits for and ends on a tap on the blocker (the spot it points at) or when
+/// OnEvent reports that event. currentBlockerType is NONE when idle.
 /// </summary>
 public class TutorialBlockerEvent : MonoBehaviour
 {
@@ -54,10 +55,17 @@ public class TutorialBlockerEvent : MonoBehaviour
 
             currentStep = step;
             stepDone = false;
-            textMessage.text = IsMessage(step)
-                ? MonoSingleton<ServerDataTable>.Instance.GetLangValue(step.nForceTutorialMessageKey)
-                : step.eventType + " (" + step.arrowDirection + ")";
-            objBlocker.SetActive(true);
+            if (IsMessage(step))
+            {
+                PopupTutorial popup = MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupTutorial, step.eventType == TutorialBlockerEventType.MessageEnableOverlapPopup) as PopupTutorial;
+                popup.IsTutorialBlockerMessage = true;
+                popup.SetForceTutorialPopup(step.nForceTutorialMessageKey, () => stepDone = true);
+            }
+            else
+            {
+                textMessage.text = step.eventType + " (" + step.arrowDirection + ")";
+                objBlocker.SetActive(true);
+            }
 
             while (!stepDone)
                 yield return null;
@@ -69,7 +77,7 @@ public class TutorialBlockerEvent : MonoBehaviour
 
     void OnTapBlocker()
     {
-        if (currentStep != null && IsMessage(currentStep))
+        if (currentStep != null)
             stepDone = true;
     }
 

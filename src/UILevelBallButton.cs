@@ -68,6 +68,7 @@ public class UILevelBallButton : MonoBehaviour
 
     public void SetLevelBallOCC(int level, int gid, bool isLocked)
     {
+        m_LevelBallType = LevelBallType.OneCoinChallenge;
         OCCLevelIndex = level;
 
         TextLevel.text = level.ToString();
@@ -128,8 +129,10 @@ public class UILevelBallButton : MonoBehaviour
 
     public void OnPressButton()
     {
-        // Taps are ignored while the map is moving to the next stage or a story is playing.
-        if (LobbyManager.Instance.IsNextStageMovingEvent || LobbyManager.Instance.IsDoingStoryTelling)
+        // Taps are ignored while the map is moving to the next stage or a story is playing. Only the
+        // Lobby has a LobbyManager: asking for one elsewhere (the one-coin challenge map) would make
+        // an empty one that the next Lobby would then find instead of its own.
+        if (SceneControlManager.Instance.CurrentSceneType == SceneType.Lobby && (LobbyManager.Instance.IsNextStageMovingEvent || LobbyManager.Instance.IsDoingStoryTelling))
             return;
 
         SoundSFX.Play(SFXIndex.ButtonClick);

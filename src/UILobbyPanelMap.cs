@@ -71,6 +71,10 @@ public class UILobbyPanelMap : MonoBehaviour
 		{
 			Object.Destroy(PostionEpisodeButton.GetChild(k).gameObject);
 		}
+		for (int k = 0; k < PositionUserIcon.childCount; k++)
+		{
+			Object.Destroy(PositionUserIcon.GetChild(k).gameObject);
+		}
 		foreach (PacketDataAppFriend value in MonoSingleton<PlayerDataManager>.Instance.dicFriendsInfo.Values)
 		{
 			UserInfoInMap userInfoInMap = new UserInfoInMap();
@@ -173,6 +177,12 @@ public class UILobbyPanelMap : MonoBehaviour
         else
             Init();
     }
+
+	private void OnDestroy()
+	{
+		// A new lobby's panel builds its map again.
+		IsInitialize = false;
+	}
 
 	private void SetUserIcon(int episode, int order, string uid)
 	{

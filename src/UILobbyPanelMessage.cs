@@ -404,6 +404,7 @@ public class UILobbyPanelMessage : MonoSingleton<UILobbyPanelMessage>, IEventDyn
 
             listObj.Add(objItem);
         }
+        dynamicScrollRect.Init(this, listObj, listItem.Count, ItemSize, ItemSpacing);
 
         MonoSingleton<PlayerDataManager>.Instance.MessageCount = listItem.Count;
     }

@@ -228,6 +228,10 @@ public class UILobbyRightSubMenu : MonoBehaviour
                     subMenuState = SubMenuState.Open;
                 });
             }
+            else
+            {
+                subMenuState = SubMenuState.Open;
+            }
             ObjBackBlocking.SetActive(true);
         }
 

@@ -217,26 +217,16 @@ public class ViewLeagueList : MonoBehaviour, IEventDynamicScrollRect
 	{
 		RemoveItemList();
 
-		curLeagueNameType = LeagueNameType.Bronze; 	
+		curLeagueNameType = (LeagueNameType)listItem.FindIndex(x => x.uid != null && x.uid == MonoSingleton<PlayerDataManager>.Instance.FbID);
 
 		List<GameObject> listObject = new List<GameObject>();
-		for (int i = 0; i < (int)LeagueNameType.MAX; i++)
+		for (int i = 0; i < Mathf.Min(12, listItem.Count); i++)
 		{
 			GameObject itemObj = (GameObject)Instantiate(PrefabItemsLeagueName);
 			itemObj.transform.SetParent(this.dynamicScrollRect.content.transform, false);
-			
-			string name  = ((LeagueNameType)i).ToString();;
-
-			if (i == (int)curLeagueNameType)
-			{
-				name = "HERE";
-			}
-
-			itemObj.GetComponent<ItemsLeagueName>().SetItem(i + 1, name, name, 0);
-
-			listObject.Add(itemObj);
+			listObject.Add(GetReplaceObject(itemObj, i));
 		}
-		this.dynamicScrollRect.Init(this, listObject, (int)LeagueNameType.MAX, this.ItemSize, this.ItemSpacing);
+		this.dynamicScrollRect.Init(this, listObject, listItem.Count, this.ItemSize, this.ItemSpacing);
 	}
 	public void OnPressButtonGetFriendPermission()
 	{

@@ -136,7 +136,8 @@ public class Wall : MonoBehaviour
                 side = Side.Bottom;
         }
 
-        // Only parentSlot is reset here; Initialize is not called again.
+        // Only parentSlot is reset here, then the new side is recorded.
         parentSlot.ResetWall();
+        Initialize();
     }
 }

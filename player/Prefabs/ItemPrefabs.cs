@@ -34,6 +34,7 @@ public static class ItemPrefabs
             Placeholder.Fill(popup);
             Placeholder.Fill(league);
             league.dynamicScrollRect.content = Placeholder.Make<RectTransform>("Content", league.dynamicScrollRect.transform);
+            SocialPrefabs.SetUpLeagueList(league);
             AddButton(popup.transform, "ButtonPlay", popup.OnPressButtonPlay);
             return popup;
         });

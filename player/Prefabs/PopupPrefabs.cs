@@ -11,11 +11,8 @@ public static class PopupPrefabs
 {
     public static void Register()
     {
-        Popup<PopupAppQuitCrossPromotion>(PopupType.PopupAppQuitCrossPromotion, p => AddButton(p.transform, "ButtonExit", p.OnEventExit));
         Popup<PopupCSReward>(PopupType.PopupCSReward);
-        Popup<PopupCoinSale>(PopupType.PopupCoinSale, p => AddButton(p.transform, "ButtonGoCoinShop", p.OnPressButtonGoCoinShop));
         Popup<PopupCoinSpinTutorial>(PopupType.PopupCoinSpinTutorial, p => Wire(p.buttonOk, p.OnClick));
-        Popup<PopupDailyBonusLevelEnd>(PopupType.PopupDailyBonusLevelEnd);
         Popup<PopupDebugRevisionLog>(PopupType.PopupDebugRevisionLog);
         Popup<PopupFacebookLogin>(PopupType.PopupInductFacebookLogin, p =>
         {
@@ -42,13 +39,8 @@ public static class PopupPrefabs
             p.Rewards2 = new GameObject[3];
             Placeholder.Fill(p);
             AddButton(p.transform, "ButtonX", p.OnPressXButton);
+            QuestShopPrefabs.WireGacha(p);
         });
-        Popup<PopupOneCoinChallengeCaution>(PopupType.PopupOneCoinChallengeCaution);
-        Popup<PopupOneCoinChallengeEntrance>(PopupType.PopupOneCoinChallengeEntrance, null, p => p.OnPressButtonOK);
-        Popup<PopupOneCoinChallengeExit>(PopupType.PopupOneCoinChallengeExit, null, p => p.OnPressButtonOK);
-        Popup<PopupOneCoinChallengeFail>(PopupType.PopupOneCoinChallengeFail, p => AddButton(p.transform, "ButtonExit", p.OnPressButtonExit));
-        Popup<PopupOneCoinChallengeReward>(PopupType.PopupOneCoinChallengeReward, p => AddButton(p.transform, "ButtonClaim", p.OnPressButtonClaim));
-        Popup<PopupOneCoinChallengeStart>(PopupType.PopupOneCoinChallengeStart, p => AddButton(p.transform, "ButtonPlay", p.OnPressButtonPlay));
         Popup<PopupShopLife2>(PopupType.PopupShopLife2, p =>
         {
             AddButton(p.transform, "ButtonPurchaseByCoin", p.OnPressButtonPurchaseByCoin);
@@ -64,9 +56,9 @@ public static class PopupPrefabs
         {
             PopupType.PopupAmazonChallenge, PopupType.PopupCoinSaleShop, PopupType.PopupComingSoon,
             PopupType.PopupCommonInfo, PopupType.PopupConnectionLost, PopupType.PopupDailyBonusLevelSeeYouAgain,
-            PopupType.PopupDailyBonusLevelStart, PopupType.PopupDorteriaCrossPromotion, PopupType.PopupGetWaterByTime,
+            PopupType.PopupDorteriaCrossPromotion, PopupType.PopupGetWaterByTime,
             PopupType.PopupInAppPurchaseFailed, PopupType.PopupInviteFriends, PopupType.PopupLeagueRanking,
-            PopupType.PopupQuestList, PopupType.PopupShopCoin, PopupType.PopupStarterPack,
+            PopupType.PopupShopCoin, PopupType.PopupStarterPack,
             PopupType.PopupStoryTellingMessage, PopupType.PopupVideoHelp, PopupType.PopupVideoPackage
         };
         foreach (PopupType type in infoPopups)

@@ -4,7 +4,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The "Game" scene: GameMain builds the board of MapData.main under "Board" (slots, chips, a wall, a teleport
-/// pair) and starts the level's TutorialGuide. Also the "ButtonBooster" prefab PreBoosterSetter loads.
+/// pair), shows the level's tutorial card, then starts its TutorialGuide. Also the "ButtonBooster" prefab
+/// PreBoosterSetter loads and the tutorial cards' art.
 /// </summary>
 public static class GameScene
 {
@@ -18,7 +19,17 @@ public static class GameScene
             Placeholder.Make<BoardManager>("Board");
             GameMain game = Placeholder.Make<GameMain>("GameMain");
             game.tutorialGuide.gameObject.SetActive(false);
+            // A tap on the guide screen moves a highlight-only step on.
+            game.tutorialGuide.gameObject.AddComponent<Button>().onClick.AddListener(game.tutorialGuide.NextGuideWhenOnlyHighlightGuide);
+            QuestShopPrefabs.AddToGame();
         });
+
+        // The tutorial cards' art (ServerDataTable tutorials' resource_file_m).
+        for (int i = 0; i < 4; i++)
+        {
+            string art = "Tutorial_" + i;
+            Resources.RegisterPrefab("Tutorial/" + art, () => new GameObject(art));
+        }
 
         Resources.RegisterPrefab("ButtonBooster", () =>
         {

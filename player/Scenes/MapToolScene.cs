@@ -31,6 +31,10 @@ public static class MapToolScene
 
             MapToolSelectObjectSubMenuTutorial tutorial = Placeholder.Make<MapToolSelectObjectSubMenuTutorial>("SubMenuTutorial");
             tutorial.menuType = "Tutorial";
+            // The menu tab that opens and closes the tutorial panel.
+            Toggle tab = Placeholder.Make<Toggle>("ToggleTutorial");
+            tab.isOn = true;
+            tab.onValueChanged.AddListener(tutorial.gameObject.SetActive);
             tutorial.PrefabTutorialGuide = EngineLoop.BuildAsset(() =>
             {
                 GameObject guide = new GameObject("ButtonGuide");

@@ -25,7 +25,7 @@ namespace GameServer
             }
             var assets = new Dictionary<string, object>
             {
-                { "Episode_" + ep, new { prefab = "PrefabEpisodeMap/Episode_2" } },
+                { "Episode_" + ep, new { prefab = "Bundles/Episode_" + ep } },
                 { "LevelBall_" + ep, new { text = JsonConvert.SerializeObject(new { normal }) } }
             };
             return JsonConvert.SerializeObject(new { assets });

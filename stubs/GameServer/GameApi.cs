@@ -183,7 +183,7 @@ namespace GameServer
             p.coin += s.PackageCoins;
             p.unlimit_life_end = Math.Max(p.unlimit_life_end, ServerState.Now) + s.PackageLifeSec;
             p.pay_cnt++;
-            return Answer(Ok, "m_BUY_PACKAGE", new { lid, myinfo = MyInfo(), cs = Cohort(), item = new object[0] });
+            return Answer(Ok, "m_BUY_PACKAGE", new { lid, myinfo = MyInfo(), cs = Cohort(), item = new[] { new { item_idx = ItemId.Currency, item_count = s.PackageCoins } } });
         }
 
         object Gacha(int rewardCoin, int price)

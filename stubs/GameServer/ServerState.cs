@@ -68,7 +68,7 @@ namespace GameServer
         public int[] CoinSaleCoins = { 60, 130, 280, 600, 1300 }, CoinSaleRates = { 10, 20, 30, 40, 50 };
         public int OccId = 12, OccFee = 5, OccDungeonPeriod = 3 * 3600, OccMidKind = ItemId.Currency, OccMidCount = 10;
         public long OccOpen, OccClose;
-        public int[] OccGids = { 1001, 1002, 1003, 1004, 1005 };
+        public int[] OccGids = { 450001, 450002, 450003, 450004, 450005 };
         public int[][] OccRewards = { new[] { ItemId.Currency, 100 }, new[] { ItemId.Life, 5 }, new[] { ItemId.BuffRainbowBomb, 30 }, new[] { ItemId.Mileage, 3 } };
         public List<int> OccStarts = new List<int>();
 

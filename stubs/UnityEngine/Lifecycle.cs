@@ -375,6 +375,7 @@ public static class EngineLoop
                 b.m_Started = true;
                 b.CallMagic("Start");
             }
+        Call(all, "FixedUpdate");
         Call(all, "Update");
         foreach (InvokeEntry i in s_Invokes.ToArray())
         {

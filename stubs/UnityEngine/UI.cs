@@ -304,6 +304,9 @@ public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     public virtual void OnBeginDrag(PointerEventData eventData) { }
     public virtual void OnDrag(PointerEventData eventData) { }
     public virtual void OnEndDrag(PointerEventData eventData) { }
+    public float decelerationRate = 0.135f;
+    /// <summary>Inertia as Unity's: the velocity decays each frame and stops below 1 (the content is not moved).</summary>
+    protected virtual void LateUpdate() => velocity = inertia && velocity.magnitude >= 1 ? velocity * (float)Math.Pow(decelerationRate, Time.unscaledDeltaTime) : Vector2.zero;
 }
 
 public class CanvasScaler : UIBehaviour

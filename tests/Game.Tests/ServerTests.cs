@@ -160,9 +160,9 @@ public class ServerTests : GameTest
         Assert.Equal(string.Join(",", state.OccGids), info.m_ONECOIN_INFO.gids);
         Assert.InRange(info.m_ONECOIN_INFO.remain_time, state.OccClose - ServerState.Now - 2, state.OccClose - ServerState.Now);
 
-        Assert.Equal(1, Send<ResPacketOneCoinChallengeStart>(cb => NetRequestOneCoinChallengeStart.Request(1002, state.OccId, cb)).m_ONECOIN_START.play_count);
-        Assert.True(Send<ResPacketOneCoinChallengeStart>(cb => NetRequestOneCoinChallengeStart.Request(1002, state.OccId + 1, cb)).IsError());
-        Assert.Equal(new[] { 1002 }, state.OccStarts);
+        Assert.Equal(1, Send<ResPacketOneCoinChallengeStart>(cb => NetRequestOneCoinChallengeStart.Request(450002, state.OccId, cb)).m_ONECOIN_START.play_count);
+        Assert.True(Send<ResPacketOneCoinChallengeStart>(cb => NetRequestOneCoinChallengeStart.Request(450002, state.OccId + 1, cb)).IsError());
+        Assert.Equal(new[] { 450002 }, state.OccStarts);
 
         state.OccOpen = ServerState.Now + 60;
         Assert.Equal(0, Send<ResPacketOneCoinChallenge>(cb => NetRequestOneCoinChallenge.Request(cb)).m_ONECOIN_INFO.remain_time);

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Base of every test class: a fresh engine (EngineLoop.Reset), PlayerPrefs in a new temp GAME_DATA_DIR,
-/// the player's scenes and prefabs registered once, logs kept in Debug.History instead of printed.
+/// the player's scenes and prefabs registered once, logs kept in Debug.History instead of printed, logged out.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -19,6 +19,7 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
         Debug.Output = null;
         EngineLoop.Reset();
+        SceneTitle.IsGameServerLogined = false;
         Registry.RegisterAll();
     }
 

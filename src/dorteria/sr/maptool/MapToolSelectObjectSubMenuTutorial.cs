@@ -50,6 +50,7 @@ namespace dorteria.sr.maptool
             // handled once more when the panel closes.
             DrawOrCleanTutorialIcon(selectedIndex);
             selectedIndex = -1;
+            SelectedObjGuide = null;
         }
 
         public void Reset()

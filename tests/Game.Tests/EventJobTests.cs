@@ -1,0 +1,328 @@
+using System;
+using GameServer;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class EventJobTests : GameTest
+{
+    readonly GameServerHost host = GameServerHost.Start(0);
+    ContentsEventManager Events => ContentsEventManager.Instance;
+
+    public EventJobTests()
+    {
+        GlobalSetting.ServerUrl = host.Url;
+        MapData.main = null;
+        PopupVideoOneCoin.isAdCompleted = false;
+        Application.QuitRequested = false;
+        host.State.Player.notice_text = "";
+        host.State.Player.help_gid = 0;
+        host.State.Player.pay_cnt = 1;
+        host.State.CoinSaleEnd = 0;
+        host.State.CohortId = 0;
+    }
+
+    public override void Dispose()
+    {
+        host.Stop();
+        base.Dispose();
+    }
+
+    /// <summary>Title → Lobby as the player starts; the event answers are in when it returns.</summary>
+    void Login()
+    {
+        LoadScene("Title");
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Lobby"));
+        EngineLoop.RunUntilIdle();
+    }
+
+    static T Opened<T>(PopupType type) where T : Component
+    {
+        Transform popup = PopupManager.Instance.transform.Find(type.ToString());
+        return popup == null ? null : popup.GetComponent<T>();
+    }
+
+    static void ShowOnly(PopupType type)
+    {
+        PopupManager.Instance.CloseAllPopup();
+        PopupManager.Instance.Open(type);
+        EngineLoop.Step();
+    }
+
+    [Fact]
+    public void E1_InfoOpensTheEventWithItsGidsAndRewards_IconAndEntranceShowTokens()
+    {
+        host.State.OccFee = 4;
+        Login();
+
+        Assert.True(Events.IsStartedOneCoinChallengeEvent());
+        Assert.Equal(450001, Events.GetOCCGid(1));
+        Assert.Equal(450005, Events.GetOCCGid(ContentsEventManager.MaxOCCLevelCount));
+        Assert.Equal(100, Events.listOCCRewards[(int)ServerItemIndex.Currency]);
+        Assert.Equal(4, Events.listOCCRewards.Count);
+        string icon = Player("show Lobby/Canvas/SideIcons/IconOneCoinChallenge");
+        Assert.Contains("TextOCCToken \"0/4\"", icon);
+        Assert.Matches("TextOCCRemainTime \"(72:00:00|71:59:..)\"", icon);
+        Assert.Contains("OCCTokenGage value=0.12", icon);
+
+        PopupManager.Instance.CloseAllPopup();
+        Player("tap Lobby/Canvas/SideIcons/IconOneCoinChallenge");
+        string entrance = Player("show PopupManager/PopupOneCoinChallengeEntrance");
+        Assert.Contains("TextToken \"0 / 4\"", entrance);
+        Assert.Contains("Reward1 [Life]\n      Count \"5\"", entrance);
+    }
+
+    [Fact]
+    public void E2_TokensOpenTheDungeon_StartPopupSendsTheStart_ClearMovesToTheNextLevel()
+    {
+        host.State.OccFee = 2;
+        Login();
+        Player("scene Game");
+        Player("tap OneCoin/ButtonToken");
+        Assert.Contains("TextMessage \"1\"", Player("show BannerManager"));
+        Player("tap OneCoin/ButtonToken");
+        Player("tap OneCoin/ButtonToken");
+        Assert.Equal(2, Events.GetOCCTokenCount());
+        Assert.True(Events.AlarmFinishGettingToken && Events.CanIEnterDungoen());
+
+        Player("scene OneCoinChallenge");
+        Assert.Equal(PopupType.PopupOneCoinChallengeCaution, PopupManager.Instance.CurrentPopupType);
+        Assert.True(Events.IsOpeningOCCDungeon());
+        PopupManager.Instance.CloseAllPopup();
+        Player("tap OneCoinChallenge/LevelBalls0");
+        string start = Player("show PopupManager/PopupOneCoinChallengeStart");
+        Assert.Contains("textLevel \"Level 1\"", start);
+        Assert.Contains("TextGoal \"Collect the candies!\"", start);
+        Assert.Contains("BoosterPrePlusMove (button)", start);
+        Assert.Contains("LevelBalls1 (button) (disabled)", Player("show OneCoinChallenge"));
+
+        Player("tap PopupManager/PopupOneCoinChallengeStart/ButtonPlay");
+        Assert.Equal(new[] { 450001 }, host.State.OccStarts);
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+        Player("tap OneCoin/ButtonClear");
+        Assert.Equal(2, Events.OCCGetCurrentLevel());
+        Assert.Contains("OCCTextClear \"Clear!\"", Player("show OneCoinChallenge/LevelBalls0"));
+    }
+
+    [Fact]
+    public void E2_MidRewardAtItsLevel_FinalRewardClosesTheEventInTheLobby()
+    {
+        Login();
+        int coins = PlayerDataManager.Instance.Coin;
+        for (int level = 1; level <= 3; level++)
+            Events.OCCSuccessProcess(Events.GetOCCGid(level));
+        EngineLoop.RunFrames(5);
+        Assert.Equal(coins + 10, PlayerDataManager.Instance.Coin);
+        Assert.Contains("Reward0 [Currency]\n    Count \"10\"", Player("show PopupManager/PopupOneCoinChallengeReward"));
+        Assert.Equal(4, Events.OCCGetCurrentLevel());
+
+        Events.OCCSuccessProcess(Events.GetOCCGid(4));
+        Events.OCCSuccessProcess(Events.GetOCCGid(5));
+        EngineLoop.RunUntilIdle();
+        Assert.Equal(coins + 110, PlayerDataManager.Instance.Coin);
+        Assert.True(PlayerDataManager.Instance.IsActiveGameBuff());
+        Assert.True(Events.DoesClearOneCoinChallenge());
+        Assert.False(Events.IsStartedOneCoinChallengeEvent());
+        PopupOneCoinChallengeReward final = Opened<PopupOneCoinChallengeReward>(PopupType.PopupOneCoinChallengeReward);
+        Assert.NotNull(final);
+        Assert.Null(Opened<Popup>(PopupType.PopupOneCoinChallengeExit));
+        Assert.Contains("IconBuffItem (button)", Player("show Lobby/Canvas/SideIcons"));
+    }
+
+    [Fact]
+    public void E2_FailOffersTheRetryAdOnlyFromLevelFourToAPayerWhoUsedABooster()
+    {
+        Login();
+        for (int level = 1; level <= 3; level++)
+            Events.OCCIncreaseCurrentLevel();
+        Assert.False(Events.CheckConditionToRetryAd());
+        Events.CheckUsingBooster();
+        PlayerDataManager.Instance.myInfo.pay_cnt = 0;
+        Assert.False(Events.CheckConditionToRetryAd());
+        PlayerDataManager.Instance.myInfo.pay_cnt = 1;
+        Assert.True(Events.CheckConditionToRetryAd());
+
+        Events.OCCFailProcess(Events.GetOCCGid(4));
+        Assert.Equal(PopupType.PopupVideoOneCoin, PopupManager.Instance.CurrentPopupType);
+        Player("tap PopupManager/PopupVideoOneCoin/ButtonWatch");
+        Player("wait 2");
+        Assert.Equal("OneCoinChallenge", SceneManager.GetActiveScene().name);
+        Assert.Contains("textLevel \"Level 4\"", Player("show PopupManager/PopupOneCoinChallengeStart"));
+
+        Assert.False(Events.CheckConditionToRetryAd());
+        Events.OCCFailProcess(Events.GetOCCGid(4));
+        Player("wait 1.5");
+        Assert.Contains("  ObjsFailEffect2\n", Player("show PopupManager/PopupOneCoinChallengeFail"));
+        Assert.Equal(1, Events.OCCGetCurrentLevel());
+        Player("tap PopupManager/PopupOneCoinChallengeFail/ButtonExit");
+        Assert.Equal("OneCoinChallenge", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void E2_TheEventEndingOpensTheExitPopupInTheLobby()
+    {
+        host.State.OccClose = ServerState.Now + 2;
+        Login();
+        Assert.True(Events.IsStartedOneCoinChallengeEvent());
+        Assert.True(RunUntil(() => !Events.IsStartedOneCoinChallengeEvent(), 5));
+        Player("scene Lobby");
+        Assert.NotNull(Opened<PopupOneCoinChallengeExit>(PopupType.PopupOneCoinChallengeExit));
+        Assert.Contains("IconOneCoinChallenge (inactive)", Player("show Lobby/Canvas/SideIcons"));
+    }
+
+    [Fact]
+    public void E3_CohortSaleCountsDownThenStaysEnded_TimeSyncRestartsIt()
+    {
+        host.State.CohortId = 3;
+        host.State.CohortBuyTime = 4;
+        host.State.CohortStart = ServerState.Now;
+        Login();
+        Assert.NotNull(Opened<PopupCohortSale>(PopupType.PopupCohortSale));
+        Assert.Contains("TextCohortSaleRemainTimeSec \"00:00:0", Player("show Lobby/Canvas/SideIcons/IconCohortSale"));
+        Assert.True(RunUntil(() => !Events.isOnCohortSale, 6));
+        Assert.Equal(0, Events.GetCohortSaleRemainTimeSec());
+
+        Events.OnCohortSaleNeedCoinForSomething();
+        EngineLoop.RunUntilIdle();
+        Assert.Equal(2, host.State.CohortType);
+        Assert.True(Events.isOnCohortSale);
+        Assert.InRange(Events.GetCohortSaleRemainTimeSec(), 3, 4);
+        Assert.Equal(PopupType.PopupCohortSale, PopupManager.Instance.CurrentPopupType);
+    }
+
+    [Fact]
+    public void E4_CoinSaleShowsTheHighestRate_GoesToTheShop_EndsOnTime()
+    {
+        host.State.CohortId = 3;
+        host.State.CoinSaleEnd = ServerState.Now + 3;
+        Login();
+        Assert.NotNull(Opened<PopupCoinSale>(PopupType.PopupCoinSale));
+        Assert.False(Events.isOnCohortSale);
+        ShowOnly(PopupType.PopupCoinSale);
+        Assert.Contains("TextRate \"50%\"", Player("show PopupManager/PopupCoinSale"));
+        Player("tap PopupManager/PopupCoinSale/ButtonGoCoinShop");
+        Assert.Equal(PopupType.PopupCoinSaleShop, PopupManager.Instance.CurrentPopupType);
+
+        Assert.True(Events.IsEnableCoinSale());
+        Assert.True(RunUntil(() => !Events.IsEnableCoinSale(), 6));
+        Events.OnCohortSaleInLobby();
+        Assert.True(Events.isOnCohortSale);
+    }
+
+    [Fact]
+    public void E5_DailyBonusIconNoticeByDaysSinceLastPlay_EndPopupShowsTheWeek()
+    {
+        PlayerPrefs.SetInt("DailyBonusLevelTime", Utils.ConvertToTimestamp(DateTime.UtcNow.AddDays(-1)));
+        Login();
+        Assert.Contains("IconDailyBonusLevel (button)\n  ObjNotice\n", Player("show Lobby/Canvas/SideIcons/IconDailyBonusLevel"));
+        Assert.NotNull(Opened<PopupCombination>(PopupType.PopupDailyBonusLevelStart));
+
+        ShowOnly(PopupType.PopupDailyBonusLevelStart);
+        Player("tap PopupManager/PopupDailyBonusLevelStart/ButtonPlay");
+        int today = (int)DateTime.Now.DayOfWeek;
+        string end = Player("show PopupManager/PopupDailyBonusLevelEnd");
+        Assert.Contains("ObjDayOfWeek" + today + "\n    Gingerman3WithEff(Clone)", end);
+        for (int day = 0; day < 7; day++)
+            if (day != today)
+                Assert.Equal(day < today, end.Contains("ObjDayOfWeek" + day + "\n    GingermanLevel0(Clone)"));
+
+        ServerDataTable.Instance.DailyBonusLevelNotiMinDay = 2;
+        PlayerPrefs.SetInt("DailyBonusLevelTime", Utils.ConvertToTimestamp(DateTime.UtcNow.AddDays(-1)));
+        Player("scene Lobby");
+        Assert.Contains("ObjNotice (inactive)", Player("show Lobby/Canvas/SideIcons/IconDailyBonusLevel"));
+    }
+
+    [Fact]
+    public void E6_BuffIconShowsTheActiveBuffAndItsTime()
+    {
+        Login();
+        Assert.Contains("IconBuffItem (inactive)", Player("show Lobby/Canvas/SideIcons"));
+        PlayerDataManager.Instance.RewardServerItem(ServerItemIndex.BuffRainbowBomb, 30, AppEventManager.ItemEarnedBy.OneCoin);
+        Player("frames 2");
+        string icon = Player("show Lobby/Canvas/SideIcons/IconBuffItem");
+        Assert.Contains("BuffIcon2(Clone)", icon);
+        Assert.Matches("TextItemBuffRemainTimeSec \"00:(30:00|29:5)", icon);
+    }
+
+    [Fact]
+    public void E7_CrossPromotionIconPopupAndAppQuitPopup()
+    {
+        Login();
+        PopupManager.Instance.CloseAllPopup();
+        Assert.Contains("[CM_SmallIcon]", Player("show Lobby/Canvas/BottomIcons/IconCrossPromotion"));
+        Player("tap Lobby/Canvas/BottomIcons/IconCrossPromotion");
+        Assert.Equal(PopupType.PopupDorteriaCrossPromotion, PopupManager.Instance.CurrentPopupType);
+
+        PopupManager.Instance.CloseAllPopup();
+        Player("tap Lobby/ButtonQuit");
+        Assert.Contains("ImageBanner [CM_LageBanner]", Player("show PopupManager/PopupAppQuitCrossPromotion"));
+        Player("tap PopupManager/PopupAppQuitCrossPromotion/ButtonOK");
+        Assert.Contains(CM_main.instance.TargetAppUrl, Application.OpenedURLs);
+        Assert.False(Application.QuitRequested);
+        Player("tap Lobby/ButtonQuit");
+        Player("tap PopupManager/PopupAppQuitCrossPromotion/ButtonExit");
+        Assert.True(Application.QuitRequested);
+    }
+
+    [Fact]
+    public void E8_CoinAndLifeIcons_LifeOpensTheLifeShop()
+    {
+        Login();
+        PopupManager.Instance.CloseAllPopup();
+        Assert.Contains("IconCoin\n  UIEffect\n", Player("show Lobby/Canvas/IconCoin"));
+        Player("tap Lobby/Canvas/IconLife");
+        Assert.Equal(PopupType.PopupShopLife2, PopupManager.Instance.CurrentPopupType);
+    }
+
+    [Fact]
+    public void TokensStopAtTheFeeAndTheFullAlarmRingsOnce()
+    {
+        host.State.OccFee = 2;
+        Login();
+        Events.IncreaseOCCToken();
+        Events.IncreaseOCCToken();
+        Events.AlarmFinishGettingToken = false;
+        Events.IncreaseOCCToken();
+        Assert.Equal(2, Events.GetOCCTokenCount());
+        Assert.False(Events.AlarmFinishGettingToken);
+        Assert.Equal(-1, Events.GetOCCLevel(1001));
+        Assert.Equal(5, Events.GetOCCLevel(450005));
+    }
+
+    [Fact]
+    public void ASecondInfoAnswerReplacesTheRewardLists()
+    {
+        Login();
+        host.State.OccRewards[0][1] = 150;
+        Events.NetworkOCCInfo();
+        EngineLoop.RunUntilIdle();
+        Assert.Null(EngineLoop.LastException);
+        Assert.Equal(150, Events.listOCCRewards[(int)ServerItemIndex.Currency]);
+        Assert.Equal(4, Events.listOCCRewards.Count);
+        Assert.Single(Events.listOCCMidRewards);
+    }
+
+    [Fact]
+    public void ANewEventAlreadyEndedRaisesNoExitPopup()
+    {
+        host.State.OccClose = ServerState.Now - 10;
+        Login();
+        Assert.False(Events.IsStartedOneCoinChallengeEvent());
+        Assert.False(Events.IsOpeningPopupEventEnd);
+        Assert.Null(Opened<Popup>(PopupType.PopupOneCoinChallengeExit));
+    }
+
+    [Fact]
+    public void ANewEventDropsTheOldDungeon()
+    {
+        PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.OCCID), host.State.OccId - 1);
+        PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.OCCIsOpeningDungeon), 1);
+        PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.OCCLastDungeonOpenTime), Utils.ConvertToTimestamp(DateTime.UtcNow) - 4 * 3600);
+        Login();
+        Assert.True(Events.IsStartedOneCoinChallengeEvent());
+        Assert.False(Events.IsOpeningOCCDungeon());
+        Assert.False(Events.IsOpeningPopupEventEnd);
+        Assert.InRange(Events.GetOCCDungeonRemainTime(), host.State.OccDungeonPeriod - 5, host.State.OccDungeonPeriod);
+    }
+}

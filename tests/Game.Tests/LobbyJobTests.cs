@@ -1,0 +1,451 @@
+using System.Linq;
+using Facebook.Unity;
+using GameServer;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class LobbyJobTests : GameTest
+{
+    const string Map = "Lobby/Canvas/MapScroll/Map/";
+    const string Menu = "Lobby/Canvas/RightSubMenu/";
+    readonly GameServerHost host = GameServerHost.Start(0);
+
+    public LobbyJobTests()
+    {
+        FB.LogOut();
+        GlobalSetting.ServerUrl = host.Url;
+        LobbyManager.WaitStageClearLobbyEffect = false;
+        UILobbyPanelMap.IsInitialize = PlayerDataManager.isRejectCoinVideoPopup = false;
+        PlayerDataManager.sequenceWinCount = 0;
+    }
+
+    public override void Dispose()
+    {
+        FB.LogOut();
+        host.Stop();
+        base.Dispose();
+    }
+
+    /// <summary>Title → Lobby on the server's seed (level 23, friends at 6, 22, 31, 48, 95), quiet: no notice/help.</summary>
+    LobbyManager Enter(bool quiet = true)
+    {
+        if (quiet)
+        {
+            host.State.Player.notice_text = "";
+            host.State.Player.help_gid = 0;
+        }
+        LoadScene("Title");
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Lobby" && LobbyManager.Instance.ObjEpisodeMap != null));
+        EngineLoop.RunUntilIdle();
+        return LobbyManager.Instance;
+    }
+
+    static UILevelBallButton[] Balls() => LobbyManager.Instance.ObjEpisodeMap.GetComponent<UIEpisodeMap>().ObjLevelBallGroupNormal.GetComponentsInChildren<UILevelBallButton>();
+
+    static int Stars(UILevelBallButton ball) => ball.ImageStarObjects.Count(s => s.gameObject.activeSelf);
+
+    /// <summary>The marker bobs 10 up from its place.</summary>
+    static void MarkerOn(UILevelBallButton ball)
+    {
+        Vector3 offset = Frames("ProfileFrameUser").Single().localPosition - ball.transform.localPosition;
+        Assert.True(offset.x == 0 && offset.y >= 43 && offset.y <= 53, offset.ToString());
+    }
+
+    static Transform[] Frames(string name) => Commands.Find(Map + "Profiles").GetComponentsInChildren<Transform>(true).Where(t => t.name.StartsWith(name)).ToArray();
+
+    static PopupType Top() => PopupManager.Instance.CurrentPopupType;
+
+    static void CloseAll()
+    {
+        PopupManager.Instance.CloseAllPopup();
+        EngineLoop.Step();
+    }
+
+    static void Tap(string path) => Assert.Equal("", Player("tap " + path));
+
+    [Fact]
+    public void L1_EnteringBuildsTheMapOfThePlayersLevelWithFriendsIconsAndEntryPopups()
+    {
+        Enter(quiet: false);
+        UILevelBallButton[] balls = Balls();
+        Assert.Equal("Episode_1", LobbyManager.Instance.ObjEpisodeMap.name);
+        Assert.Equal(45, balls.Length);
+        Assert.Equal(new Vector3(-1300, 111, 0), balls[0].transform.localPosition);
+        Assert.True(balls[22].GetComponent<Button>().interactable);
+        Assert.False(balls[23].GetComponent<Button>().interactable);
+        Assert.Equal("SpriteLevelBallLock", balls[23].ImageLevelBall.sprite.name);
+        Assert.Equal(new[] { 2, 3, 1, 0 }, new[] { Stars(balls[0]), Stars(balls[1]), Stars(balls[2]), Stars(balls[22]) });
+        Assert.True(balls[4].ImageBoss.gameObject.activeSelf);
+        Assert.Equal("SpriteHardLevelBallUnlock", balls[4].ImageLevelBall.sprite.name);
+        MarkerOn(balls[22]);
+        Assert.Equal(new[] { 5, 21, 30 }.Select(i => balls[i].transform.localPosition + new Vector3(59, -56, 0)), Frames("ProfileFrameFriend").Select(t => t.localPosition));
+        Assert.Equal("BottomIcons", LobbyManager.Instance.listLobbyIcons[(int)LobbyIconType.League].transform.parent.name);
+        Assert.False(Commands.Find(Menu + "ToggleMessage/MessageBadge").activeSelf);
+        Assert.Equal(PopupType.PopupCSReward, Top());
+    }
+
+    [Fact]
+    public void EntryOpensTheCurrentLevelsStartOnlyWhenNothingElseOpenedAndCapsTheBadge()
+    {
+        host.State.Player.level = 8;
+        host.State.OccOpen = host.State.OccClose = 0;
+        PlayerPrefs.SetInt("StepSpinTime", Utils.ConvertToTimestamp(System.DateTime.UtcNow));
+        FB.LogInWithReadPermissions(new[] { "public_profile", "user_friends" }, _ => { });
+        PlayerDataManager.Instance.MessageCount = 150;
+        Enter();
+        Assert.Equal(PopupType.PopupGameStart, Top());
+        Assert.Equal("Level 8", Commands.Find("PopupManager/PopupGameStart/TextLevel").GetComponent<Text>().text);
+        Assert.Equal("99", LobbyManager.Instance.TextMessageAlarmCount.text);
+    }
+
+    [Fact]
+    public void L2_AStageClearReturnPlaysTheStarsMovesTheMarkerAndOpensTheNextStart()
+    {
+        Enter();
+        CloseAll();
+        Tap(Map + "Episode_1/ObjLevelBallGroupNormal/LevelBall(Clone)#22");
+        Tap("PopupManager/PopupGameStart/ButtonPlay");
+        Tap("GameResult/ButtonClear");
+        Player("tap PopupManager/PopupGacha/ButtonClose");
+        EngineLoop.RunSeconds(4);
+        UILevelBallButton[] balls = Balls();
+        Assert.Equal(3, Stars(balls[22]));
+        Assert.True(balls[23].GetComponent<Button>().interactable);
+        MarkerOn(balls[23]);
+        Assert.Contains(PopupManager.Instance.GetComponentsInChildren<PopupGameStart>(true), p => p.TextLevel.text == "Level 24");
+    }
+
+    [Fact]
+    public void AClearBeforeALockedLevelOpensComingSoonInstead()
+    {
+        Enter();
+        ServerDataTable.LockedEpisodeNum = 1;
+        PlayerDataManager.Instance.CurrentLevelNo = 30;
+        PlayerDataManager.Instance.SetLevelClear(30, 3, 100);
+        MapData.main = new MapData(30);
+        LobbyManager.WaitStageClearLobbyEffect = true;
+        PopupManager.Instance.CloseAllPopup();
+        Player("scene Lobby");
+        Assert.Equal(PopupType.PopupComingSoon, Top());
+        Assert.False(LobbyManager.Instance.IsNextStageMovingEvent);
+    }
+
+    [Fact]
+    public void L3_ALevelBallOpensItsStartTheLifeOrCoinVideoOrTheChallengeStart()
+    {
+        Enter();
+        CloseAll();
+        Balls()[10].OnPressButton();
+        Assert.Equal("Level 11", PopupManager.Instance.GetComponentInChildren<PopupGameStart>().TextLevel.text);
+        CloseAll();
+        PlayerDataManager.sequenceWinCount = 2;
+        Balls()[10].OnPressButton();
+        Assert.Equal(PopupType.PopupVideoCoin, Top());
+        CloseAll();
+        PlayerDataManager.Instance.LifeCount = 0;
+        Balls()[10].OnPressButton();
+        Assert.Equal(PopupType.PopupVideoLife, Top());
+
+        Player("scene OneCoinChallenge");
+        CloseAll();
+        Tap("OneCoinChallenge/LevelBalls0");
+        Assert.Equal(PopupType.PopupOneCoinChallengeStart, Top());
+        Player("scene Lobby");
+        Assert.Single(Object.FindObjectsOfType<LobbyManager>());
+        Assert.Equal(45, Balls().Length);
+    }
+
+    [Fact]
+    public void L4_TheEpisodePanelListsEpisodesAndSwitchesTheMapOrAsksForAnUpdate()
+    {
+        Enter();
+        CloseAll();
+        Tap(Menu + "ToggleMap");
+        Transform buttons = Commands.Find(Menu + "PanelMap/PostionEpisodeButton").transform;
+        Assert.Equal(4, buttons.childCount);
+        Assert.Equal("44/135", buttons.GetChild(0).GetComponent<ItemsLobbyNavigationEpisodeButton>().TextClearStarCount.text);
+        Assert.Equal(6, Commands.Find(Menu + "PanelMap/PositionUserIcon").transform.childCount);
+        Tap(Menu + "PanelMap/PostionEpisodeButton/EpisodeButton(Clone)#1/ButtonEpisode");
+        Assert.Equal("Episode_2", LobbyManager.Instance.ObjEpisodeMap.name);
+        Assert.Equal(Balls()[2].transform.localPosition + new Vector3(59, -56, 0), Frames("ProfileFrameFriend").Single().localPosition);
+        Assert.Equal(48, Balls()[2].LevelNo);
+        Assert.False(Frames("ProfileFrameUser").Single().gameObject.activeSelf);
+        ServerDataTable.PlayableEpisodeMax = 2;
+        Tap(Menu + "ToggleMap");
+        Tap(Menu + "PanelMap/PostionEpisodeButton/EpisodeButton(Clone)#2/ButtonEpisode");
+        Assert.Equal(PopupType.PopupCommonInfo, Top());
+    }
+
+    [Fact]
+    public void L5_L6_ArrowsSwitchEpisodesAndTheLockedEpisodeShowsComingSoon()
+    {
+        Enter();
+        CloseAll();
+        ServerDataTable.LockedEpisodeNum = 2;
+        Tap("Lobby/Canvas/EpisodeArrows/ButtonNext");
+        Assert.Equal(2, LobbyManager.Instance.CurrentEpisodeMapNo);
+        Assert.True(Commands.Find(Map + "ComingSoonCloud1").activeSelf);
+        Assert.False(Commands.Find(Map + "ComingSoonCloud0").activeSelf);
+        Tap(Map + "ButtonComingSoon");
+        Assert.Equal(PopupType.PopupComingSoon, Top());
+        CloseAll();
+        Tap("Lobby/Canvas/EpisodeArrows/ButtonNext");
+        Assert.Equal(PopupType.PopupComingSoon, Top());
+        CloseAll();
+        Tap("Lobby/Canvas/EpisodeArrows/ButtonPrev");
+        Assert.Equal(1, LobbyManager.Instance.CurrentEpisodeMapNo);
+        Assert.False(Commands.Find(Map + "ButtonComingSoon").activeSelf);
+    }
+
+    [Theory]
+    [InlineData(1, true, true, true)]
+    [InlineData(2, false, true, true)]
+    [InlineData(3, false, false, false)]
+    [InlineData(7, true, true, true)]
+    public void TheCloudsFollowLockedStageNumAndOtherValuesLeaveThem(int stage, bool cloud0, bool cloud1, bool button)
+    {
+        Enter();
+        ServerDataTable.LockedEpisodeNum = 2;
+        ServerDataTable.LockedStageNum = 1;
+        LobbyManager.Instance.OnNavigationEpisodeButton(2);
+        EngineLoop.RunUntilIdle();
+        ServerDataTable.LockedEpisodeNum = 3;
+        ServerDataTable.LockedStageNum = stage;
+        LobbyManager.Instance.OnNavigationEpisodeButton(3);
+        EngineLoop.RunUntilIdle();
+        Assert.Equal(new[] { cloud0, cloud1, button }, new[] { "ComingSoonCloud0", "ComingSoonCloud1", "ButtonComingSoon" }.Select(n => Commands.Find(Map + n).activeSelf));
+    }
+
+    [Fact]
+    public void L7_APastTheThirdEpisodeAsksToDownloadItsBundleElseFallsBackToTheLocalMap()
+    {
+        host.State.Player.level = 140;
+        LoadScene("Title");
+        Assert.True(RunUntil(() => Commands.Find("UIDownloadEpisode(Clone)") != null));
+        Assert.Equal("Download ep_4?", Commands.Find("UIDownloadEpisode(Clone)/TextDesc").GetComponent<Text>().text);
+        Tap("UIDownloadEpisode(Clone)/ButtonDownload");
+        Assert.Equal("Episode_4", LobbyManager.Instance.ObjEpisodeMap.name);
+        Assert.Equal(new[] { 136, 165 }, new[] { Balls()[0].LevelNo, Balls().Last().LevelNo });
+        Player("scene Lobby");
+        Assert.Null(Commands.Find("UIDownloadEpisode(Clone)"));
+        Assert.Equal("Episode_4", LobbyManager.Instance.ObjEpisodeMap.name);
+
+        LobbyManager.Instance.OnNavigationEpisodeButton(5);
+        EngineLoop.RunUntilIdle();
+        Tap("UIDownloadEpisode(Clone)/ObjButtonCancel");
+        Assert.Equal("Episode_2", LobbyManager.Instance.ObjEpisodeMap.name);
+        Assert.Equal(5, LobbyManager.Instance.CurrentEpisodeMapNo);
+    }
+
+    [Fact]
+    public void WithoutTheBundleServerAnEpisodePastTheThirdUsesTheLocalMap()
+    {
+        host.Stop();
+        PlayerDataManager.Instance.CurrentLevelNo = 140;
+        LoadScene("Title");
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Lobby" && LobbyManager.Instance.ObjEpisodeMap != null));
+        Assert.Null(Commands.Find("UIDownloadEpisode(Clone)"));
+        Assert.Equal("Episode_2", LobbyManager.Instance.ObjEpisodeMap.name);
+        Assert.Equal(136, Balls()[0].LevelNo);
+    }
+
+    [Fact]
+    public void L8_TheStoryTellingWitchRunsOverTheMapThenTheStoryPopupOpens()
+    {
+        Enter();
+        CloseAll();
+        Tap("Lobby/Canvas/HostStoryTelling");
+        Assert.NotNull(Commands.Find(Map + "Episode_1/ObjLevelBallGroupNormal/LobbyMapWitchAnimation(Clone)"));
+        Balls()[3].OnPressButton();
+        Assert.Equal(PopupType.PopupNone, Top());
+        EngineLoop.RunSeconds(4);
+        Assert.Equal(PopupType.PopupStoryTellingMessage, Top());
+    }
+
+    [Fact]
+    public void L9_TheRatingPopupTellsNewFromUpdateAndWaitsForTheGapAndTheStartLevel()
+    {
+        LobbyManager lobby = Enter();
+        CloseAll();
+        lobby.CheckRatingPopupConditionAfterStageClear();
+        Assert.Equal((PopupType.PopupRating, RatingType.NEW_POPUP), (Top(), PopupRating.type));
+        CloseAll();
+        PlayerPrefs.SetString("FirstInstalledVersion", "0.9.0");
+        PlayerPrefs.SetInt(LobbyManager.LAST_RATING_TICK, 0);
+        lobby.CheckRatingPopupConditionAfterStageClear();
+        Assert.Equal((PopupType.PopupRating, RatingType.UPDATE_POPUP), (Top(), PopupRating.type));
+        CloseAll();
+        PlayerPrefs.SetInt(LobbyManager.LAST_RATING_TICK, Utils.ConvertToTimestamp(System.DateTime.UtcNow));
+        lobby.CheckRatingPopupConditionAfterStageClear();
+        Assert.Equal(PopupType.PopupNone, Top());
+        PlayerPrefs.SetInt(LobbyManager.LAST_RATING_TICK, 0);
+        PlayerDataManager.Instance.CurrentLevelNo = 10;
+        lobby.CheckRatingPopupConditionAfterStageClear();
+        Assert.Equal(PopupType.PopupNone, Top());
+    }
+
+    [Fact]
+    public void L10_TheUxTestPutsTheNoticeOnTheFirstActiveIconElseOnARandomActiveOne()
+    {
+        LobbyManager lobby = Enter();
+        ServerDataTable.Instance.EnableLobbyIconUXTest = true;
+        Player("scene Lobby");
+        lobby = LobbyManager.Instance;
+        GameObject[] icons = lobby.listLobbyIcons;
+        bool weekend = System.DateTime.UtcNow.DayOfWeek == System.DayOfWeek.Saturday || System.DateTime.UtcNow.DayOfWeek == System.DayOfWeek.Sunday;
+        GameObject first = icons[(int)(weekend ? LobbyIconType.DailyBonusLevel : LobbyIconType.League)];
+        Assert.True(first.GetComponent<LobbyIcon>() is LobbyIconLeague league ? league.ObjNotice.activeSelf : first.GetComponent<LobbyIconDailyBonusLevel>().ObjNotice.activeSelf);
+        lobby.RandomListWhenNoTarget = new[] { LobbyIconType.League };
+        foreach (LobbyIconType type in System.Enum.GetValues(typeof(LobbyIconType)))
+            lobby.RemoveUXTestIcon(type);
+        lobby.LobbyIconUXTest();
+        Assert.True(icons[(int)LobbyIconType.League].GetComponent<LobbyIconLeague>().ObjNotice.activeSelf);
+    }
+
+    [Fact]
+    public void L11_StepSpinShowsItsIconOpensOnceADayUnderTheCloseLimitAndTheUpdateBanner()
+    {
+        host.State.Player.level = 8;
+        host.State.OccOpen = host.State.OccClose = 0;
+        LobbyManager lobby = Enter();
+        Assert.Equal(PopupType.PopupEventStepSpinReward, Top());
+        UIManager.Instance.VersionChecker.CurrentVersionState = MarketVersionChecker.VersionState.OldVersion;
+        Tap("PopupManager/PopupEventStepSpinReward/ButtonClose");
+        Assert.Equal(1, PlayerDataManager.Instance.stepSpinCloseCount);
+        Assert.NotNull(Commands.Find("BannerManager/BannerUpdate"));
+        PlayerDataManager.Instance.stepSpinCloseCount = 3;
+        lobby.OpenStepSpinPopupAuto();
+        Assert.Equal(PopupType.PopupNone, Top());
+        PlayerDataManager.Instance.stepSpinCloseCount = 0;
+        PlayerDataManager.Instance.RecordStepSpin();
+        lobby.SetStepSpinImage();
+        lobby.OpenStepSpinPopupAuto();
+        Assert.Equal(PopupType.PopupNone, Top());
+        Assert.Equal("SpriteSpinWait", lobby.listLobbyIcons[(int)LobbyIconType.StepSpin].GetComponent<LobbyIconStepSpin>().ImageStepSpin.sprite.name);
+    }
+
+    [Fact]
+    public void L12_DecorationsPlayAClickAnimationThenComeBackAndSpawnAnEffectForItsTime()
+    {
+        Enter();
+        Tap(Map + "Episode_1/Tree");
+        Assert.False(Commands.Find(Map + "Episode_1/Tree").activeSelf);
+        Assert.True(Commands.Find(Map + "Episode_1/TreeShake").activeSelf);
+        EngineLoop.RunSeconds(2.5f);
+        Assert.True(Commands.Find(Map + "Episode_1/Tree").activeSelf);
+        Tap(Map + "Episode_1/Bird");
+        Assert.NotNull(Commands.Find(Map + "Episode_1/Bird/createPosition/BirdFly(Clone)"));
+        EngineLoop.RunSeconds(1);
+        Assert.Null(Commands.Find(Map + "Episode_1/Bird/createPosition/BirdFly(Clone)"));
+    }
+
+    [Fact]
+    public void L13_L14_ADraggedScrollViewPlaysTheScrollSoundAndTheLabelsFollowThePlayer()
+    {
+        host.State.LeagueCookie = 40;
+        Enter();
+        CloseAll();
+        Tap(Menu + "ToggleMap");
+        Tap(Menu + "PanelMap/scrollRect 0");
+        Assert.Contains(SoundManager.Instance.GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name == "Scroll");
+        EngineLoop.RunSeconds(6);
+        Assert.DoesNotContain(SoundManager.Instance.GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name == "Scroll");
+        PlayerDataManager.Instance.SetCoin(1234);
+        EngineLoop.Step();
+        Assert.Equal("1,234", Commands.Find("Lobby/Canvas/TextCoin").GetComponent<Text>().text);
+        Assert.Equal("40", Commands.Find("Lobby/Canvas/Cookie/cookieCurrencyText").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void ALockedFirstBallOfAnEpisodeKeepsTheMarkerOnThePreviousEpisodesLastBall()
+    {
+        host.State.Player.level = 91;
+        LoadScene("Title");
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Lobby"));
+        ServerDataTable.LockedEpisodeNum = 2;
+        ServerDataTable.LockedStageNum = 3;
+        Player("scene Lobby");
+        Assert.Equal("Episode_2", LobbyManager.Instance.ObjEpisodeMap.name);
+        MarkerOn(Balls()[44]);
+    }
+
+    [Fact]
+    public void TheIconTablePlacesAndOrdersIconsAndCountsOnlyActiveOnesBefore()
+    {
+        LobbyManager lobby = Enter();
+        var table = ServerDataTable.Instance.m_dicTableIconLocation;
+        table[(int)LobbyIconType.StepSpin + 1] = new ServerDataTable.IconLocation { location = 0, priority = 1 };
+        table.Remove((int)LobbyIconType.League + 1);
+        lobby.SetIconLocation();
+        Transform stepSpin = lobby.listLobbyIcons[(int)LobbyIconType.StepSpin].transform;
+        Assert.Equal((lobby.SideIconLocation, 0), (stepSpin.parent, stepSpin.GetSiblingIndex()));
+        Assert.Equal(lobby.listLobbyIcons[(int)LobbyIconType.League].transform.GetSiblingIndex() + 1, lobby.GetLobbyIconLocation(LobbyIconType.League));
+        Assert.Equal(2, lobby.GetIconLocationOrder(LobbyIconType.DailyBonusLevel));
+    }
+
+    [Fact]
+    public void TheMapPanelRebuildsItsIconsOnceEachTimeAndANewLobbyBuildsItAgain()
+    {
+        Enter();
+        CloseAll();
+        for (int i = 0; i < 3; i++)
+            Tap(Menu + "ToggleMap");
+        Assert.Equal(6, Commands.Find(Menu + "PanelMap/PositionUserIcon").transform.childCount);
+        FB.LogInWithReadPermissions(new[] { "public_profile" }, _ => { });
+        Player("scene Lobby");
+        CloseAll();
+        Tap(Menu + "ToggleMap");
+        Player("scene Lobby");
+        CloseAll();
+        Tap(Menu + "ToggleMap");
+        Assert.Equal(4, Commands.Find(Menu + "PanelMap/PostionEpisodeButton").transform.childCount);
+    }
+
+    [Fact]
+    public void AClickAnimationWithoutAnAnimatorLeavesTheDecorationShown()
+    {
+        Enter();
+        Object.DestroyImmediate(Commands.Find(Map + "Episode_1/TreeShake").GetComponent<Animator>());
+        Tap(Map + "Episode_1/Tree");
+        Assert.True(Commands.Find(Map + "Episode_1/Tree").activeSelf);
+    }
+
+    [Fact]
+    public void TheLeagueNoticeSetByTheUxTestIsClearedWhenTheIconComesBack()
+    {
+        LobbyManager lobby = Enter();
+        ServerDataTable.Instance.EnableLobbyIconUXTest = true;
+        LobbyIconLeague league = lobby.listLobbyIcons[(int)LobbyIconType.League].GetComponent<LobbyIconLeague>();
+        league.SetOnNoticeAndAnimation();
+        league.gameObject.SetActive(false);
+        league.gameObject.SetActive(true);
+        EngineLoop.Step();
+        Assert.False(league.ObjNotice.activeSelf);
+    }
+
+    [Fact]
+    public void SwitchingPanelsLeavesTheSubMenuOpen()
+    {
+        Enter();
+        CloseAll();
+        Tap(Menu + "ToggleMap");
+        EngineLoop.RunSeconds(1);
+        Tap(Menu + "ToggleRanking");
+        EngineLoop.RunSeconds(1);
+        Assert.Equal(UILobbyRightSubMenu.SubMenuState.Open, LobbyManager.Instance.lobbyRightSubMenu.subMenuState);
+    }
+
+    [Fact]
+    public void AChallengeBallIsSetUpAsOneAndOpensTheChallengeStart()
+    {
+        Enter();
+        CloseAll();
+        UILevelBallButton ball = Balls()[0];
+        ball.SetLevelBallOCC(1, 450001, false);
+        Assert.Equal(UILevelBallButton.LevelBallType.OneCoinChallenge, ball.m_LevelBallType);
+        ball.OnPressButton();
+        Assert.Equal(PopupType.PopupOneCoinChallengeStart, Top());
+    }
+}
