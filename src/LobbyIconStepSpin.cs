@@ -33,6 +33,9 @@ public class LobbyIconStepSpin : LobbyIcon
     {
         SoundSFX.Play(SFXIndex.ButtonClick);
         AppEventManager.m_TempBox.AutoStepSpinPopup = false;
-        MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupEventStepSpinReward);
+        if (CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("StepSpinTutorial", 0) == 0)
+            MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupCoinSpinTutorial);
+        else
+            MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupEventStepSpinReward);
     }
 }

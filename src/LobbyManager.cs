@@ -176,11 +176,11 @@ public class LobbyManager : MonoSingleton<LobbyManager>
         // the time.
         if ((0 <= rndVal) && (rndVal < MonoSingleton<ServerDataTable>.Instance.guestBonusChance))
         {
-            ViewRankingList.ranValForGuestBonus = 1;
+            ViewLeagueList.ranValForGuestBonus = 1;
         }
         else
         {
-            ViewRankingList.ranValForGuestBonus = 0;
+            ViewLeagueList.ranValForGuestBonus = 0;
         }
     }
 		

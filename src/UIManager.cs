@@ -79,6 +79,8 @@ public class UIManager : MonoSingleton<UIManager>
             if (eventOrientation != null)
                 eventOrientation(orientation);
         }
+        if (Input.GetKeyDown(KeyCode.Escape) && MonoSingleton<PopupManager>.Instance.CurrentPopupType == PopupType.PopupNone)
+            MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupAppQuitCrossPromotion);
     }
 
     public void ShowLoading()

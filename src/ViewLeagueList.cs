@@ -112,7 +112,7 @@ public class ViewLeagueList : MonoBehaviour, IEventDynamicScrollRect
 			if (MonoSingleton<AdNetworkManager>.Instance.dicServerOptionData.ContainsKey(AdRewardType.GuestBonus) &&
 				MonoSingleton<AdNetworkManager>.Instance.dicServerOptionData[AdRewardType.GuestBonus].IsEnableAd()
 				&& !ViewLeagueList.isVideoGuestBonusOpened
-				&& guestAdsUI != null && ViewRankingList.ranValForGuestBonus == 1	// 광고 상태이면서 유저값이 광고 대상이면 
+				&& guestAdsUI != null && ViewLeagueList.ranValForGuestBonus == 1	// 광고 상태이면서 유저값이 광고 대상이면 
 				&& MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo > MonoSingleton<ServerDataTable>.Instance.guestBonusStartLevel) {	// 도전하는 레벨이 광고 가능 레벨 이상이어야 한다.
 				guestBonusType = ServerItemIndex.BuffRainbowBomb;
 				// 보상 이미지

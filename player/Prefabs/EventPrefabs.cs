@@ -46,7 +46,7 @@ public static class EventPrefabs
         };
     }
 
-    /// <summary>The lobby's event parts: the buff icons and a quit button standing in for the device's back key.</summary>
+    /// <summary>The lobby's event parts: the buff icons.</summary>
     public static void SetUpLobby(LobbyManager lobby)
     {
         LobbyIconBuffItem buff = lobby.listLobbyIcons[(int)LobbyIconType.BuffItem].GetComponent<LobbyIconBuffItem>();
@@ -57,7 +57,6 @@ public static class EventPrefabs
             Placeholder.Make<Text>("Count", icon.transform);
             return icon.gameObject;
         }));
-        AddButton(lobby.transform, "ButtonQuit", OpenAppQuit);
     }
 
     static void AddToGame()
@@ -78,11 +77,6 @@ public static class EventPrefabs
         MonoSingleton<PopupManager>.Instance.CloseAllPopup();
         MonoSingleton<PlayerDataManager>.Instance.RecordDailyBonusLevel(PopupDailyBonusLevelReward.MaxRewardBox);
         MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupDailyBonusLevelEnd);
-    }
-
-    static void OpenAppQuit()
-    {
-        MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupAppQuitCrossPromotion);
     }
 
     static void Rewards(Transform parent, string name, bool final)

@@ -4,9 +4,9 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
-/// Quest and shop parts of the player: the quest list popup, the random box's indexed buttons, and the callers the
+/// Quest and shop parts of the player: the quest list popup's prefab, the random box's indexed buttons, and the callers the
 /// first commit does not have: a level end in the Game scene (clear: quest progress + the random box; fail: the
-/// quest fail reset), the lobby's quest icon and a host button that opens the coin spin tutorial.
+/// quest fail reset), and the lobby's quest icon.
 /// </summary>
 public static class QuestShopPrefabs
 {
@@ -14,14 +14,12 @@ public static class QuestShopPrefabs
     {
         Resources.RegisterPrefab("Popups/" + PopupType.PopupQuestList, () =>
         {
-            PopupCombination popup = Placeholder.Make<PopupCombination>(PopupType.PopupQuestList.ToString());
+            PopupQuestList popup = Placeholder.Make<PopupQuestList>(PopupType.PopupQuestList.ToString());
             popup.strTitle = "QuestList";
             popup.ObjCloseButton.AddComponent<Button>().onClick.AddListener(popup.OnEventClose);
-            QuestListView view = popup.gameObject.AddComponent<QuestListView>();
-            Placeholder.Fill(view);
-            view.ButtonAllClear.onClick.AddListener(view.AllClear);
-            AddButton(popup.transform, "ButtonClaim", view.Claim);
-            AddButton(popup.transform, "ButtonReset", view.ResetQuests);
+            popup.ButtonAllClear.onClick.AddListener(popup.AllClear);
+            AddButton(popup.transform, "ButtonClaim", popup.Claim);
+            AddButton(popup.transform, "ButtonReset", popup.ResetQuests);
             return popup.gameObject;
         });
     }
@@ -38,12 +36,9 @@ public static class QuestShopPrefabs
     public static void AddToLobby(LobbyManager lobby)
     {
         lobby.listLobbyIcons[(int)LobbyIconType.Quest].GetComponent<Button>().onClick.AddListener(OpenQuestList);
-        AddButton(lobby.transform.Find("Canvas"), "HostCoinSpinTutorial", OpenCoinSpinTutorial);
     }
 
     static void OpenQuestList() => MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupQuestList);
-
-    static void OpenCoinSpinTutorial() => MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupCoinSpinTutorial);
 
     /// <summary>PopupGacha's box buttons call its handlers with the box index.</summary>
     public static void WireGacha(PopupGacha popup)
@@ -86,49 +81,6 @@ public class GachaBox : MonoBehaviour
 }
 
 /// <summary>
-/// The quest list (lobby quest icon): one ItemsQuestList row per quest, the total progress, claim of the completed
-/// quests, the all-clear reward while it is due, and a reset (a new draw, counted per week).
-/// </summary>
-public class QuestListView : MonoBehaviour
-{
-    public RectTransform Rows;
-    public Slider TotalProgress;
-    public Button ButtonAllClear;
-
-    void OnEnable() => Refresh();
-
-    void Refresh()
-    {
-        QuestManager quests = MonoSingleton<QuestManager>.Instance;
-        foreach (Transform row in Rows)
-            Destroy(row.gameObject);
-        for (int i = 0; i < quests.m_QuestUserData.Count; i++)
-            Instantiate(Resources.Load<GameObject>("Items/ItemsQuestList"), Rows).GetComponent<ItemsQuestList>().SetItem(i, quests.m_QuestUserData[i].index);
-        TotalProgress.value = quests.GetTotalProgressSliderValue();
-        ButtonAllClear.interactable = quests.IsAllClear() && !quests.IsRecvAllClearReward;
-    }
-
-    public void Claim()
-    {
-        foreach (QuestUserData quest in MonoSingleton<QuestManager>.Instance.m_QuestUserData)
-            quest.OnPressClaim(true);
-        Refresh();
-    }
-
-    public void AllClear()
-    {
-        MonoSingleton<QuestManager>.Instance.RecvAllClearReward();
-        Refresh();
-    }
-
-    public void ResetQuests()
-    {
-        MonoSingleton<QuestManager>.Instance.ResetQuest();
-        Refresh();
-    }
-}
-
-/// <summary>
 /// The end of the level in the Game scene (the board plays no match to its end here): a 3-star clear counts
 /// the clear and its quests, then opens the random box with three rewards; a fail resets the winning-streak
 /// quest. Both go back to the Lobby.
@@ -140,6 +92,7 @@ public class LevelEnd : MonoBehaviour
         GameMain.main.isGameResult = true;
         MonoSingleton<PlayerDataManager>.Instance.SetLevelClear(MapData.main.gid, 3, 1000);
         MonoSingleton<QuestManager>.Instance.ProcessGameClear(3);
+        PlayerDataManager.sequenceWinCount++;
         LobbyManager.WaitStageClearLobbyEffect = true;
         PopupGacha box = MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupGacha, false, ToLobby) as PopupGacha;
         box.SetPopup(new[] { Reward(ServerItemIndex.Currency, 20), Reward(ServerItemIndex.Life, 1), Reward(ServerItemIndex.BuffRainbowBomb, 30) });
@@ -147,6 +100,7 @@ public class LevelEnd : MonoBehaviour
 
     public void Fail()
     {
+        PlayerDataManager.sequenceWinCount = 0;
         MonoSingleton<QuestManager>.Instance.Process(QuestType.ClearLevelContinuosClear, true);
         ToLobby();
     }

@@ -255,12 +255,12 @@ public class EventJobTests : GameTest
         Assert.Equal(PopupType.PopupDorteriaCrossPromotion, PopupManager.Instance.CurrentPopupType);
 
         PopupManager.Instance.CloseAllPopup();
-        Player("tap Lobby/ButtonQuit");
+        Player("key Escape");
         Assert.Contains("ImageBanner [CM_LageBanner]", Player("show PopupManager/PopupAppQuitCrossPromotion"));
         Player("tap PopupManager/PopupAppQuitCrossPromotion/ButtonOK");
         Assert.Contains(CM_main.instance.TargetAppUrl, Application.OpenedURLs);
         Assert.False(Application.QuitRequested);
-        Player("tap Lobby/ButtonQuit");
+        Player("key Escape");
         Player("tap PopupManager/PopupAppQuitCrossPromotion/ButtonExit");
         Assert.True(Application.QuitRequested);
     }

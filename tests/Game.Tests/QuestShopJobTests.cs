@@ -226,10 +226,12 @@ public class QuestShopJobTests : GameTest
     }
 
     [Fact]
-    public void H4_TheCoinSpinTutorialRevealsInStagesThenOpensTheStepSpinTutorial()
+    public void H4_TheFirstStepSpinPressOpensTheCoinSpinTutorialWhichRevealsInStagesThenTheStepSpinTutorial()
     {
+        Me.CurrentLevelNo = 23;
         OpenLobby();
-        Player("tap Lobby/Canvas/HostCoinSpinTutorial");
+        Commands.Tap(LobbyManager.Instance.listLobbyIcons[(int)LobbyIconType.StepSpin]);
+        EngineLoop.RunUntilIdle();
         string early = Show("PopupManager/PopupCoinSpinTutorial");
         Assert.Contains("arrow1\n", early);
         Assert.Contains("gameplay2 (inactive)", early);
