@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The witch's animator: ChangeAnimation plays the state named after the key and keeps it as CurrentState.
+/// The witch's animator: ChangeAnimation plays the state named after the key.
 /// </summary>
 public class CharacterAnimationWitch : MonoBehaviour
 {
@@ -12,11 +12,8 @@ public class CharacterAnimationWitch : MonoBehaviour
 
     public Animator animator;
 
-    public MoveStateKey CurrentState { get; private set; }
-
     public void ChangeAnimation(MoveStateKey key)
     {
-        CurrentState = key;
         animator.Play(key.ToString());
     }
 }

@@ -86,9 +86,7 @@ public class GameMain : MonoBehaviour
     /// </summary>
     public static void OnNetworkCompleteOneCoinChallengeStart(ResPacketOneCoinChallengeStart res)
     {
-        if (res.IsError() || main)
-            return;
-        if (MonoSingleton<SceneControlManager>.Instance.CurrentSceneType != SceneType.Game)
+        if (!res.IsError() && MonoSingleton<SceneControlManager>.Instance.CurrentSceneType != SceneType.Game)
             MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Game);
     }
 

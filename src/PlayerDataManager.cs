@@ -165,9 +165,6 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
 
     public void RefreshServerPlayerInfoData(ResPacketLogin res)
     {
-        if (res == null || res.IsError() || res.myinfo == null)
-            return;
-
         myInfo = res.myinfo;
         if (myInfo.notice == null)
             myInfo.notice = new PacketDataNotice();

@@ -6,7 +6,6 @@ public class ResPacketGameRank : ResPacketBase
 
     public class Data
     {
-        public int gid;
         public List<PacketDataRankInfo> rank;
     }
 }

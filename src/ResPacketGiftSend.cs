@@ -5,7 +5,6 @@ public class ResPacketGiftSend : ResPacketBase
     public class Data
     {
         public string result;
-        public string uid;
         public PacketDataMyInfo myinfo;
     }
 }

@@ -5,7 +5,6 @@ public class ResPacketLeagueResult : ResPacketBase
     public class Data
     {
         public int rank;
-        public PacketDataItemList[] reward;
         public PacketDataMyInfo myinfo;
         public PacketDataLeague league;
     }

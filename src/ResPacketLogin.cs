@@ -9,5 +9,4 @@ public class ResPacketLogin : ResPacketBase
     public PacketDataLeague league;
     public PacketDataCohortSale cohort;
     public PacketDataHelpLevel help;
-    public int server_time;
 }

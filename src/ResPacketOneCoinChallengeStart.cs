@@ -4,8 +4,6 @@ public class ResPacketOneCoinChallengeStart : ResPacketBase
 
     public class Data
     {
-        public int oid;
-        public int gid;
         public int play_count;
     }
 }

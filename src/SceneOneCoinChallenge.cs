@@ -10,7 +10,6 @@ public class SceneOneCoinChallenge : MonoBehaviour
 
     void Start()
     {
-        MonoSingleton<SceneControlManager>.Instance.CurrentScene = this;
         ContentsEventManager events = MonoSingleton<ContentsEventManager>.Instance;
         events.OCCScene = this;
         events.OpenDungeon();

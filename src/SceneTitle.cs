@@ -4,11 +4,6 @@ public class SceneTitle : MonoBehaviour
 {
     public static bool IsGameServerLogined;
 
-    void Awake()
-    {
-        MonoSingleton<SceneControlManager>.Instance.CurrentScene = this;
-    }
-
     void Start()
     {
         MonoSingleton<GameDataLoadManager>.Instance.RefreshSpecTable();

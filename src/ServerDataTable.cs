@@ -140,11 +140,6 @@ public class ServerDataTable : MonoSingleton<ServerDataTable>
         }
     }
 
-    static int LevelsPerEpisode
-    {
-        get { return MapData.LEVEL_NORMAL_COUNT_PER_EPISODE; }
-    }
-
     public static bool IsLockedEpisode(int episodeNo)
     {
         return episodeNo > LockedEpisodeNum;
@@ -152,7 +147,8 @@ public class ServerDataTable : MonoSingleton<ServerDataTable>
 
     public static bool IsLockedLevel(int levelNo)
     {
-        int lastOpenLevel = (LockedEpisodeNum - 1) * LevelsPerEpisode + LockedStageNum * LevelsPerEpisode / StagesPerEpisode;
+        int levelsPerEpisode = MapData.LEVEL_NORMAL_COUNT_PER_EPISODE;
+        int lastOpenLevel = (LockedEpisodeNum - 1) * levelsPerEpisode + LockedStageNum * levelsPerEpisode / StagesPerEpisode;
         return levelNo > lastOpenLevel;
     }
 

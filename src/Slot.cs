@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Slot : MonoBehaviour
 {
-    public static readonly Side[] Sides = { Side.Top, Side.Bottom, Side.Left, Side.Right, Side.TopLeft, Side.TopRight, Side.BottomLeft, Side.BottomRight };
+    static readonly Side[] Sides = { Side.Top, Side.Bottom, Side.Left, Side.Right, Side.TopLeft, Side.TopRight, Side.BottomLeft, Side.BottomRight };
 
     public int x;
     public int y;

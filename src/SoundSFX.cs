@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -7,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public static class SoundSFX
 {
-    public const string Folder = "Sound/SFX/";
+    const string Folder = "Sound/SFX/";
 
     public static void Play(SFXIndex index, bool loop = false, float delay = 0f)
     {
@@ -26,20 +25,12 @@ public static class SoundSFX
             SoundManager.PlaySFX(clip, false, 0f, onComplete);
     }
 
-    /// <summary>
-    /// Warns about, and returns, every effect whose clip is missing from the resources.
-    /// </summary>
-    public static List<SFXIndex> CheckMissingAudioFile()
+    public static void CheckMissingAudioFile()
     {
-        List<SFXIndex> missing = new List<SFXIndex>();
         foreach (SFXIndex index in Enum.GetValues(typeof(SFXIndex)))
         {
             if (Resources.Load<AudioClip>(Folder + index) == null)
-            {
                 Debug.LogWarning("Missing audio file: " + Folder + index);
-                missing.Add(index);
-            }
         }
-        return missing;
     }
 }

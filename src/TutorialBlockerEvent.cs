@@ -90,16 +90,9 @@ public class TutorialBlockerEvent : MonoBehaviour
     {
         switch (type)
         {
-            case TutorialBlockerType.Buy5Move: return tutorialList.listScriptBuy5Move;
             case TutorialBlockerType.BuyCoin: return tutorialList.listScriptBuyCoin;
             case TutorialBlockerType.BuyLife: return tutorialList.listScriptBuyLife;
             case TutorialBlockerType.GretelsTreeFirst: return tutorialList.listScriptGretelsTreeFirst;
-            case TutorialBlockerType.InGameItemStoreCandyCranes: return tutorialList.listScriptInGameItemStoreCandyCranes;
-            case TutorialBlockerType.InGameItemStoreCandyPack: return tutorialList.listScriptInGameItemStoreCandyPack;
-            case TutorialBlockerType.InGameItemStoreHammer: return tutorialList.listScriptInGameItemStoreHammer;
-            case TutorialBlockerType.InGameItemStoreShuffle: return tutorialList.listScriptInGameItemStoreShuffle;
-            case TutorialBlockerType.PreBooster: return tutorialList.listScriptPreBooster;
-            case TutorialBlockerType.StepSpin: return tutorialList.listScriptStepSpin;
             default: return null;
         }
     }

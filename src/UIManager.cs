@@ -20,9 +20,6 @@ public class UIManager : MonoSingleton<UIManager>
     public Font FontSimpledChinese;
 
     public GameObject PrefabLoadingAnimation;
-    public GameObject ObjLoading;
-    public GameObject ObjCoinCurrencyMenu;
-    public GameObject ObjCoinShopSaleTag;
 
     public MarketVersionChecker VersionChecker;
     public TutorialBlockerEvent tutorialBlockerEvent;
@@ -32,6 +29,9 @@ public class UIManager : MonoSingleton<UIManager>
 
     public event Action<ScreenOrientation> eventOrientation;
 
+    GameObject ObjLoading;
+    GameObject ObjCoinCurrencyMenu;
+    GameObject ObjCoinShopSaleTag;
     ScreenOrientation lastOrientation;
 
     public ScreenOrientation CurrentOrientationLandscapeOrPortrait
@@ -40,26 +40,19 @@ public class UIManager : MonoSingleton<UIManager>
     }
 
     /// <summary>
-    /// Builds what the scene did not provide: the loading overlay from "UI/LoadingAnimation", the coin
-    /// menu from "UI/CoinCurrencyMenu", the version checker and the tutorial blocker.
+    /// Builds the loading overlay from "UI/LoadingAnimation", the coin menu from "UI/CoinCurrencyMenu",
+    /// the version checker and the tutorial blocker.
     /// </summary>
     public override void Awake()
     {
         base.Awake();
         lastOrientation = CurrentOrientationLandscapeOrPortrait;
-        if (PrefabLoadingAnimation == null)
-            PrefabLoadingAnimation = Resources.Load<GameObject>("UI/LoadingAnimation");
-        if (ObjLoading == null)
-            ObjLoading = AddHidden(PrefabLoadingAnimation, "Loading");
-        if (ObjCoinCurrencyMenu == null)
-        {
-            ObjCoinCurrencyMenu = AddHidden(Resources.Load<GameObject>("UI/CoinCurrencyMenu"), "CoinCurrencyMenu");
-            ObjCoinShopSaleTag = ObjCoinCurrencyMenu.transform.Find("SaleTag").gameObject;
-        }
-        if (VersionChecker == null)
-            VersionChecker = gameObject.AddComponent<MarketVersionChecker>();
-        if (tutorialBlockerEvent == null)
-            tutorialBlockerEvent = gameObject.AddComponent<TutorialBlockerEvent>();
+        PrefabLoadingAnimation = Resources.Load<GameObject>("UI/LoadingAnimation");
+        ObjLoading = AddHidden(PrefabLoadingAnimation, "Loading");
+        ObjCoinCurrencyMenu = AddHidden(Resources.Load<GameObject>("UI/CoinCurrencyMenu"), "CoinCurrencyMenu");
+        ObjCoinShopSaleTag = ObjCoinCurrencyMenu.transform.Find("SaleTag").gameObject;
+        VersionChecker = gameObject.AddComponent<MarketVersionChecker>();
+        tutorialBlockerEvent = gameObject.AddComponent<TutorialBlockerEvent>();
     }
 
     GameObject AddHidden(GameObject prefab, string objName)

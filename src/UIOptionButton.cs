@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The lobby's option button.
-/// </summary>
 public class UIOptionButton : MonoBehaviour
 {
 }

@@ -47,9 +47,6 @@ public static class Utils
 
     public static void DeviceOrientationLock(bool isLock)
     {
-        if (!isLock)
-            Screen.orientation = ScreenOrientation.AutoRotation;
-        else
-            Screen.orientation = Screen.width > Screen.height ? ScreenOrientation.LandscapeLeft : ScreenOrientation.Portrait;
+        Screen.orientation = isLock ? MonoSingleton<UIManager>.Instance.CurrentOrientationLandscapeOrPortrait : ScreenOrientation.AutoRotation;
     }
 }

@@ -24,12 +24,8 @@ public static class GameScene
             QuestShopPrefabs.AddToGame();
         });
 
-        // The tutorial cards' art (ServerDataTable tutorials' resource_file_m).
-        for (int i = 0; i < 4; i++)
-        {
-            string art = "Tutorial_" + i;
-            Resources.RegisterPrefab("Tutorial/" + art, () => new GameObject(art));
-        }
+        // The tutorial card's art (ServerDataTable tutorial's resource_file_m).
+        Resources.RegisterPrefab("Tutorial/Tutorial_0", () => new GameObject("Tutorial_0"));
 
         Resources.RegisterPrefab("ButtonBooster", () =>
         {

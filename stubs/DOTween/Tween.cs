@@ -1,6 +1,5 @@
 // Stand-in for DOTween (Demigiant), written for this project from its callers: the tween types.
 using System;
-using DG.Tweening.Core;
 
 namespace DG.Tweening
 {
@@ -8,13 +7,12 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Linear,
         OutQuad,
         InQuart,
         OutBack
     }
 
-    public abstract class Tween : ABSSequentiable
+    public abstract class Tween
     {
         internal object target;
         internal float duration;
@@ -74,8 +72,6 @@ namespace DG.Tweening
         {
             switch (ease)
             {
-                case Ease.Linear:
-                    return t;
                 case Ease.InQuart:
                     return t * t * t * t;
                 case Ease.OutBack:
@@ -97,10 +93,6 @@ namespace DG.Tweening
 namespace DG.Tweening.Core
 {
     public delegate void DOSetter<in T>(T pNewValue);
-
-    public abstract class ABSSequentiable
-    {
-    }
 
     public class TweenerCore<T1, T2, TPlugOptions> : Tweener where TPlugOptions : struct
     {

@@ -1,5 +1,5 @@
-// Stand-in for the game's server: starts the service on the port from GameSetting.json ("ServerPort") or --port N;
-// --state file.json is merged into the seed state (fields set, lists appended, dictionaries merged).
+// Stand-in for the game's server: starts the service on --port N, or on the "ServerPort" of the GameSetting.json
+// passed with --settings; --state file.json is merged into the seed state (fields set, lists appended, dictionaries merged).
 using System;
 using System.IO;
 using System.Threading;
@@ -24,24 +24,13 @@ namespace GameServer
                     state = args[i + 1];
             }
             if (port < 0)
-                port = (int)JObject.Parse(File.ReadAllText(settings ?? FindSettings()))["ServerPort"];
+                port = (int)JObject.Parse(File.ReadAllText(settings ?? throw new ArgumentException("pass --settings GameSetting.json or --port N")))["ServerPort"];
             GameServerHost host = GameServerHost.Start(port);
             if (state != null)
                 lock (host.State)
                     JsonConvert.PopulateObject(File.ReadAllText(state), host.State);
             Console.WriteLine("game server stand-in listening on " + host.Url);
             Thread.Sleep(Timeout.Infinite);
-        }
-
-        static string FindSettings()
-        {
-            for (DirectoryInfo dir = new DirectoryInfo(Directory.GetCurrentDirectory()); dir != null; dir = dir.Parent)
-            {
-                string path = Path.Combine(dir.FullName, "src", "Resources", "GameSetting.json");
-                if (File.Exists(path))
-                    return path;
-            }
-            throw new FileNotFoundException("src/Resources/GameSetting.json not found above the current directory; pass --settings or --port");
         }
     }
 }

@@ -58,7 +58,6 @@ namespace GameServer
         public List<ShopItem> Shop = new List<ShopItem>();
         public int[][] GachaTable = { new[] { ItemId.Currency, 5 }, new[] { ItemId.Currency, 20 }, new[] { ItemId.Life, 1 }, new[] { ItemId.Mileage, 1 }, new[] { ItemId.BuffRainbowBomb, 30 } };
         public int PackageIndex = 2, PackageCoins = 50, PackageLifeSec = 3600;
-        public string PackagePrice = "2.99";
         public int LeagueId = 7, LeagueCookie;
         public long LeagueEnd;
         public Dictionary<string, int> LeagueScores = new Dictionary<string, int>();

@@ -8,11 +8,8 @@ namespace UnityEngine.EventSystems;
 
 public abstract class UIBehaviour : MonoBehaviour
 {
-    protected virtual void Awake() { }
     protected virtual void OnEnable() { }
-    protected virtual void Start() { }
     protected virtual void OnDisable() { }
-    protected virtual void OnDestroy() { }
     public virtual bool IsActive() => isActiveAndEnabled;
 }
 
@@ -21,39 +18,21 @@ public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(
 public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
-public abstract class AbstractEventData
+public class BaseEventData
 {
-    public bool used { get; private set; }
-    public virtual void Use() => used = true;
-}
-
-public class BaseEventData : AbstractEventData
-{
-    public BaseEventData(EventSystem eventSystem) { currentEventSystem = eventSystem; }
-    public EventSystem currentEventSystem { get; }
-    public GameObject selectedObject { get; set; }
-}
-
-public struct RaycastResult
-{
-    public GameObject gameObject { get; set; }
+    public BaseEventData(EventSystem eventSystem) { }
 }
 
 public class PointerEventData : BaseEventData
 {
-    public enum InputButton { Left, Right, Middle }
+    public enum InputButton { Left, Right }
     public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     public GameObject pointerPress { get; set; }
     public GameObject pointerEnter { get; set; }
-    public int pointerId { get; set; } = -1;
     public Vector2 position { get; set; }
-    public Vector2 delta { get; set; }
     public int clickCount { get; set; }
-    public bool dragging { get; set; }
-    public InputButton button { get; set; }
+    public InputButton button { get; }
 }
 
 /// <summary>current is the last enabled EventSystem; if none exists at all, reading current creates one
@@ -73,24 +52,16 @@ public class EventSystem : UIBehaviour
             }
             return s_Current;
         }
-        set => s_Current = value;
     }
-    public GameObject currentSelectedGameObject { get; private set; }
-    public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-    public bool IsPointerOverGameObject() => false;
     /// <summary>Nothing is drawn, so nothing is hit.</summary>
-    public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) => raycastResults.Clear();
+    public bool IsPointerOverGameObject() => false;
     protected override void OnEnable() => s_Current = this;
     protected override void OnDisable() { if (s_Current == this) s_Current = null; }
 }
 
-public enum EventTriggerType
-{
-    PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select,
-    Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel
-}
+public enum EventTriggerType { PointerClick = 4 }
 
-public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
+public class EventTrigger : MonoBehaviour, IPointerClickHandler
 {
     [Serializable]
     public class TriggerEvent : UnityEvent<BaseEventData> { }
@@ -103,21 +74,14 @@ public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
     }
 
     [SerializeField] List<Entry> m_Delegates;
-    public List<Entry> triggers { get => m_Delegates ??= new List<Entry>(); set => m_Delegates = value; }
+    public List<Entry> triggers => m_Delegates ??= new List<Entry>();
 
-    void Execute(EventTriggerType id, BaseEventData eventData)
+    public virtual void OnPointerClick(PointerEventData eventData)
     {
         foreach (Entry e in triggers.ToArray())
-            if (e.eventID == id)
+            if (e.eventID == EventTriggerType.PointerClick)
                 e.callback?.Invoke(eventData);
     }
-
-    public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
-    public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
-    public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
-    public virtual void OnBeginDrag(PointerEventData eventData) => Execute(EventTriggerType.BeginDrag, eventData);
-    public virtual void OnDrag(PointerEventData eventData) => Execute(EventTriggerType.Drag, eventData);
-    public virtual void OnEndDrag(PointerEventData eventData) => Execute(EventTriggerType.EndDrag, eventData);
 }
 
 public static class ExecuteEvents

@@ -7,7 +7,6 @@ namespace UnityEngine.Events;
 public delegate void UnityAction();
 public delegate void UnityAction<T0>(T0 arg0);
 public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
 /// <summary>Listeners are kept in order. Instantiate copies them (a listener whose target is an Object inside the
 /// cloned hierarchy is re-bound to the clone), as Unity does for listeners wired in the editor.</summary>
@@ -15,10 +14,6 @@ public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 public abstract class UnityEventBase
 {
     [NonSerialized] internal List<Delegate> m_Calls = new List<Delegate>();
-    public void RemoveAllListeners() => m_Calls.Clear();
-    public int GetPersistentEventCount() => 0;
-    /// <summary>Host API: the number of listeners.</summary>
-    public int ListenerCount => m_Calls.Count;
 
     internal UnityEventBase CloneRemapped(IDictionary<object, object> map)
     {
@@ -33,7 +28,6 @@ public abstract class UnityEventBase
 public class UnityEvent : UnityEventBase
 {
     public void AddListener(UnityAction call) => m_Calls.Add(call);
-    public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
     public void Invoke() { foreach (UnityAction a in m_Calls.ToArray()) a(); }
 }
 
@@ -41,14 +35,5 @@ public class UnityEvent : UnityEventBase
 public class UnityEvent<T0> : UnityEventBase
 {
     public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
-    public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
     public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in m_Calls.ToArray()) a(arg0); }
-}
-
-[Serializable]
-public class UnityEvent<T0, T1> : UnityEventBase
-{
-    public void AddListener(UnityAction<T0, T1> call) => m_Calls.Add(call);
-    public void RemoveListener(UnityAction<T0, T1> call) => m_Calls.Remove(call);
-    public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in m_Calls.ToArray()) a(arg0, arg1); }
 }

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine;
 
@@ -16,8 +15,7 @@ public sealed class GameObject : Object
     public int layer;
     public string tag = "Untagged";
 
-    public GameObject() : this("New Game Object") { }
-    public GameObject(string name, params Type[] components)
+    public GameObject(string name)
     {
         this.name = name;
         m_Asset = EngineLoop.s_AssetMode;
@@ -27,19 +25,15 @@ public sealed class GameObject : Object
         m_Components.Add(m_Transform);
         EngineLoop.s_Objects.Add(this);
         m_Live = IsLiveNow;
-        foreach (Type t in components)
-            AddComponent(t);
     }
 
     public Transform transform => m_Transform;
     public GameObject gameObject => this;
     public bool activeSelf => m_Active;
     public bool activeInHierarchy => m_Active && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
-    public Scene scene => Root.m_DontDestroy ? new Scene("DontDestroyOnLoad", -1) : SceneManager.GetActiveScene();
     GameObject Root => m_Transform.root.gameObject;
     internal bool IsAsset => Root.m_Asset;
     internal bool IsLiveNow => !m_Destroyed && activeInHierarchy && !Root.m_Asset && !Root.m_Building;
-    public bool CompareTag(string t) => tag == t;
 
     public void SetActive(bool value)
     {
@@ -70,9 +64,8 @@ public sealed class GameObject : Object
     public Component AddComponent(Type type)
     {
         foreach (RequireComponent rc in type.GetCustomAttributes<RequireComponent>(true))
-            foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                if (req != null && GetComponent(req) == null)
-                    AddComponent(req);
+            if (GetComponent(rc.m_Type0) == null)
+                AddComponent(rc.m_Type0);
         return typeof(Transform).IsAssignableFrom(type) ? m_Transform : AttachComponent(type, true);
     }
 
@@ -99,15 +92,6 @@ public sealed class GameObject : Object
             return new Component[0];
         return GetComponents(type).Concat(m_Transform.m_Children.SelectMany(c => c.gameObject.GetComponentsInChildren(type, includeInactive))).ToArray();
     }
-    public T GetComponentInParent<T>(bool includeInactive = false) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
-    public T[] GetComponentsInParent<T>(bool includeInactive = false)
-    {
-        var list = new List<T>();
-        for (Transform t = m_Transform; t != null; t = t.parent)
-            if (includeInactive || t.gameObject.activeInHierarchy)
-                list.AddRange(t.gameObject.GetComponents<T>());
-        return list.ToArray();
-    }
 
     public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
     {
@@ -118,16 +102,6 @@ public sealed class GameObject : Object
         if (!found && options == SendMessageOptions.RequireReceiver)
             Debug.LogError("SendMessage " + methodName + " has no receiver!");
     }
-
-    public static GameObject Find(string name)
-    {
-        string[] parts = name.TrimStart('/').Split('/', 2);
-        foreach (GameObject go in EngineLoop.s_Objects.ToArray())
-            if (!go.m_Destroyed && !go.IsAsset && go.activeInHierarchy && go.name == parts[0] && (parts.Length == 1 || go.m_Transform.parent == null))
-                if ((parts.Length == 1 ? go : go.m_Transform.Find(parts[1])?.gameObject) is GameObject found && found.activeInHierarchy)
-                    return found;
-        return null;
-    }
 }
 
 public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -137,19 +111,13 @@ public class Component : Object
     [NonSerialized] internal GameObject m_GameObject;
     public GameObject gameObject => m_GameObject;
     public Transform transform => m_GameObject?.transform;
-    public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
     internal override string GetName() => m_GameObject?.name ?? "";
     internal override void SetName(string value) { if (m_GameObject != null) m_GameObject.name = value; }
     public bool CompareTag(string t) => m_GameObject.tag == t;
     public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-    public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
     public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
     public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
-    public Component GetComponentInChildren(Type type, bool includeInactive = false) => m_GameObject.GetComponentInChildren(type, includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-    public T GetComponentInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentInParent<T>(includeInactive);
-    public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
-    public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.SendMessage(methodName, value, options);
 }
 
 public class Behaviour : Component
@@ -168,15 +136,12 @@ public class Behaviour : Component
     public bool isActiveAndEnabled => m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy;
 }
 
-public enum Space { World, Self }
-
-/// <summary>No layout: position = parent.position + localPosition.</summary>
+/// <summary>No layout: position = parent.position + localPosition; rotation is not kept (nothing reads it).</summary>
 public class Transform : Component, IEnumerable
 {
     [NonSerialized] internal Transform m_Parent;
     [NonSerialized] internal readonly List<Transform> m_Children = new List<Transform>();
     public Vector3 localPosition, localScale = Vector3.one;
-    public Quaternion localRotation = Quaternion.identity;
 
     public Transform parent { get => m_Parent; set => SetParent(value, true); }
     public Transform root => m_Parent == null ? this : m_Parent.root;
@@ -186,9 +151,6 @@ public class Transform : Component, IEnumerable
         get => m_Parent == null ? localPosition : m_Parent.position + localPosition;
         set => localPosition = m_Parent == null ? value : value - m_Parent.position;
     }
-    public Quaternion rotation { get => m_Parent == null ? localRotation : m_Parent.rotation * localRotation; set => localRotation = value; }
-    public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-    public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
     public void SetParent(Transform p) => SetParent(p, true);
     public void SetParent(Transform p, bool worldPositionStays)
@@ -213,9 +175,7 @@ public class Transform : Component, IEnumerable
         m_Parent.m_Children.Remove(this);
         m_Parent.m_Children.Insert(Math.Clamp(index, 0, m_Parent.m_Children.Count), this);
     }
-    public void SetAsFirstSibling() => SetSiblingIndex(0);
     public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-    public bool IsChildOf(Transform p) => this == p || m_Parent != null && m_Parent.IsChildOf(p);
     public IEnumerator GetEnumerator() => m_Children.ToList().GetEnumerator();
 
     public Transform Find(string n)
@@ -227,14 +187,11 @@ public class Transform : Component, IEnumerable
         return t;
     }
 
-    public void Rotate(float xAngle, float yAngle, float zAngle) => localRotation *= Quaternion.Euler(xAngle, yAngle, zAngle);
-    public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) => Rotate(eulers.x, eulers.y, eulers.z);
+    public void Rotate(float xAngle, float yAngle, float zAngle) { }
 }
 
 public sealed class RectTransform : Transform
 {
-    public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
     public Vector2 sizeDelta = new Vector2(100, 100);
     public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-    public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 }

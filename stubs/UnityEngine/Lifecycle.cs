@@ -75,11 +75,7 @@ public class MonoBehaviour : Behaviour
         return true;
     }
 
-    public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
-    public Coroutine StartCoroutine(string methodName) =>
-        StartCoroutine((IEnumerator)(FindMethod(GetType(), methodName) ?? throw new ArgumentException("Coroutine '" + methodName + "' couldn't be started!")).Invoke(this, null), methodName);
-
-    Coroutine StartCoroutine(IEnumerator routine, string method)
+    public Coroutine StartCoroutine(IEnumerator routine)
     {
         if (routine == null)
             throw new NullReferenceException("routine is null");
@@ -88,7 +84,7 @@ public class MonoBehaviour : Behaviour
             Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
             return null;
         }
-        var co = new Coroutine { m_Owner = this, m_Routine = routine, m_Method = method };
+        var co = new Coroutine { m_Owner = this, m_Routine = routine };
         m_Coroutines.Add(co);
         EngineLoop.s_Coroutines.Add(co);
         co.Step();
@@ -96,27 +92,18 @@ public class MonoBehaviour : Behaviour
     }
 
     public void StopCoroutine(Coroutine routine) => routine?.Stop();
-    public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in m_Coroutines.ToArray()) if (c.m_Routine == routine) c.Stop(); }
-    public void StopCoroutine(string methodName) { foreach (Coroutine c in m_Coroutines.ToArray()) if (c.m_Method == methodName) c.Stop(); }
     public void StopAllCoroutines() { foreach (Coroutine c in m_Coroutines.ToArray()) c.Stop(); }
 
-    public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);
-    public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-        EngineLoop.s_Invokes.Add(new EngineLoop.InvokeEntry { owner = this, method = methodName, time = EngineLoop.s_Time + time, repeat = repeatRate });
+    public void Invoke(string methodName, float time) =>
+        EngineLoop.s_Invokes.Add(new EngineLoop.InvokeEntry { owner = this, method = methodName, time = EngineLoop.s_Time + time });
     public void CancelInvoke() => EngineLoop.s_Invokes.RemoveAll(i => i.owner == (object)this);
-    public void CancelInvoke(string methodName) => EngineLoop.s_Invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
-    public bool IsInvoking() => EngineLoop.s_Invokes.Any(i => i.owner == (object)this);
-    public bool IsInvoking(string methodName) => EngineLoop.s_Invokes.Any(i => i.owner == (object)this && i.method == methodName);
 
 }
 
-public class YieldInstruction { }
-
-public sealed class Coroutine : YieldInstruction
+public sealed class Coroutine
 {
     internal MonoBehaviour m_Owner;
     internal IEnumerator m_Routine;
-    internal string m_Method;
     internal object m_Wait;
     internal double m_Until;
     internal int m_Frame;
@@ -125,7 +112,7 @@ public sealed class Coroutine : YieldInstruction
 
     internal void Step()
     {
-        while (!m_Done)
+        if (!m_Done)
         {
             bool more;
             try
@@ -151,10 +138,6 @@ public sealed class Coroutine : YieldInstruction
                 case WaitForSeconds w:
                     m_Until = EngineLoop.s_Time + w.m_Seconds;
                     return;
-                case CustomYieldInstruction ci:
-                    if (ci.keepWaiting)
-                        return;
-                    continue;
                 case IEnumerator e:
                     if (!m_Owner.gameObject.m_Live)
                         return;
@@ -188,7 +171,6 @@ public sealed class Coroutine : YieldInstruction
         {
             case WaitForSeconds _: return EngineLoop.s_Time >= m_Until - 1e-6;
             case AsyncOperation op: return op.isDone;
-            case CustomYieldInstruction ci: return !ci.keepWaiting;
             case Coroutine c: return false;
             default: return true;
         }
@@ -210,106 +192,48 @@ public sealed class Coroutine : YieldInstruction
     }
 }
 
-public sealed class WaitForSeconds : YieldInstruction
+public sealed class WaitForSeconds
 {
     internal readonly float m_Seconds;
     public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 }
 
-public sealed class WaitForEndOfFrame : YieldInstruction { }
+public sealed class WaitForEndOfFrame { }
 
-public abstract class CustomYieldInstruction : IEnumerator
-{
-    public abstract bool keepWaiting { get; }
-    public object Current => null;
-    public bool MoveNext() => keepWaiting;
-    public virtual void Reset() { }
-}
-
-public sealed class WaitUntil : CustomYieldInstruction
-{
-    readonly Func<bool> m_Predicate;
-    public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-    public override bool keepWaiting => !m_Predicate();
-}
-
-public sealed class WaitWhile : CustomYieldInstruction
-{
-    readonly Func<bool> m_Predicate;
-    public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-    public override bool keepWaiting => m_Predicate();
-}
-
-public class WaitForSecondsRealtime : CustomYieldInstruction
-{
-    double m_Until = -1;
-    public float waitTime { get; set; }
-    public WaitForSecondsRealtime(float time) { waitTime = time; }
-    public override bool keepWaiting
-    {
-        get
-        {
-            if (m_Until < 0)
-                m_Until = EngineLoop.s_Unscaled + waitTime;
-            bool wait = EngineLoop.s_Unscaled < m_Until - 1e-6;
-            if (!wait)
-                m_Until = -1;
-            return wait;
-        }
-    }
-}
-
-public class AsyncOperation : YieldInstruction
+public class AsyncOperation
 {
     internal bool m_Done;
-    Action<AsyncOperation> m_Completed;
     public virtual bool isDone => m_Done;
-    public float progress => isDone ? 1f : 0f;
-    public bool allowSceneActivation { get; set; } = true;
-    public event Action<AsyncOperation> completed
-    {
-        add { if (isDone) value(this); else m_Completed += value; }
-        remove { m_Completed -= value; }
-    }
-    internal void Complete()
-    {
-        m_Done = true;
-        m_Completed?.Invoke(this);
-        m_Completed = null;
-    }
+    internal void Complete() => m_Done = true;
 }
 
 public class Time
 {
     public static float time => (float)EngineLoop.s_Time;
-    public static float deltaTime => EngineLoop.DeltaTime * timeScale;
-    public static float unscaledTime => (float)EngineLoop.s_Unscaled;
-    public static float unscaledDeltaTime => EngineLoop.DeltaTime;
-    public static float realtimeSinceStartup => (float)EngineLoop.s_Unscaled;
-    public static float timeSinceLevelLoad => (float)(EngineLoop.s_Time - EngineLoop.s_LevelLoadTime);
-    public static float timeScale { get; set; } = 1f;
+    public static float deltaTime => EngineLoop.DeltaTime;
+    public static float realtimeSinceStartup => (float)EngineLoop.s_Time;
     public static int frameCount => EngineLoop.s_Frame;
 }
 
 /// <summary>Host API: the stand-in's frame loop and clock.</summary>
 public static class EngineLoop
 {
-    internal class InvokeEntry { public MonoBehaviour owner; public string method; public double time; public float repeat; }
+    internal class InvokeEntry { public MonoBehaviour owner; public string method; public double time; }
 
     internal static readonly List<GameObject> s_Objects = new List<GameObject>();
     internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
     internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
     internal static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
     static readonly List<(Object obj, double time)> s_Destroys = new List<(Object, double)>();
-    internal static double s_Time, s_Unscaled, s_LevelLoadTime;
+    internal static double s_Time;
     internal static int s_Frame;
     internal static bool s_AssetMode;
     internal static List<GameObject> s_Deferred;
 
-    /// <summary>Seconds per frame of the stand-in clock (default 1/60).</summary>
-    public static float DeltaTime { get; set; } = 1f / 60f;
+    /// <summary>Seconds per frame of the stand-in clock.</summary>
+    public static float DeltaTime => 1f / 60f;
     /// <summary>The last exception thrown by a lifecycle method, coroutine or Invoke (Unity logs it and goes on).</summary>
-    public static Exception LastException { get; set; }
+    public static Exception LastException { get; private set; }
 
     internal static void ReportException(Exception e) => Debug.LogException(LastException = e);
 
@@ -363,8 +287,7 @@ public static class EngineLoop
     public static void Step()
     {
         s_Frame++;
-        s_Time += DeltaTime * Time.timeScale;
-        s_Unscaled += DeltaTime;
+        s_Time += DeltaTime;
         SceneManager.ApplyPending();
         UnityWebRequest.PollAll();
         Input.BeginFrame();
@@ -381,10 +304,7 @@ public static class EngineLoop
         {
             if (i.time > s_Time + 1e-6 || !s_Invokes.Contains(i))
                 continue;
-            if (i.repeat > 0 && !i.owner.m_Destroyed)
-                i.time += i.repeat;
-            else
-                s_Invokes.Remove(i);
+            s_Invokes.Remove(i);
             if (!i.owner.m_Destroyed && !i.owner.CallMagic(i.method))
                 Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
         }
@@ -441,9 +361,8 @@ public static class EngineLoop
         s_Coroutines.Clear();
         s_Invokes.Clear();
         s_Destroys.Clear();
-        s_Time = s_Unscaled = s_LevelLoadTime = 0;
+        s_Time = 0;
         s_Frame = 0;
-        Time.timeScale = 1f;
         LastException = null;
         Input.Reset();
         SceneManager.Reset();

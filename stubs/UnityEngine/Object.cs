@@ -20,7 +20,6 @@ public class Object
     public HideFlags hideFlags { get; set; }
     internal virtual string GetName() => m_Name;
     internal virtual void SetName(string value) => m_Name = value ?? "";
-    public int GetInstanceID() => m_Id;
     public override string ToString() => name + " (" + GetType().FullName + ")";
     public override int GetHashCode() => m_Id;
     public override bool Equals(object other) => other is Object o ? this == o : other == null && m_Destroyed;
@@ -38,22 +37,13 @@ public class Object
         else if (!IsNull(obj))
             EngineLoop.ScheduleDestroy(obj, t);
     }
-    public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
-    public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => EngineLoop.DestroyNow(obj);
+    public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
 
     public static void DontDestroyOnLoad(Object target)
     {
         GameObject go = target as GameObject ?? (target as Component)?.gameObject;
         if (go != null)
             go.transform.root.gameObject.m_DontDestroy = true;
-    }
-
-    /// <summary>Host API: marks a GameObject hierarchy as an asset (a prefab template): no scene, no lifecycle.
-    /// Components added before this call already had Awake/OnEnable.</summary>
-    public static void MarkAsAsset(GameObject go)
-    {
-        go.m_Asset = true;
-        go.UpdateLive();
     }
 
     public static T FindObjectOfType<T>(bool includeInactive = false) where T : Object => FindObjectsOfType<T>(includeInactive).FirstOrDefault();
@@ -64,7 +54,6 @@ public class Object
 
     public static T Instantiate<T>(T original, Transform parent = null, bool worldPositionStays = false) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
     public static Object Instantiate(Object original) => Instantiate(original, null, false);
-    public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);
 
     /// <summary>A deep clone: every component's serialized fields are copied, Object references inside the
     /// cloned hierarchy point to the clones; Awake/OnEnable run on the clones that are active.</summary>
@@ -187,4 +176,4 @@ public class Object
 }
 
 [Flags]
-public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+public enum HideFlags { HideInHierarchy = 1 }

@@ -6,13 +6,12 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace UnityEngine;
 
-/// <summary>Kept in Application.persistentDataPath/PlayerPrefs.json ({"key": "i:5" | "f:1.5" | "s:text"}), written on every change.</summary>
+/// <summary>Kept in Application.persistentDataPath/PlayerPrefs.json ({"key": "i:5" | "s:text"}), written on every change.</summary>
 public class PlayerPrefs
 {
     static Dictionary<string, string> s_Values;
@@ -41,17 +40,13 @@ public class PlayerPrefs
     static string Get(string key, char kind) => Values.TryGetValue(key, out string v) && v.Length > 1 && v[0] == kind ? v.Substring(2) : null;
 
     public static void SetInt(string key, int value) => Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture));
-    public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture));
     public static void SetString(string key, string value) => Set(key, "s:" + value);
     public static int GetInt(string key) => GetInt(key, 0);
     public static int GetInt(string key, int defaultValue) => Get(key, 'i') is string s ? int.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
-    public static float GetFloat(string key) => GetFloat(key, 0f);
-    public static float GetFloat(string key, float defaultValue) => Get(key, 'f') is string s ? float.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
     public static string GetString(string key) => GetString(key, "");
     public static string GetString(string key, string defaultValue) => Get(key, 's') ?? defaultValue;
     public static bool HasKey(string key) => Values.ContainsKey(key);
     public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-    public static void DeleteAll() { Values.Clear(); Save(); }
     public static void Save() => File.WriteAllText(s_File ?? Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(Values, new JsonSerializerOptions { WriteIndented = true }));
     internal static void Reset() => s_Values = null;
 }
@@ -60,15 +55,6 @@ public class PlayerPrefs
 /// strings, enums (as numbers), arrays, List&lt;T&gt; and [Serializable] classes/structs.</summary>
 public static class JsonUtility
 {
-    public static string ToJson(object obj) => ToJson(obj, false);
-    public static string ToJson(object obj, bool prettyPrint)
-    {
-        if (obj == null)
-            return "";
-        var options = new JsonSerializerOptions { WriteIndented = prettyPrint, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-        return ToNode(obj, obj.GetType(), 0).ToJsonString(options);
-    }
-
     public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
     public static object FromJson(string json, Type type)
     {
@@ -105,35 +91,6 @@ public static class JsonUtility
         if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             return Supported(t.GetGenericArguments()[0]);
         return t.IsSerializable && t.Assembly != typeof(object).Assembly && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t);
-    }
-
-    static JsonNode ToNode(object v, Type type, int depth)
-    {
-        if (type == typeof(string))
-            return JsonValue.Create((string)v ?? "");
-        if (type.IsEnum)
-            return JsonValue.Create(Convert.ToInt64(v));
-        if (type == typeof(bool))
-            return JsonValue.Create((bool)v);
-        if (type.IsPrimitive)
-            return type == typeof(float) || type == typeof(double) ? JsonValue.Create(Convert.ToDouble(v)) : JsonValue.Create(Convert.ToDecimal(v));
-        if (typeof(Object).IsAssignableFrom(type))
-            return new JsonObject { ["instanceID"] = (v as Object)?.GetInstanceID() ?? 0 };
-        if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-        {
-            Type et = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-            var arr = new JsonArray();
-            foreach (object e in (IEnumerable)v ?? new object[0])
-                arr.Add(ToNode(e, et, depth + 1));
-            return arr;
-        }
-        var o = new JsonObject();
-        if (depth > 10)
-            return o;
-        v ??= Activator.CreateInstance(type, true);
-        foreach (FieldInfo f in Fields(type))
-            o[f.Name] = ToNode(f.GetValue(v), f.FieldType, depth + 1);
-        return o;
     }
 
     static void Populate(object obj, JsonObject node)

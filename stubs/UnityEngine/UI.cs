@@ -10,41 +10,22 @@ namespace UnityEngine.UI;
 public abstract class Graphic : UIBehaviour
 {
     [SerializeField] protected Color m_Color = Color.white;
-    public bool raycastTarget = true;
-    public Material material;
     public virtual Color color { get => m_Color; set => m_Color = value; }
-    public RectTransform rectTransform => (RectTransform)transform;
-    public virtual void SetNativeSize() { }
-    public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
 }
 
-public abstract class MaskableGraphic : Graphic
-{
-    public bool maskable = true;
-}
-
-public class Text : MaskableGraphic
+public class Text : Graphic
 {
     [SerializeField] protected string m_Text = "";
     public Font font;
-    public int fontSize = 14;
-    public TextAnchor alignment;
-    public bool supportRichText = true;
     public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
 }
 
-public class Image : MaskableGraphic
+public class Image : Graphic
 {
-    public enum Type { Simple, Sliced, Tiled, Filled }
-    [SerializeField] float m_FillAmount = 1;
     public Sprite sprite;
-    public Type type;
-    public bool preserveAspect;
-    public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
-    public override void SetNativeSize() { if (sprite != null) rectTransform.sizeDelta = sprite.rect.size; }
 }
 
-public class RawImage : MaskableGraphic
+public class RawImage : Graphic
 {
     public Texture texture;
 }
@@ -52,23 +33,9 @@ public class RawImage : MaskableGraphic
 public class Selectable : UIBehaviour
 {
     [SerializeField] bool m_Interactable = true;
-    public Graphic targetGraphic;
     public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-    public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
 
-    /// <summary>interactable, and no CanvasGroup above turns interaction off.</summary>
-    public virtual bool IsInteractable()
-    {
-        for (Transform t = transform; t != null && m_Interactable; t = t.parent)
-            if (t.GetComponent<CanvasGroup>() is CanvasGroup g && g.enabled)
-            {
-                if (!g.interactable)
-                    return false;
-                if (g.ignoreParentGroups)
-                    break;
-            }
-        return m_Interactable;
-    }
+    public virtual bool IsInteractable() => m_Interactable;
 }
 
 public class Button : Selectable, IPointerClickHandler
@@ -76,7 +43,7 @@ public class Button : Selectable, IPointerClickHandler
     [Serializable]
     public class ButtonClickedEvent : UnityEvent { }
     [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-    public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+    public ButtonClickedEvent onClick => m_OnClick;
     public virtual void OnPointerClick(PointerEventData eventData)
     {
         if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
@@ -90,7 +57,6 @@ public class Toggle : Selectable, IPointerClickHandler
     public class ToggleEvent : UnityEvent<bool> { }
     [SerializeField] ToggleGroup m_Group;
     [SerializeField] bool m_IsOn;
-    public Graphic graphic;
     public ToggleEvent onValueChanged = new ToggleEvent();
 
     public ToggleGroup group
@@ -108,10 +74,9 @@ public class Toggle : Selectable, IPointerClickHandler
             }
         }
     }
-    public bool isOn { get => m_IsOn; set => Set(value, true); }
-    public void SetIsOnWithoutNotify(bool value) => Set(value, false);
+    public bool isOn { get => m_IsOn; set => Set(value); }
 
-    void Set(bool value, bool sendCallback)
+    void Set(bool value)
     {
         if (m_IsOn == value)
             return;
@@ -119,10 +84,9 @@ public class Toggle : Selectable, IPointerClickHandler
         if (m_Group != null && m_Group.isActiveAndEnabled && IsActive() && (m_IsOn || !m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
         {
             m_IsOn = true;
-            m_Group.NotifyToggleOn(this, sendCallback);
+            m_Group.NotifyToggleOn(this);
         }
-        if (sendCallback)
-            onValueChanged.Invoke(m_IsOn);
+        onValueChanged.Invoke(m_IsOn);
     }
 
     protected override void OnEnable() { if (m_Group != null) group = m_Group; }
@@ -139,47 +103,28 @@ public class ToggleGroup : UIBehaviour
     [NonSerialized] internal readonly List<Toggle> m_Toggles = new List<Toggle>();
     public bool allowSwitchOff;
 
-    public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+    public void NotifyToggleOn(Toggle toggle)
     {
         foreach (Toggle t in m_Toggles.ToArray())
             if (t != toggle)
-                Off(t, sendCallback);
+                t.isOn = false;
     }
-    static void Off(Toggle t, bool sendCallback) { if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false); }
     public bool AnyTogglesOn() => m_Toggles.Any(t => t.isOn);
-    public IEnumerable<Toggle> ActiveToggles() => m_Toggles.Where(t => t.isOn);
-    public void SetAllTogglesOff(bool sendCallback = true)
+    public void SetAllTogglesOff()
     {
         bool old = allowSwitchOff;
         allowSwitchOff = true;
         foreach (Toggle t in m_Toggles.ToArray())
-            Off(t, sendCallback);
+            t.isOn = false;
         allowSwitchOff = old;
     }
 }
 
+/// <summary>The range is Unity's default, 0..1.</summary>
 public class Slider : Selectable
 {
-    [Serializable]
-    public class SliderEvent : UnityEvent<float> { }
     [SerializeField] float m_Value;
-    public float minValue, maxValue = 1;
-    public bool wholeNumbers;
-    public SliderEvent onValueChanged = new SliderEvent();
-    public float value { get => m_Value; set => Set(value, true); }
-    public float normalizedValue { get => Mathf.InverseLerp(minValue, maxValue, m_Value); set => this.value = Mathf.Lerp(minValue, maxValue, value); }
-    public void SetValueWithoutNotify(float input) => Set(input, false);
-
-    void Set(float input, bool sendCallback)
-    {
-        float v = Mathf.Clamp(input, minValue, maxValue);
-        v = wholeNumbers ? Mathf.Round(v) : v;
-        if (m_Value == v)
-            return;
-        m_Value = v;
-        if (sendCallback)
-            onValueChanged.Invoke(v);
-    }
+    public float value { get => m_Value; set => m_Value = Math.Clamp(value, 0f, 1f); }
 }
 
 public class Dropdown : Selectable, IPointerClickHandler
@@ -188,45 +133,25 @@ public class Dropdown : Selectable, IPointerClickHandler
     public class OptionData
     {
         public string text;
-        public Sprite image;
-        public OptionData() { }
         public OptionData(string text) { this.text = text; }
-        public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
     }
     [Serializable]
     public class DropdownEvent : UnityEvent<int> { }
 
     [SerializeField] List<OptionData> m_Options = new List<OptionData>();
     [SerializeField] int m_Value;
-    public Text captionText;
-    public Image captionImage;
     public DropdownEvent onValueChanged = new DropdownEvent();
 
-    public List<OptionData> options { get => m_Options; set { m_Options = value; RefreshShownValue(); } }
-    public int value { get => m_Value; set => Set(value, true); }
-    public void SetValueWithoutNotify(int input) => Set(input, false);
+    public List<OptionData> options => m_Options;
+    public int value { get => m_Value; set => Set(value); }
 
-    void Set(int input, bool sendCallback)
+    void Set(int input)
     {
         if (input == m_Value || m_Options.Count == 0)
             return;
-        m_Value = Mathf.Clamp(input, 0, m_Options.Count - 1);
-        RefreshShownValue();
-        if (sendCallback)
-            onValueChanged.Invoke(m_Value);
+        m_Value = Math.Clamp(input, 0, m_Options.Count - 1);
+        onValueChanged.Invoke(m_Value);
     }
-
-    public void RefreshShownValue()
-    {
-        OptionData data = m_Options.Count > 0 ? m_Options[Mathf.Clamp(m_Value, 0, m_Options.Count - 1)] : null;
-        if (captionText != null)
-            captionText.text = data?.text ?? "";
-        if (captionImage != null)
-            captionImage.sprite = data?.image;
-    }
-    public void AddOptions(List<string> list) { m_Options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
-    public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
-    protected override void Start() => RefreshShownValue();
     public virtual void OnPointerClick(PointerEventData eventData) { }
 }
 
@@ -235,28 +160,10 @@ public class InputField : Selectable
 {
     [Serializable]
     public class SubmitEvent : UnityEvent<string> { }
-    [Serializable]
-    public class OnChangeEvent : UnityEvent<string> { }
     [SerializeField] string m_Text = "";
-    public Text textComponent;
-    public int characterLimit;
     public SubmitEvent onEndEdit = new SubmitEvent();
-    public OnChangeEvent onValueChanged = new OnChangeEvent();
-    public string text
-    {
-        get => m_Text;
-        set
-        {
-            value = characterLimit > 0 && value?.Length > characterLimit ? value.Substring(0, characterLimit) : value ?? "";
-            if (m_Text == value)
-                return;
-            m_Text = value;
-            if (textComponent != null)
-                textComponent.text = value;
-            onValueChanged.Invoke(value);
-        }
-    }
-    /// <summary>Host API: types text into the field and ends the edit (onValueChanged, then onEndEdit).</summary>
+    public string text { get => m_Text; set => m_Text = value ?? ""; }
+    /// <summary>Host API: types text into the field and ends the edit (onEndEdit).</summary>
     public void Type(string value)
     {
         text = value;
@@ -266,23 +173,19 @@ public class InputField : Selectable
 
 /// <summary>No layout: horizontal normalized position = -content.x / (content width - view width); vertical =
 /// 1 - content.y / (content height - view height). velocity is kept, not applied.</summary>
-public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+public class ScrollRect : UIBehaviour
 {
-    [Serializable]
-    public class ScrollRectEvent : UnityEvent<Vector2> { }
-    public RectTransform content, viewport;
-    public bool horizontal = true, vertical = true, inertia = true;
-    public ScrollRectEvent onValueChanged = new ScrollRectEvent();
+    public RectTransform content;
     public Vector2 velocity { get; set; }
     Vector2 Range => content == null ? Vector2.zero : new Vector2(Math.Max(0, content.sizeDelta.x - View.sizeDelta.x), Math.Max(0, content.sizeDelta.y - View.sizeDelta.y));
-    RectTransform View => viewport != null ? viewport : (RectTransform)transform;
+    RectTransform View => (RectTransform)transform;
 
     public Vector2 normalizedPosition
     {
         get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
         set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); }
     }
-    public float horizontalNormalizedPosition { get => Range.x > 0 ? -content.anchoredPosition.x / Range.x : 0; set => SetNormalizedPosition(value, 0); }
+    public float horizontalNormalizedPosition => Range.x > 0 ? -content.anchoredPosition.x / Range.x : 0;
     public float verticalNormalizedPosition { get => Range.y > 0 ? 1 - content.anchoredPosition.y / Range.y : 0; set => SetNormalizedPosition(value, 1); }
 
     protected virtual void SetNormalizedPosition(float value, int axis)
@@ -290,23 +193,14 @@ public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         if (content == null)
             return;
         Vector2 p = content.anchoredPosition;
-        if (axis == 0 && horizontal)
+        if (axis == 0)
             p.x = -value * Range.x;
-        if (axis == 1 && vertical)
+        else
             p.y = (1 - value) * Range.y;
-        if (p != content.anchoredPosition)
-        {
-            content.anchoredPosition = p;
-            onValueChanged.Invoke(normalizedPosition);
-        }
+        content.anchoredPosition = p;
     }
-    public virtual void StopMovement() => velocity = Vector2.zero;
-    public virtual void OnBeginDrag(PointerEventData eventData) { }
-    public virtual void OnDrag(PointerEventData eventData) { }
-    public virtual void OnEndDrag(PointerEventData eventData) { }
-    public float decelerationRate = 0.135f;
-    /// <summary>Inertia as Unity's: the velocity decays each frame and stops below 1 (the content is not moved).</summary>
-    protected virtual void LateUpdate() => velocity = inertia && velocity.magnitude >= 1 ? velocity * (float)Math.Pow(decelerationRate, Time.unscaledDeltaTime) : Vector2.zero;
+    /// <summary>Inertia as Unity's (deceleration rate 0.135): the velocity decays each frame and stops below 1 (the content is not moved).</summary>
+    protected virtual void LateUpdate() => velocity = velocity.magnitude >= 1 ? velocity * (float)Math.Pow(0.135, Time.deltaTime) : Vector2.zero;
 }
 
 public class CanvasScaler : UIBehaviour
@@ -314,14 +208,3 @@ public class CanvasScaler : UIBehaviour
     public Vector2 referenceResolution = new Vector2(800, 600);
     public float matchWidthOrHeight, scaleFactor = 1;
 }
-
-public class LayoutElement : UIBehaviour
-{
-    public bool ignoreLayout;
-    public float preferredWidth = -1, preferredHeight = -1;
-}
-
-public class HorizontalLayoutGroup : UIBehaviour { public float spacing; }
-public class VerticalLayoutGroup : UIBehaviour { public float spacing; }
-public class GridLayoutGroup : UIBehaviour { public Vector2 cellSize = new Vector2(100, 100), spacing; }
-public class Mask : UIBehaviour { public bool showMaskGraphic = true; }

@@ -14,16 +14,11 @@ public class LobbyJobTests : GameTest
 
     public LobbyJobTests()
     {
-        FB.LogOut();
         GlobalSetting.ServerUrl = host.Url;
-        LobbyManager.WaitStageClearLobbyEffect = false;
-        UILobbyPanelMap.IsInitialize = PlayerDataManager.isRejectCoinVideoPopup = false;
-        PlayerDataManager.sequenceWinCount = 0;
     }
 
     public override void Dispose()
     {
-        FB.LogOut();
         host.Stop();
         base.Dispose();
     }

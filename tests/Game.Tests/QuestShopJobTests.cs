@@ -19,8 +19,6 @@ public class QuestShopJobTests : GameTest
     public override void Dispose()
     {
         host?.Stop();
-        LobbyManager.WaitStageClearLobbyEffect = false;
-        PopupStepSpinReward.isTutorial = false;
         base.Dispose();
     }
 

@@ -16,7 +16,6 @@ public class SocialJobTests : GameTest
 
     public SocialJobTests()
     {
-        FB.LogOut();
         GlobalSetting.ServerUrl = host.Url;
         host.State.Player.notice_text = "";
         host.State.Player.help_gid = 0;
@@ -24,7 +23,6 @@ public class SocialJobTests : GameTest
 
     public override void Dispose()
     {
-        FB.LogOut();
         host.Stop();
         base.Dispose();
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -7,7 +8,8 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Base of every test class: a fresh engine (EngineLoop.Reset), PlayerPrefs in a new temp GAME_DATA_DIR,
-/// the player's scenes and prefabs registered once, logs kept in Debug.History instead of printed, logged out.
+/// the player's scenes and prefabs registered once, logs kept in Debug.History instead of printed, the game's statics
+/// a run changes set back (logged out, no stage-clear return, no win streak).
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -19,7 +21,10 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
         Debug.Output = null;
         EngineLoop.Reset();
-        SceneTitle.IsGameServerLogined = false;
+        SceneTitle.IsGameServerLogined = LobbyManager.WaitStageClearLobbyEffect = PopupStepSpinReward.isTutorial = false;
+        UILobbyPanelMap.IsInitialize = PlayerDataManager.isRejectCoinVideoPopup = false;
+        PlayerDataManager.sequenceWinCount = 0;
+        FB.LogOut();
         Registry.RegisterAll();
     }
 

@@ -11,9 +11,7 @@ namespace Facebook.Unity
 {
     public enum HttpMethod
     {
-        GET,
-        POST,
-        DELETE
+        GET
     }
 
     public class AccessToken
@@ -36,7 +34,6 @@ namespace Facebook.Unity
     {
         public Dictionary<string, object> ResultDictionary = new Dictionary<string, object>();
         public Texture2D Texture;
-        public string Error;
     }
 
     public static class FB
@@ -73,7 +70,7 @@ namespace Facebook.Unity
             }
             else if (!IsLoggedIn)
             {
-                callback(new GraphResult { Error = "not logged in" });
+                callback(new GraphResult());
             }
             else
             {

@@ -9,9 +9,6 @@ public class InternetReachabilityVerifier : MonoBehaviour
     public enum Status
     {
         Offline,
-        PendingVerification,
-        Error,
-        Mismatch,
         NetVerified
     }
 

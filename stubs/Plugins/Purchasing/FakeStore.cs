@@ -52,8 +52,7 @@ namespace UnityEngine.Purchasing
                 }
                 else
                 {
-                    product.transactionID = Guid.NewGuid().ToString("N");
-                    product.receipt = new JObject { ["Store"] = "FakeStore", ["TransactionID"] = product.transactionID, ["Payload"] = payload }.ToString();
+                    product.receipt = new JObject { ["Store"] = "FakeStore", ["TransactionID"] = Guid.NewGuid().ToString("N"), ["Payload"] = payload }.ToString();
                     onPurchased(new PurchaseEventArgs(product));
                 }
             }));

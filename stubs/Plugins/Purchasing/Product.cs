@@ -4,13 +4,8 @@ namespace UnityEngine.Purchasing
 {
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
         ProductUnavailable,
-        SignatureInvalid,
         UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
         Unknown
     }
 
@@ -39,7 +34,6 @@ namespace UnityEngine.Purchasing
         public string id { get; }
         public ProductMetadata metadata { get; }
         public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
     }
 
     public class PurchaseEventArgs

@@ -56,8 +56,7 @@ namespace dorteria.sr.maptool
 
         void ShowSelection()
         {
-            if (TextSelected)
-                TextSelected.text = selectedMenuType + ": " + selectedState + " (" + selectedSpriteKey + ")";
+            TextSelected.text = selectedMenuType + ": " + selectedState + " (" + selectedSpriteKey + ")";
         }
     }
 }

@@ -15,8 +15,6 @@ namespace dorteria.sr.maptool
 
         public virtual void Start()
         {
-            if (!ItemRoot)
-                return;
             foreach (Button button in ItemRoot.GetComponentsInChildren<Button>(true))
             {
                 GameObject item = button.gameObject;
