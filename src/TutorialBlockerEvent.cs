@@ -91,7 +91,6 @@ public class TutorialBlockerEvent : MonoBehaviour
         switch (type)
         {
             case TutorialBlockerType.BuyCoin: return tutorialList.listScriptBuyCoin;
-            case TutorialBlockerType.BuyLife: return tutorialList.listScriptBuyLife;
             case TutorialBlockerType.GretelsTreeFirst: return tutorialList.listScriptGretelsTreeFirst;
             default: return null;
         }

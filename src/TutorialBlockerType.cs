@@ -2,6 +2,5 @@ public enum TutorialBlockerType
 {
     NONE,
     BuyCoin,
-    BuyLife,
     GretelsTreeFirst,
 }

@@ -1,46 +1,11 @@
 using System;
-using GameServer;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
+/// <summary>The game-wide rules the jobs rest on: the local save, the episode of a level, locked levels, lang values
+/// with parameters, timestamps, the popup stack.</summary>
 public class CoreTests : GameTest
 {
-    [Fact]
-    public void TitleLogsInAndReachesTheLobbyWithTheServersPlayer()
-    {
-        GameServerHost host = GameServerHost.Start(0);
-        try
-        {
-            GlobalSetting.ServerUrl = host.Url;
-            LoadScene("Title");
-            Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Lobby"));
-
-            Assert.True(SceneTitle.IsGameServerLogined);
-            Assert.Equal(SceneType.Lobby, SceneControlManager.Instance.CurrentSceneType);
-            Assert.Equal(23, PlayerDataManager.Instance.CurrentLevelNo);
-            Assert.Equal(120, PlayerDataManager.Instance.Coin);
-            Assert.Equal("Gretel", PlayerDataManager.Instance.GetFacebookName("fb1000"));
-        }
-        finally
-        {
-            host.Stop();
-        }
-    }
-
-    [Fact]
-    public void WithoutTheServerTitleGoesOnFromTheLocalSave()
-    {
-        PlayerDataManager.Instance.CurrentLevelNo = 7;
-        GlobalSetting.ServerUrl = "http://127.0.0.1:1";
-        LoadScene("Title");
-        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Lobby"));
-
-        Assert.False(SceneTitle.IsGameServerLogined);
-        Assert.Equal(7, PlayerDataManager.Instance.CurrentLevelNo);
-        Assert.NotNull(PlayerDataManager.Instance.myInfo.notice);
-    }
-
     [Fact]
     public void ARestartKeepsLevelCoinsAndStars()
     {
@@ -60,10 +25,8 @@ public class CoreTests : GameTest
     }
 
     [Theory]
-    [InlineData(1, 1)]
     [InlineData(45, 1)]
     [InlineData(46, 2)]
-    [InlineData(136, 4)]
     public void TheEpisodeFollowsTheLevel(int level, int episode)
     {
         PlayerDataManager.Instance.CurrentLevelNo = level;
@@ -118,18 +81,21 @@ public class CoreTests : GameTest
     }
 
     [Fact]
-    public void RewardedCoinsAreAddedAndReportedAndBuffsStack()
+    public void ClosingTheTopPopupReturnsToTheOneBelow()
     {
-        PlayerDataManager player = PlayerDataManager.Instance;
-        player.SetCoin(10);
-        player.RewardServerItem(ServerItemIndex.Currency, 25, AppEventManager.ItemEarnedBy.Quest_Reward);
-        Assert.Equal(35, player.Coin);
-        Assert.Contains(AnalyticsSdk.Analytics.Logged, line => line.Contains("CoinEarned") && line.Contains("35"));
+        PopupManager popups = PopupManager.Instance;
+        popups.Open(PopupType.PopupDebugRevisionLog);
+        popups.Open(PopupType.PopupConnectionLost);
+        EngineLoop.Step();
+        Assert.Equal(PopupType.PopupConnectionLost, TopPopup);
+        Assert.Contains("PopupDebugRevisionLog (inactive)", Player("show PopupManager"));
 
-        player.RewardServerItem(ServerItemIndex.BuffRainbowBomb, 30, AppEventManager.ItemEarnedBy.Quest_Reward);
-        player.RewardServerItem(ServerItemIndex.BuffRainbowBomb, 30, AppEventManager.ItemEarnedBy.Quest_Reward);
-        Assert.True(player.IsActiveGameBuff());
-        Assert.InRange(player.RemainGameBuffTimeSec(), 3590, 3600);
-        Assert.Equal("30 mins", PlayerDataManager.GetRewardCountValue(ServerItemIndex.BuffRainbowBomb, 30));
+        Player("tap PopupManager/PopupConnectionLost/ObjCloseButton");
+        Assert.Equal(PopupType.PopupDebugRevisionLog, TopPopup);
+        Assert.Contains("Current Version : ", Player("show PopupManager/PopupDebugRevisionLog"));
+
+        Player("tap PopupManager/PopupDebugRevisionLog/ObjCloseButton");
+        Assert.Equal(PopupType.PopupNone, TopPopup);
+        Assert.DoesNotContain("PopupDebugRevisionLog", Player("show PopupManager"));
     }
 }

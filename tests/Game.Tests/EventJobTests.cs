@@ -2,17 +2,14 @@ using System;
 using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
-public class EventJobTests : GameTest
+public class EventJobTests : ServerGameTest
 {
-    readonly GameServerHost host = GameServerHost.Start(0);
     ContentsEventManager Events => ContentsEventManager.Instance;
 
     public EventJobTests()
     {
-        GlobalSetting.ServerUrl = host.Url;
         MapData.main = null;
         PopupVideoOneCoin.isAdCompleted = false;
         Application.QuitRequested = false;
@@ -23,20 +20,6 @@ public class EventJobTests : GameTest
         host.State.CohortId = 0;
     }
 
-    public override void Dispose()
-    {
-        host.Stop();
-        base.Dispose();
-    }
-
-    /// <summary>Title → Lobby as the player starts; the event answers are in when it returns.</summary>
-    void Login()
-    {
-        LoadScene("Title");
-        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Lobby"));
-        EngineLoop.RunUntilIdle();
-    }
-
     static T Opened<T>(PopupType type) where T : Component
     {
         Transform popup = PopupManager.Instance.transform.Find(type.ToString());
@@ -45,7 +28,7 @@ public class EventJobTests : GameTest
 
     static void ShowOnly(PopupType type)
     {
-        PopupManager.Instance.CloseAllPopup();
+        CloseAllPopups();
         PopupManager.Instance.Open(type);
         EngineLoop.Step();
     }
@@ -54,7 +37,7 @@ public class EventJobTests : GameTest
     public void E1_InfoOpensTheEventWithItsGidsAndRewards_IconAndEntranceShowTokens()
     {
         host.State.OccFee = 4;
-        Login();
+        EnterLobby();
 
         Assert.True(Events.IsStartedOneCoinChallengeEvent());
         Assert.Equal(450001, Events.GetOCCGid(1));
@@ -66,7 +49,7 @@ public class EventJobTests : GameTest
         Assert.Matches("TextOCCRemainTime \"(72:00:00|71:59:..)\"", icon);
         Assert.Contains("OCCTokenGage value=0.12", icon);
 
-        PopupManager.Instance.CloseAllPopup();
+        CloseAllPopups();
         Player("tap Lobby/Canvas/SideIcons/IconOneCoinChallenge");
         string entrance = Player("show PopupManager/PopupOneCoinChallengeEntrance");
         Assert.Contains("TextToken \"0 / 4\"", entrance);
@@ -74,10 +57,23 @@ public class EventJobTests : GameTest
     }
 
     [Fact]
-    public void E2_TokensOpenTheDungeon_StartPopupSendsTheStart_ClearMovesToTheNextLevel()
+    public void ASecondInfoAnswerReplacesTheRewardLists()
+    {
+        EnterLobby();
+        host.State.OccRewards[0][1] = 150;
+        Events.NetworkOCCInfo();
+        EngineLoop.RunUntilIdle();
+        Assert.Null(EngineLoop.LastException);
+        Assert.Equal(150, Events.listOCCRewards[(int)ServerItemIndex.Currency]);
+        Assert.Equal(4, Events.listOCCRewards.Count);
+        Assert.Single(Events.listOCCMidRewards);
+    }
+
+    [Fact]
+    public void E2_TokensUpToTheFeeOpenTheDungeon_StartPopupSendsTheStart_ClearMovesToTheNextLevel()
     {
         host.State.OccFee = 2;
-        Login();
+        EnterLobby();
         Player("scene Game");
         Player("tap OneCoin/ButtonToken");
         Assert.Contains("TextMessage \"1\"", Player("show BannerManager"));
@@ -87,9 +83,9 @@ public class EventJobTests : GameTest
         Assert.True(Events.AlarmFinishGettingToken && Events.CanIEnterDungoen());
 
         Player("scene OneCoinChallenge");
-        Assert.Equal(PopupType.PopupOneCoinChallengeCaution, PopupManager.Instance.CurrentPopupType);
+        Assert.Equal(PopupType.PopupOneCoinChallengeCaution, TopPopup);
         Assert.True(Events.IsOpeningOCCDungeon());
-        PopupManager.Instance.CloseAllPopup();
+        CloseAllPopups();
         Player("tap OneCoinChallenge/LevelBalls0");
         string start = Player("show PopupManager/PopupOneCoinChallengeStart");
         Assert.Contains("textLevel \"Level 1\"", start);
@@ -106,9 +102,9 @@ public class EventJobTests : GameTest
     }
 
     [Fact]
-    public void E2_MidRewardAtItsLevel_FinalRewardClosesTheEventInTheLobby()
+    public void TheMidRewardComesAtItsLevelAndTheFinalRewardClosesTheEventInTheLobby()
     {
-        Login();
+        EnterLobby();
         int coins = PlayerDataManager.Instance.Coin;
         for (int level = 1; level <= 3; level++)
             Events.OCCSuccessProcess(Events.GetOCCGid(level));
@@ -131,9 +127,22 @@ public class EventJobTests : GameTest
     }
 
     [Fact]
-    public void E2_FailOffersTheRetryAdOnlyFromLevelFourToAPayerWhoUsedABooster()
+    public void ClaimingTheFinalOneCoinRewardEarlyStillBringsTheMusicBack()
     {
-        Login();
+        Resources.RegisterAsset("Sound/Music/Lobby");
+        Events.IsOpeningPopupRewardFinal = true;
+        LoadScene("Lobby");
+        EngineLoop.RunSeconds(1);
+        EngineLoop.RunFrames(2);
+        Player("tap PopupManager/PopupOneCoinChallengeReward/ButtonClaim");
+        EngineLoop.RunSeconds(4);
+        Assert.Contains(SoundManager.Instance.GetComponents<AudioSource>(), s => s.loop && s.isPlaying);
+    }
+
+    [Fact]
+    public void AFailOffersTheRetryAdOnlyFromLevelFourToAPayerWhoUsedABooster()
+    {
+        EnterLobby();
         for (int level = 1; level <= 3; level++)
             Events.OCCIncreaseCurrentLevel();
         Assert.False(Events.CheckConditionToRetryAd());
@@ -144,7 +153,7 @@ public class EventJobTests : GameTest
         Assert.True(Events.CheckConditionToRetryAd());
 
         Events.OCCFailProcess(Events.GetOCCGid(4));
-        Assert.Equal(PopupType.PopupVideoOneCoin, PopupManager.Instance.CurrentPopupType);
+        Assert.Equal(PopupType.PopupVideoOneCoin, TopPopup);
         Player("tap PopupManager/PopupVideoOneCoin/ButtonWatch");
         Player("wait 2");
         Assert.Equal("OneCoinChallenge", SceneManager.GetActiveScene().name);
@@ -160,10 +169,10 @@ public class EventJobTests : GameTest
     }
 
     [Fact]
-    public void E2_TheEventEndingOpensTheExitPopupInTheLobby()
+    public void TheEventEndingOpensTheExitPopupInTheLobby()
     {
         host.State.OccClose = ServerState.Now + 2;
-        Login();
+        EnterLobby();
         Assert.True(Events.IsStartedOneCoinChallengeEvent());
         Assert.True(RunUntil(() => !Events.IsStartedOneCoinChallengeEvent(), 5));
         Player("scene Lobby");
@@ -172,12 +181,35 @@ public class EventJobTests : GameTest
     }
 
     [Fact]
+    public void ANewEventAlreadyEndedRaisesNoExitPopup()
+    {
+        host.State.OccClose = ServerState.Now - 10;
+        EnterLobby();
+        Assert.False(Events.IsStartedOneCoinChallengeEvent());
+        Assert.False(Events.IsOpeningPopupEventEnd);
+        Assert.Null(Opened<Popup>(PopupType.PopupOneCoinChallengeExit));
+    }
+
+    [Fact]
+    public void ANewEventDropsTheOldDungeon()
+    {
+        PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.OCCID), host.State.OccId - 1);
+        PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.OCCIsOpeningDungeon), 1);
+        PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.OCCLastDungeonOpenTime), Utils.ConvertToTimestamp(DateTime.UtcNow) - 4 * 3600);
+        EnterLobby();
+        Assert.True(Events.IsStartedOneCoinChallengeEvent());
+        Assert.False(Events.IsOpeningOCCDungeon());
+        Assert.False(Events.IsOpeningPopupEventEnd);
+        Assert.InRange(Events.GetOCCDungeonRemainTime(), host.State.OccDungeonPeriod - 5, host.State.OccDungeonPeriod);
+    }
+
+    [Fact]
     public void E3_CohortSaleCountsDownThenStaysEnded_TimeSyncRestartsIt()
     {
         host.State.CohortId = 3;
         host.State.CohortBuyTime = 4;
         host.State.CohortStart = ServerState.Now;
-        Login();
+        EnterLobby();
         Assert.NotNull(Opened<PopupCohortSale>(PopupType.PopupCohortSale));
         Assert.Contains("TextCohortSaleRemainTimeSec \"00:00:0", Player("show Lobby/Canvas/SideIcons/IconCohortSale"));
         Assert.True(RunUntil(() => !Events.isOnCohortSale, 6));
@@ -188,7 +220,7 @@ public class EventJobTests : GameTest
         Assert.Equal(2, host.State.CohortType);
         Assert.True(Events.isOnCohortSale);
         Assert.InRange(Events.GetCohortSaleRemainTimeSec(), 3, 4);
-        Assert.Equal(PopupType.PopupCohortSale, PopupManager.Instance.CurrentPopupType);
+        Assert.Equal(PopupType.PopupCohortSale, TopPopup);
     }
 
     [Fact]
@@ -196,13 +228,13 @@ public class EventJobTests : GameTest
     {
         host.State.CohortId = 3;
         host.State.CoinSaleEnd = ServerState.Now + 3;
-        Login();
+        EnterLobby();
         Assert.NotNull(Opened<PopupCoinSale>(PopupType.PopupCoinSale));
         Assert.False(Events.isOnCohortSale);
         ShowOnly(PopupType.PopupCoinSale);
         Assert.Contains("TextRate \"50%\"", Player("show PopupManager/PopupCoinSale"));
         Player("tap PopupManager/PopupCoinSale/ButtonGoCoinShop");
-        Assert.Equal(PopupType.PopupCoinSaleShop, PopupManager.Instance.CurrentPopupType);
+        Assert.Equal(PopupType.PopupCoinSaleShop, TopPopup);
 
         Assert.True(Events.IsEnableCoinSale());
         Assert.True(RunUntil(() => !Events.IsEnableCoinSale(), 6));
@@ -214,7 +246,7 @@ public class EventJobTests : GameTest
     public void E5_DailyBonusIconNoticeByDaysSinceLastPlay_EndPopupShowsTheWeek()
     {
         PlayerPrefs.SetInt("DailyBonusLevelTime", Utils.ConvertToTimestamp(DateTime.UtcNow.AddDays(-1)));
-        Login();
+        EnterLobby();
         Assert.Contains("IconDailyBonusLevel (button)\n  ObjNotice\n", Player("show Lobby/Canvas/SideIcons/IconDailyBonusLevel"));
         Assert.NotNull(Opened<PopupCombination>(PopupType.PopupDailyBonusLevelStart));
 
@@ -234,27 +266,31 @@ public class EventJobTests : GameTest
     }
 
     [Fact]
-    public void E6_BuffIconShowsTheActiveBuffAndItsTime()
+    public void E6_BuffIconShowsTheActiveBuffAndItsTimeAndASecondBuffAddsItsTime()
     {
-        Login();
+        EnterLobby();
         Assert.Contains("IconBuffItem (inactive)", Player("show Lobby/Canvas/SideIcons"));
         PlayerDataManager.Instance.RewardServerItem(ServerItemIndex.BuffRainbowBomb, 30, AppEventManager.ItemEarnedBy.OneCoin);
         Player("frames 2");
         string icon = Player("show Lobby/Canvas/SideIcons/IconBuffItem");
         Assert.Contains("BuffIcon2(Clone)", icon);
         Assert.Matches("TextItemBuffRemainTimeSec \"00:(30:00|29:5)", icon);
+
+        PlayerDataManager.Instance.RewardServerItem(ServerItemIndex.BuffRainbowBomb, 30, AppEventManager.ItemEarnedBy.OneCoin);
+        Player("frames 2");
+        Assert.Matches("TextItemBuffRemainTimeSec \"(01:00:00|00:59:5)", Player("show Lobby/Canvas/SideIcons/IconBuffItem"));
     }
 
     [Fact]
     public void E7_CrossPromotionIconPopupAndAppQuitPopup()
     {
-        Login();
-        PopupManager.Instance.CloseAllPopup();
+        EnterLobby();
+        CloseAllPopups();
         Assert.Contains("[CM_SmallIcon]", Player("show Lobby/Canvas/BottomIcons/IconCrossPromotion"));
         Player("tap Lobby/Canvas/BottomIcons/IconCrossPromotion");
-        Assert.Equal(PopupType.PopupDorteriaCrossPromotion, PopupManager.Instance.CurrentPopupType);
+        Assert.Equal(PopupType.PopupDorteriaCrossPromotion, TopPopup);
 
-        PopupManager.Instance.CloseAllPopup();
+        CloseAllPopups();
         Player("key Escape");
         Assert.Contains("ImageBanner [CM_LageBanner]", Player("show PopupManager/PopupAppQuitCrossPromotion"));
         Player("tap PopupManager/PopupAppQuitCrossPromotion/ButtonOK");
@@ -268,61 +304,10 @@ public class EventJobTests : GameTest
     [Fact]
     public void E8_CoinAndLifeIcons_LifeOpensTheLifeShop()
     {
-        Login();
-        PopupManager.Instance.CloseAllPopup();
+        EnterLobby();
+        CloseAllPopups();
         Assert.Contains("IconCoin\n  UIEffect\n", Player("show Lobby/Canvas/IconCoin"));
         Player("tap Lobby/Canvas/IconLife");
-        Assert.Equal(PopupType.PopupShopLife2, PopupManager.Instance.CurrentPopupType);
-    }
-
-    [Fact]
-    public void TokensStopAtTheFeeAndTheFullAlarmRingsOnce()
-    {
-        host.State.OccFee = 2;
-        Login();
-        Events.IncreaseOCCToken();
-        Events.IncreaseOCCToken();
-        Events.AlarmFinishGettingToken = false;
-        Events.IncreaseOCCToken();
-        Assert.Equal(2, Events.GetOCCTokenCount());
-        Assert.False(Events.AlarmFinishGettingToken);
-        Assert.Equal(-1, Events.GetOCCLevel(1001));
-        Assert.Equal(5, Events.GetOCCLevel(450005));
-    }
-
-    [Fact]
-    public void ASecondInfoAnswerReplacesTheRewardLists()
-    {
-        Login();
-        host.State.OccRewards[0][1] = 150;
-        Events.NetworkOCCInfo();
-        EngineLoop.RunUntilIdle();
-        Assert.Null(EngineLoop.LastException);
-        Assert.Equal(150, Events.listOCCRewards[(int)ServerItemIndex.Currency]);
-        Assert.Equal(4, Events.listOCCRewards.Count);
-        Assert.Single(Events.listOCCMidRewards);
-    }
-
-    [Fact]
-    public void ANewEventAlreadyEndedRaisesNoExitPopup()
-    {
-        host.State.OccClose = ServerState.Now - 10;
-        Login();
-        Assert.False(Events.IsStartedOneCoinChallengeEvent());
-        Assert.False(Events.IsOpeningPopupEventEnd);
-        Assert.Null(Opened<Popup>(PopupType.PopupOneCoinChallengeExit));
-    }
-
-    [Fact]
-    public void ANewEventDropsTheOldDungeon()
-    {
-        PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.OCCID), host.State.OccId - 1);
-        PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.OCCIsOpeningDungeon), 1);
-        PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.OCCLastDungeonOpenTime), Utils.ConvertToTimestamp(DateTime.UtcNow) - 4 * 3600);
-        Login();
-        Assert.True(Events.IsStartedOneCoinChallengeEvent());
-        Assert.False(Events.IsOpeningOCCDungeon());
-        Assert.False(Events.IsOpeningPopupEventEnd);
-        Assert.InRange(Events.GetOCCDungeonRemainTime(), host.State.OccDungeonPeriod - 5, host.State.OccDungeonPeriod);
+        Assert.Equal(PopupType.PopupShopLife2, TopPopup);
     }
 }

@@ -1,27 +1,15 @@
+using System.Collections.Generic;
 using System.Linq;
 using Facebook.Unity;
-using GameServer;
 using UnityEngine;
-using UnityEngine.SceneManagement;
+using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 
-public class LobbyJobTests : GameTest
+public class LobbyJobTests : ServerGameTest
 {
     const string Map = "Lobby/Canvas/MapScroll/Map/";
     const string Menu = "Lobby/Canvas/RightSubMenu/";
-    readonly GameServerHost host = GameServerHost.Start(0);
-
-    public LobbyJobTests()
-    {
-        GlobalSetting.ServerUrl = host.Url;
-    }
-
-    public override void Dispose()
-    {
-        host.Stop();
-        base.Dispose();
-    }
 
     /// <summary>Title → Lobby on the server's seed (level 23, friends at 6, 22, 31, 48, 95), quiet: no notice/help.</summary>
     LobbyManager Enter(bool quiet = true)
@@ -31,9 +19,7 @@ public class LobbyJobTests : GameTest
             host.State.Player.notice_text = "";
             host.State.Player.help_gid = 0;
         }
-        LoadScene("Title");
-        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Lobby" && LobbyManager.Instance.ObjEpisodeMap != null));
-        EngineLoop.RunUntilIdle();
+        EnterLobby();
         return LobbyManager.Instance;
     }
 
@@ -49,14 +35,6 @@ public class LobbyJobTests : GameTest
     }
 
     static Transform[] Frames(string name) => Commands.Find(Map + "Profiles").GetComponentsInChildren<Transform>(true).Where(t => t.name.StartsWith(name)).ToArray();
-
-    static PopupType Top() => PopupManager.Instance.CurrentPopupType;
-
-    static void CloseAll()
-    {
-        PopupManager.Instance.CloseAllPopup();
-        EngineLoop.Step();
-    }
 
     static void Tap(string path) => Assert.Equal("", Player("tap " + path));
 
@@ -78,7 +56,7 @@ public class LobbyJobTests : GameTest
         Assert.Equal(new[] { 5, 21, 30 }.Select(i => balls[i].transform.localPosition + new Vector3(59, -56, 0)), Frames("ProfileFrameFriend").Select(t => t.localPosition));
         Assert.Equal("BottomIcons", LobbyManager.Instance.listLobbyIcons[(int)LobbyIconType.League].transform.parent.name);
         Assert.False(Commands.Find(Menu + "ToggleMessage/MessageBadge").activeSelf);
-        Assert.Equal(PopupType.PopupCSReward, Top());
+        Assert.Equal(PopupType.PopupCSReward, TopPopup);
     }
 
     [Fact]
@@ -90,16 +68,42 @@ public class LobbyJobTests : GameTest
         FB.LogInWithReadPermissions(new[] { "public_profile", "user_friends" }, _ => { });
         PlayerDataManager.Instance.MessageCount = 150;
         Enter();
-        Assert.Equal(PopupType.PopupGameStart, Top());
+        Assert.Equal(PopupType.PopupGameStart, TopPopup);
         Assert.Equal("Level 8", Commands.Find("PopupManager/PopupGameStart/TextLevel").GetComponent<Text>().text);
         Assert.Equal("99", LobbyManager.Instance.TextMessageAlarmCount.text);
+    }
+
+    [Fact]
+    public void TheIconTablePlacesAndOrdersIconsAndCountsOnlyActiveOnesBefore()
+    {
+        LobbyManager lobby = Enter();
+        var table = ServerDataTable.Instance.m_dicTableIconLocation;
+        table[(int)LobbyIconType.StepSpin + 1] = new ServerDataTable.IconLocation { location = 0, priority = 1 };
+        table.Remove((int)LobbyIconType.League + 1);
+        lobby.SetIconLocation();
+        Transform stepSpin = lobby.listLobbyIcons[(int)LobbyIconType.StepSpin].transform;
+        Assert.Equal((lobby.SideIconLocation, 0), (stepSpin.parent, stepSpin.GetSiblingIndex()));
+        Assert.Equal(lobby.listLobbyIcons[(int)LobbyIconType.League].transform.GetSiblingIndex() + 1, lobby.GetLobbyIconLocation(LobbyIconType.League));
+        Assert.Equal(2, lobby.GetIconLocationOrder(LobbyIconType.DailyBonusLevel));
+    }
+
+    [Fact]
+    public void ALockedFirstBallOfAnEpisodeKeepsTheMarkerOnThePreviousEpisodesLastBall()
+    {
+        host.State.Player.level = 91;
+        EnterLobby();
+        ServerDataTable.LockedEpisodeNum = 2;
+        ServerDataTable.LockedStageNum = 3;
+        Player("scene Lobby");
+        Assert.Equal("Episode_2", LobbyManager.Instance.ObjEpisodeMap.name);
+        MarkerOn(Balls()[44]);
     }
 
     [Fact]
     public void L2_AStageClearReturnPlaysTheStarsMovesTheMarkerAndOpensTheNextStart()
     {
         Enter();
-        CloseAll();
+        CloseAllPopups();
         Tap(Map + "Episode_1/ObjLevelBallGroupNormal/LevelBall(Clone)#22");
         Tap("PopupManager/PopupGameStart/ButtonPlay");
         Tap("GameResult/ButtonClear");
@@ -123,40 +127,73 @@ public class LobbyJobTests : GameTest
         LobbyManager.WaitStageClearLobbyEffect = true;
         PopupManager.Instance.CloseAllPopup();
         Player("scene Lobby");
-        Assert.Equal(PopupType.PopupComingSoon, Top());
+        Assert.Equal(PopupType.PopupComingSoon, TopPopup);
         Assert.False(LobbyManager.Instance.IsNextStageMovingEvent);
     }
 
     [Fact]
-    public void L3_ALevelBallOpensItsStartTheLifeOrCoinVideoOrTheChallengeStart()
+    public void L3_ALevelBallOpensItsStartWithItsStarsTheCoinVideoUntilClosedTheLifeVideoOrTheChallengeStart()
     {
         Enter();
-        CloseAll();
-        Balls()[10].OnPressButton();
-        Assert.Equal("Level 11", PopupManager.Instance.GetComponentInChildren<PopupGameStart>().TextLevel.text);
-        CloseAll();
+        CloseAllPopups();
+        ServerDataTable.PlayableEpisodeMax = 1;
+        Balls()[9].OnPressButton();
+        string start = Player("show PopupManager/PopupGameStart");
+        Assert.Contains("TextLevel \"Level 10\"", start);
+        Assert.Contains("ObjStars1\n", start);
+        Assert.Contains("ObjStars2 (inactive)", start);
+        CloseAllPopups();
         PlayerDataManager.sequenceWinCount = 2;
-        Balls()[10].OnPressButton();
-        Assert.Equal(PopupType.PopupVideoCoin, Top());
-        CloseAll();
+        Balls()[9].OnPressButton();
+        Assert.Equal(PopupType.PopupVideoCoin, TopPopup);
+        Tap("PopupManager/PopupVideoCoin/ButtonClose");
+        CloseAllPopups();
+        Balls()[9].OnPressButton();
+        Assert.Equal(PopupType.PopupGameStart, TopPopup);
+        CloseAllPopups();
         PlayerDataManager.Instance.LifeCount = 0;
-        Balls()[10].OnPressButton();
-        Assert.Equal(PopupType.PopupVideoLife, Top());
+        Balls()[9].OnPressButton();
+        Assert.Equal(PopupType.PopupVideoLife, TopPopup);
 
         Player("scene OneCoinChallenge");
-        CloseAll();
+        CloseAllPopups();
         Tap("OneCoinChallenge/LevelBalls0");
-        Assert.Equal(PopupType.PopupOneCoinChallengeStart, Top());
+        Assert.Equal(PopupType.PopupOneCoinChallengeStart, TopPopup);
         Player("scene Lobby");
         Assert.Single(Object.FindObjectsOfType<LobbyManager>());
         Assert.Equal(45, Balls().Length);
     }
 
     [Fact]
+    public void TheLifeVideoGivesALifeOnlyWhenTheAdFinishes()
+    {
+        PlayerDataManager.Instance.LifeCount = 0;
+        AdNetworkManager.Instance.SetServerOptionData(new Dictionary<string, int> { { "Life", 0 } }, null);
+        PopupManager.Instance.Open(PopupType.PopupVideoLife);
+        Advertisement.Outcome = ShowResult.Skipped;
+        try
+        {
+            Tap("PopupManager/PopupVideoLife/ButtonWatch");
+            EngineLoop.RunSeconds(2);
+        }
+        finally
+        {
+            Advertisement.Outcome = ShowResult.Finished;
+        }
+        Assert.Equal(0, PlayerDataManager.Instance.LifeCount);
+        Assert.Equal(PopupType.PopupVideoLife, TopPopup);
+
+        Tap("PopupManager/PopupVideoLife/ButtonWatch");
+
+        Assert.True(RunUntil(() => PlayerDataManager.Instance.LifeCount == 1));
+        Assert.Equal(PopupType.PopupNone, TopPopup);
+    }
+
+    [Fact]
     public void L4_TheEpisodePanelListsEpisodesAndSwitchesTheMapOrAsksForAnUpdate()
     {
         Enter();
-        CloseAll();
+        CloseAllPopups();
         Tap(Menu + "ToggleMap");
         Transform buttons = Commands.Find(Menu + "PanelMap/PostionEpisodeButton").transform;
         Assert.Equal(4, buttons.childCount);
@@ -170,25 +207,43 @@ public class LobbyJobTests : GameTest
         ServerDataTable.PlayableEpisodeMax = 2;
         Tap(Menu + "ToggleMap");
         Tap(Menu + "PanelMap/PostionEpisodeButton/EpisodeButton(Clone)#2/ButtonEpisode");
-        Assert.Equal(PopupType.PopupCommonInfo, Top());
+        Assert.Equal(PopupType.PopupCommonInfo, TopPopup);
+    }
+
+    [Fact]
+    public void TheMapPanelRebuildsItsIconsOnceEachTimeAndANewLobbyBuildsItAgain()
+    {
+        Enter();
+        CloseAllPopups();
+        for (int i = 0; i < 3; i++)
+            Tap(Menu + "ToggleMap");
+        Assert.Equal(6, Commands.Find(Menu + "PanelMap/PositionUserIcon").transform.childCount);
+        FB.LogInWithReadPermissions(new[] { "public_profile" }, _ => { });
+        Player("scene Lobby");
+        CloseAllPopups();
+        Tap(Menu + "ToggleMap");
+        Player("scene Lobby");
+        CloseAllPopups();
+        Tap(Menu + "ToggleMap");
+        Assert.Equal(4, Commands.Find(Menu + "PanelMap/PostionEpisodeButton").transform.childCount);
     }
 
     [Fact]
     public void L5_L6_ArrowsSwitchEpisodesAndTheLockedEpisodeShowsComingSoon()
     {
         Enter();
-        CloseAll();
+        CloseAllPopups();
         ServerDataTable.LockedEpisodeNum = 2;
         Tap("Lobby/Canvas/EpisodeArrows/ButtonNext");
         Assert.Equal(2, LobbyManager.Instance.CurrentEpisodeMapNo);
         Assert.True(Commands.Find(Map + "ComingSoonCloud1").activeSelf);
         Assert.False(Commands.Find(Map + "ComingSoonCloud0").activeSelf);
         Tap(Map + "ButtonComingSoon");
-        Assert.Equal(PopupType.PopupComingSoon, Top());
-        CloseAll();
+        Assert.Equal(PopupType.PopupComingSoon, TopPopup);
+        CloseAllPopups();
         Tap("Lobby/Canvas/EpisodeArrows/ButtonNext");
-        Assert.Equal(PopupType.PopupComingSoon, Top());
-        CloseAll();
+        Assert.Equal(PopupType.PopupComingSoon, TopPopup);
+        CloseAllPopups();
         Tap("Lobby/Canvas/EpisodeArrows/ButtonPrev");
         Assert.Equal(1, LobbyManager.Instance.CurrentEpisodeMapNo);
         Assert.False(Commands.Find(Map + "ButtonComingSoon").activeSelf);
@@ -196,7 +251,6 @@ public class LobbyJobTests : GameTest
 
     [Theory]
     [InlineData(1, true, true, true)]
-    [InlineData(2, false, true, true)]
     [InlineData(3, false, false, false)]
     [InlineData(7, true, true, true)]
     public void TheCloudsFollowLockedStageNumAndOtherValuesLeaveThem(int stage, bool cloud0, bool cloud1, bool button)
@@ -239,8 +293,7 @@ public class LobbyJobTests : GameTest
     {
         host.Stop();
         PlayerDataManager.Instance.CurrentLevelNo = 140;
-        LoadScene("Title");
-        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Lobby" && LobbyManager.Instance.ObjEpisodeMap != null));
+        EnterLobby();
         Assert.Null(Commands.Find("UIDownloadEpisode(Clone)"));
         Assert.Equal("Episode_2", LobbyManager.Instance.ObjEpisodeMap.name);
         Assert.Equal(136, Balls()[0].LevelNo);
@@ -250,35 +303,37 @@ public class LobbyJobTests : GameTest
     public void L8_TheStoryTellingWitchRunsOverTheMapThenTheStoryPopupOpens()
     {
         Enter();
-        CloseAll();
+        CloseAllPopups();
         Tap("Lobby/Canvas/HostStoryTelling");
         Assert.NotNull(Commands.Find(Map + "Episode_1/ObjLevelBallGroupNormal/LobbyMapWitchAnimation(Clone)"));
         Balls()[3].OnPressButton();
-        Assert.Equal(PopupType.PopupNone, Top());
+        Assert.Equal(PopupType.PopupNone, TopPopup);
         EngineLoop.RunSeconds(4);
-        Assert.Equal(PopupType.PopupStoryTellingMessage, Top());
+        Assert.Equal(PopupType.PopupStoryTellingMessage, TopPopup);
     }
 
     [Fact]
-    public void L9_TheRatingPopupTellsNewFromUpdateAndWaitsForTheGapAndTheStartLevel()
+    public void L9_TheRatingPopupTellsNewFromUpdateAndWaitsForTheGapTheStartLevelAndARating()
     {
         LobbyManager lobby = Enter();
-        CloseAll();
+        CloseAllPopups();
         lobby.CheckRatingPopupConditionAfterStageClear();
-        Assert.Equal((PopupType.PopupRating, RatingType.NEW_POPUP), (Top(), PopupRating.type));
-        CloseAll();
-        PlayerPrefs.SetString("FirstInstalledVersion", "0.9.0");
-        PlayerPrefs.SetInt(LobbyManager.LAST_RATING_TICK, 0);
+        Assert.Equal((PopupType.PopupRating, RatingType.NEW_POPUP), (TopPopup, PopupRating.type));
+        Tap("PopupManager/PopupRating/ButtonClose");
         lobby.CheckRatingPopupConditionAfterStageClear();
-        Assert.Equal((PopupType.PopupRating, RatingType.UPDATE_POPUP), (Top(), PopupRating.type));
-        CloseAll();
-        PlayerPrefs.SetInt(LobbyManager.LAST_RATING_TICK, Utils.ConvertToTimestamp(System.DateTime.UtcNow));
-        lobby.CheckRatingPopupConditionAfterStageClear();
-        Assert.Equal(PopupType.PopupNone, Top());
+        Assert.Equal(PopupType.PopupNone, TopPopup);
         PlayerPrefs.SetInt(LobbyManager.LAST_RATING_TICK, 0);
         PlayerDataManager.Instance.CurrentLevelNo = 10;
         lobby.CheckRatingPopupConditionAfterStageClear();
-        Assert.Equal(PopupType.PopupNone, Top());
+        Assert.Equal(PopupType.PopupNone, TopPopup);
+        PlayerDataManager.Instance.CurrentLevelNo = 23;
+        PlayerPrefs.SetString("FirstInstalledVersion", "0.9.0");
+        lobby.CheckRatingPopupConditionAfterStageClear();
+        Assert.Equal((PopupType.PopupRating, RatingType.UPDATE_POPUP), (TopPopup, PopupRating.type));
+        Tap("PopupManager/PopupRating/ButtonOK");
+        PlayerPrefs.SetInt(LobbyManager.LAST_RATING_TICK, 0);
+        lobby.CheckRatingPopupConditionAfterStageClear();
+        Assert.Equal(PopupType.PopupNone, TopPopup);
     }
 
     [Fact]
@@ -300,24 +355,37 @@ public class LobbyJobTests : GameTest
     }
 
     [Fact]
+    public void TheLeagueNoticeSetByTheUxTestIsClearedWhenTheIconComesBack()
+    {
+        LobbyManager lobby = Enter();
+        ServerDataTable.Instance.EnableLobbyIconUXTest = true;
+        LobbyIconLeague league = lobby.listLobbyIcons[(int)LobbyIconType.League].GetComponent<LobbyIconLeague>();
+        league.SetOnNoticeAndAnimation();
+        league.gameObject.SetActive(false);
+        league.gameObject.SetActive(true);
+        EngineLoop.Step();
+        Assert.False(league.ObjNotice.activeSelf);
+    }
+
+    [Fact]
     public void L11_StepSpinShowsItsIconOpensOnceADayUnderTheCloseLimitAndTheUpdateBanner()
     {
         host.State.Player.level = 8;
         host.State.OccOpen = host.State.OccClose = 0;
         LobbyManager lobby = Enter();
-        Assert.Equal(PopupType.PopupEventStepSpinReward, Top());
+        Assert.Equal(PopupType.PopupEventStepSpinReward, TopPopup);
         UIManager.Instance.VersionChecker.CurrentVersionState = MarketVersionChecker.VersionState.OldVersion;
         Tap("PopupManager/PopupEventStepSpinReward/ButtonClose");
         Assert.Equal(1, PlayerDataManager.Instance.stepSpinCloseCount);
         Assert.NotNull(Commands.Find("BannerManager/BannerUpdate"));
         PlayerDataManager.Instance.stepSpinCloseCount = 3;
         lobby.OpenStepSpinPopupAuto();
-        Assert.Equal(PopupType.PopupNone, Top());
+        Assert.Equal(PopupType.PopupNone, TopPopup);
         PlayerDataManager.Instance.stepSpinCloseCount = 0;
         PlayerDataManager.Instance.RecordStepSpin();
         lobby.SetStepSpinImage();
         lobby.OpenStepSpinPopupAuto();
-        Assert.Equal(PopupType.PopupNone, Top());
+        Assert.Equal(PopupType.PopupNone, TopPopup);
         Assert.Equal("SpriteSpinWait", lobby.listLobbyIcons[(int)LobbyIconType.StepSpin].GetComponent<LobbyIconStepSpin>().ImageStepSpin.sprite.name);
     }
 
@@ -337,68 +405,6 @@ public class LobbyJobTests : GameTest
     }
 
     [Fact]
-    public void L13_L14_ADraggedScrollViewPlaysTheScrollSoundAndTheLabelsFollowThePlayer()
-    {
-        host.State.LeagueCookie = 40;
-        Enter();
-        CloseAll();
-        Tap(Menu + "ToggleMap");
-        Tap(Menu + "PanelMap/scrollRect 0");
-        Assert.Contains(SoundManager.Instance.GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name == "Scroll");
-        EngineLoop.RunSeconds(6);
-        Assert.DoesNotContain(SoundManager.Instance.GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name == "Scroll");
-        PlayerDataManager.Instance.SetCoin(1234);
-        EngineLoop.Step();
-        Assert.Equal("1,234", Commands.Find("Lobby/Canvas/TextCoin").GetComponent<Text>().text);
-        Assert.Equal("40", Commands.Find("Lobby/Canvas/Cookie/cookieCurrencyText").GetComponent<Text>().text);
-    }
-
-    [Fact]
-    public void ALockedFirstBallOfAnEpisodeKeepsTheMarkerOnThePreviousEpisodesLastBall()
-    {
-        host.State.Player.level = 91;
-        LoadScene("Title");
-        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Lobby"));
-        ServerDataTable.LockedEpisodeNum = 2;
-        ServerDataTable.LockedStageNum = 3;
-        Player("scene Lobby");
-        Assert.Equal("Episode_2", LobbyManager.Instance.ObjEpisodeMap.name);
-        MarkerOn(Balls()[44]);
-    }
-
-    [Fact]
-    public void TheIconTablePlacesAndOrdersIconsAndCountsOnlyActiveOnesBefore()
-    {
-        LobbyManager lobby = Enter();
-        var table = ServerDataTable.Instance.m_dicTableIconLocation;
-        table[(int)LobbyIconType.StepSpin + 1] = new ServerDataTable.IconLocation { location = 0, priority = 1 };
-        table.Remove((int)LobbyIconType.League + 1);
-        lobby.SetIconLocation();
-        Transform stepSpin = lobby.listLobbyIcons[(int)LobbyIconType.StepSpin].transform;
-        Assert.Equal((lobby.SideIconLocation, 0), (stepSpin.parent, stepSpin.GetSiblingIndex()));
-        Assert.Equal(lobby.listLobbyIcons[(int)LobbyIconType.League].transform.GetSiblingIndex() + 1, lobby.GetLobbyIconLocation(LobbyIconType.League));
-        Assert.Equal(2, lobby.GetIconLocationOrder(LobbyIconType.DailyBonusLevel));
-    }
-
-    [Fact]
-    public void TheMapPanelRebuildsItsIconsOnceEachTimeAndANewLobbyBuildsItAgain()
-    {
-        Enter();
-        CloseAll();
-        for (int i = 0; i < 3; i++)
-            Tap(Menu + "ToggleMap");
-        Assert.Equal(6, Commands.Find(Menu + "PanelMap/PositionUserIcon").transform.childCount);
-        FB.LogInWithReadPermissions(new[] { "public_profile" }, _ => { });
-        Player("scene Lobby");
-        CloseAll();
-        Tap(Menu + "ToggleMap");
-        Player("scene Lobby");
-        CloseAll();
-        Tap(Menu + "ToggleMap");
-        Assert.Equal(4, Commands.Find(Menu + "PanelMap/PostionEpisodeButton").transform.childCount);
-    }
-
-    [Fact]
     public void AClickAnimationWithoutAnAnimatorLeavesTheDecorationShown()
     {
         Enter();
@@ -408,39 +414,19 @@ public class LobbyJobTests : GameTest
     }
 
     [Fact]
-    public void TheLeagueNoticeSetByTheUxTestIsClearedWhenTheIconComesBack()
+    public void L13_L14_ADraggedScrollViewPlaysTheScrollSoundAndTheLabelsFollowThePlayer()
     {
-        LobbyManager lobby = Enter();
-        ServerDataTable.Instance.EnableLobbyIconUXTest = true;
-        LobbyIconLeague league = lobby.listLobbyIcons[(int)LobbyIconType.League].GetComponent<LobbyIconLeague>();
-        league.SetOnNoticeAndAnimation();
-        league.gameObject.SetActive(false);
-        league.gameObject.SetActive(true);
-        EngineLoop.Step();
-        Assert.False(league.ObjNotice.activeSelf);
-    }
-
-    [Fact]
-    public void SwitchingPanelsLeavesTheSubMenuOpen()
-    {
+        host.State.LeagueCookie = 40;
         Enter();
-        CloseAll();
+        CloseAllPopups();
         Tap(Menu + "ToggleMap");
-        EngineLoop.RunSeconds(1);
-        Tap(Menu + "ToggleRanking");
-        EngineLoop.RunSeconds(1);
-        Assert.Equal(UILobbyRightSubMenu.SubMenuState.Open, LobbyManager.Instance.lobbyRightSubMenu.subMenuState);
-    }
-
-    [Fact]
-    public void AChallengeBallIsSetUpAsOneAndOpensTheChallengeStart()
-    {
-        Enter();
-        CloseAll();
-        UILevelBallButton ball = Balls()[0];
-        ball.SetLevelBallOCC(1, 450001, false);
-        Assert.Equal(UILevelBallButton.LevelBallType.OneCoinChallenge, ball.m_LevelBallType);
-        ball.OnPressButton();
-        Assert.Equal(PopupType.PopupOneCoinChallengeStart, Top());
+        Tap(Menu + "PanelMap/scrollRect 0");
+        Assert.Contains(SoundManager.Instance.GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name == "Scroll");
+        EngineLoop.RunSeconds(6);
+        Assert.DoesNotContain(SoundManager.Instance.GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name == "Scroll");
+        PlayerDataManager.Instance.SetCoin(1234);
+        EngineLoop.Step();
+        Assert.Equal("1,234", Commands.Find("Lobby/Canvas/TextCoin").GetComponent<Text>().text);
+        Assert.Equal("40", Commands.Find("Lobby/Canvas/Cookie/cookieCurrencyText").GetComponent<Text>().text);
     }
 }

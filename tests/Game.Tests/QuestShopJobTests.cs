@@ -31,16 +31,6 @@ public class QuestShopJobTests : GameTest
         GlobalSetting.ServerUrl = host.Url;
     }
 
-    /// <summary>Title → Lobby (with the server: the seed player, 120 coins, 2 lives and a CS notice).</summary>
-    void EnterLobby()
-    {
-        if (host == null)
-            GlobalSetting.ServerUrl = "http://127.0.0.1:1";
-        LoadScene("Title");
-        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Lobby"));
-        EngineLoop.RunSeconds(1);
-    }
-
     /// <summary>Saved quests (table id, progress) as the fortune cookie would have left them.</summary>
     void GiveQuests(params (int id, int progress)[] quests)
     {
@@ -88,161 +78,15 @@ public class QuestShopJobTests : GameTest
     }
 
     [Fact]
-    public void Q2_ALevelClearMovesItsQuestsShowsTheBannerAndTheProgressOutlivesARestart()
+    public void FortuneCookieCancelIsLoggedAndClosesThePopup()
     {
-        GiveQuests((5, 2), (6, 0), (1, 0));
-        ClearLevel23();
+        PopupManager.Instance.Open(PopupType.PopupFortuneCookie, false, null, null, null, false, false, false, false, true);
+        EngineLoop.Step();
 
-        Assert.Contains("TextMessage \"3 / 3\"", Show("BannerManager"));
+        Player("tap PopupManager/PopupFortuneCookie/ObjButtonClose");
 
-        EngineLoop.Reset();
-        Quests.LoadData();
-        OpenLobby();
-        Player("tap IconQuest");
-        string list = Show("PopupManager/PopupQuestList");
-        Assert.Contains("TextProgress \"3 / 3\"", list);
-        Assert.Contains("TextProgress \"1 / 5\"", list);
-        Assert.Contains("TextProgress \"0 / 20\"", list);
-        Assert.Contains("TotalProgress value=0.333", list);
-    }
-
-    [Fact]
-    public void H1_LivesAreBoughtWithCoinsThroughTheServer()
-    {
-        StartServer();
-        EnterLobby();
-        Player("tap Lobby/Canvas/IconLife");
-        Assert.Contains("textNeedNumOfCoin \"24\"", Show("PopupManager/PopupShopLife2"));
-
-        Player("tap PopupManager/PopupShopLife2/ButtonPurchaseByCoin");
-        EngineLoop.RunSeconds(3);
-
-        Assert.Equal(96, Me.Coin);
-        Assert.Equal(96, host.State.Player.coin);
-        Assert.Equal(5, Me.LifeCount);
-        Assert.DoesNotContain("PopupShopLife2", Show("PopupManager"));
-    }
-
-    [Fact]
-    public void TheBillingStandInRefusesTheMoneyPackUnlessATestPaid()
-    {
-        StartServer();
-        EnterLobby();
-        Player("tap Lobby/Canvas/IconLife");
-        Player("tap PopupManager/PopupShopLife2/ButtonPurchaseByCash");
-
-        Assert.Contains("PopupInAppPurchaseFailed", Show("PopupManager"));
-        Assert.Equal(120, Me.Coin);
-        Assert.Equal(0, host.State.Player.pay_cnt);
-    }
-
-    [Fact]
-    public void APaidMoneyPackShowsTheCoinsItBroughtOnce()
-    {
-        StartServer();
-        EnterLobby();
-        FakeStore.NextPurchaseReceipt = "r1";
-        host.MarkPaid("r1");
-        Player("tap Lobby/Canvas/IconLife");
-        Commands.Tap("PopupManager/PopupShopLife2/ButtonPurchaseByCash");
-
-        Assert.True(RunUntil(() => Show("PopupManager").Contains("GetCoinEffect")));
-        Assert.Contains("GetCoinEffect \"+50\"", Show("PopupManager"));
-        Assert.Equal(170, Me.Coin);
-    }
-
-    [Fact]
-    public void H2_TheRandomBoxGivesAFreePickThenSellsAnotherForCoins()
-    {
-        StartServer();
-        Me.SetCoin(120);
-        ClearLevel23();
-        Assert.Contains("Count \"x20\"", Show("PopupManager/PopupGacha/Rewards10"));
-
-        Player("tap PopupManager/PopupGacha/ButtonsSelect0");
-        EngineLoop.RunSeconds(3);
-        Assert.Equal(140, Me.Coin);
-        Assert.Equal(140, host.State.Player.coin);
-
-        Player("tap PopupManager/PopupGacha/ButtonsPurchase1");
-        EngineLoop.RunSeconds(3);
-        Assert.Equal(125, Me.Coin);
-        Assert.Contains("ObjRestBoxes2\n", Show("PopupManager/PopupGacha"));
-
-        Player("tap PopupManager/PopupGacha/ExitButton");
-        EngineLoop.RunSeconds(4);
-        Assert.Equal("Lobby", SceneManager.GetActiveScene().name);
-    }
-
-    [Fact]
-    public void WithoutTheNetworkTheRandomBoxTurnsACoinPickIntoMileage()
-    {
-        InternetReachabilityVerifier.Instance.status = InternetReachabilityVerifier.Status.Offline;
-        ClearLevel23();
-        Player("tap PopupManager/PopupGacha/ButtonsSelect0");
-        EngineLoop.RunSeconds(3);
-
-        Assert.Contains("Icon [Mileage]", Show("PopupManager/PopupGacha/Rewards10"));
-        Assert.Equal(1, PlayerPrefs.GetInt("Item_" + (int)ServerItemIndex.Mileage));
-        Assert.Equal(0, Me.Coin);
-    }
-
-    [Fact]
-    public void TooFewCoinsSendTheLifeAndTheBoxBuyerToTheCoinShop()
-    {
-        StartServer();
-        host.State.Player.coin = 10;
-        EnterLobby();
-        Player("tap Lobby/Canvas/IconLife");
-        Player("tap PopupManager/PopupShopLife2/ButtonPurchaseByCoin");
-        Assert.Contains("PopupShopCoin", Show("PopupManager"));
-        Assert.Equal(2, Me.LifeCount);
-
-        ClearLevel23();
-        Player("tap PopupManager/PopupGacha/ButtonsSelect1");
-        EngineLoop.RunSeconds(3);
-        Player("tap PopupManager/PopupGacha/ButtonsPurchase0");
-        Assert.Contains("PopupShopCoin", Show("PopupManager"));
-        Assert.Equal(10, host.State.Player.coin);
-    }
-
-    [Fact]
-    public void H3_TheCSRewardIsClaimedThroughTheServerAndEveryItemGranted()
-    {
-        StartServer();
-        EnterLobby();
-        Assert.Contains("TextMessage \"Sorry for the trouble: here is a gift.\"", Show("PopupManager/PopupCSReward"));
-
-        Player("tap PopupManager/PopupCSReward/ButtonOK");
-
-        string rewards = Show("PopupManager/PopupRewardItems");
-        Assert.Contains("Icon [Currency]\n    Count \"x30\"", rewards);
-        Assert.Contains("Icon [Life]\n    Count \"x2\"", rewards);
-        Assert.Equal(150, Me.Coin);
-        Assert.Equal(4, Me.LifeCount);
-        Assert.Null(host.State.Player.notice_text);
-    }
-
-    [Fact]
-    public void H4_TheFirstStepSpinPressOpensTheCoinSpinTutorialWhichRevealsInStagesThenTheStepSpinTutorial()
-    {
-        Me.CurrentLevelNo = 23;
-        OpenLobby();
-        Commands.Tap(LobbyManager.Instance.listLobbyIcons[(int)LobbyIconType.StepSpin]);
-        EngineLoop.RunUntilIdle();
-        string early = Show("PopupManager/PopupCoinSpinTutorial");
-        Assert.Contains("arrow1\n", early);
-        Assert.Contains("gameplay2 (inactive)", early);
-        Assert.Contains("buttonOk (inactive)", early);
-
-        EngineLoop.RunSeconds(3);
-        Assert.DoesNotContain("(inactive)", Show("PopupManager/PopupCoinSpinTutorial"));
-
-        Player("tap PopupManager/PopupCoinSpinTutorial/buttonOk");
-        string popups = Show("PopupManager");
-        Assert.DoesNotContain("PopupCoinSpinTutorial", popups);
-        Assert.Contains("PopupEventStepSpinReward\n    ObjTutorial\n", popups);
-        Assert.Equal(1, ObscuredPrefs.GetInt("StepSpinTutorial", 0));
+        Assert.Equal("[analytics] QuestAccept button=CANCEL", Analytics.Logged.Last());
+        Assert.Equal(PopupType.PopupNone, TopPopup);
     }
 
     [Fact]
@@ -259,6 +103,34 @@ public class QuestShopJobTests : GameTest
             Quests.GenerateQuests();
             Assert.Equal(new[] { QuestType.ClearCandyRed, QuestType.ClearGameModeCollect }, Quests.m_QuestUserData.Select(q => q.questType).OrderBy(t => t));
         }
+    }
+
+    [Fact]
+    public void TheDailyDrawCountRestartsOnAnotherDateWithTheSameDayOfMonth()
+    {
+        ObscuredPrefs.SetInt("LastQuestDay", Utils.ConvertToTimestamp(DateTime.Now.AddYears(-1)));
+        ObscuredPrefs.SetInt("DayRecvQuestCount", 2);
+        Quests.GenerateQuests();
+        Assert.Equal(1, Quests.GetHowMayTimesInADayRecvQuest());
+    }
+
+    [Fact]
+    public void Q2_ALevelClearMovesItsQuestsShowsTheBannerAndTheProgressOutlivesARestart()
+    {
+        GiveQuests((5, 2), (6, 0), (1, 0));
+        ClearLevel23();
+
+        Assert.Contains("TextMessage \"3 / 3\"", Show("BannerManager"));
+
+        EngineLoop.Reset();
+        Quests.LoadData();
+        OpenLobby();
+        Player("tap IconQuest");
+        string list = Show("PopupManager/PopupQuestList");
+        Assert.Contains("TextProgress \"3 / 3\"", list);
+        Assert.Contains("TextProgress \"1 / 5\"", list);
+        Assert.Contains("TextProgress \"0 / 20\"", list);
+        Assert.Contains("TotalProgress value=0.333", list);
     }
 
     [Fact]
@@ -304,6 +176,15 @@ public class QuestShopJobTests : GameTest
     }
 
     [Fact]
+    public void TheWeeklyResetCountRestartsInANewWeekOnTheSameWeekday()
+    {
+        ObscuredPrefs.SetInt(LocalDataString.GetString(StringIndex.LastResetQuestCountTime), Utils.ConvertToTimestamp(DateTime.UtcNow.AddDays(-7).AddMinutes(1)));
+        ObscuredPrefs.SetInt(LocalDataString.GetString(StringIndex.HowManyTimesInAWeekResetQuest), 4);
+        Quests.ResetQuest();
+        Assert.Equal(1, ObscuredPrefs.GetInt(LocalDataString.GetString(StringIndex.HowManyTimesInAWeekResetQuest), 0));
+    }
+
+    [Fact]
     public void AnEmptiedQuestListStaysEmptyAfterARestart()
     {
         GiveQuests((1, 5));
@@ -316,21 +197,40 @@ public class QuestShopJobTests : GameTest
     }
 
     [Fact]
-    public void TheDailyDrawCountRestartsOnAnotherDateWithTheSameDayOfMonth()
+    public void H1_LivesAreBoughtWithCoinsThroughTheServerAndTheUnpaidMoneyPackFails()
     {
-        ObscuredPrefs.SetInt("LastQuestDay", Utils.ConvertToTimestamp(DateTime.Now.AddYears(-1)));
-        ObscuredPrefs.SetInt("DayRecvQuestCount", 2);
-        Quests.GenerateQuests();
-        Assert.Equal(1, Quests.GetHowMayTimesInADayRecvQuest());
+        StartServer();
+        EnterLobby();
+        Player("tap Lobby/Canvas/IconLife");
+        Assert.Contains("textNeedNumOfCoin \"24\"", Show("PopupManager/PopupShopLife2"));
+        Player("tap PopupManager/PopupShopLife2/ButtonPurchaseByCash");
+        Assert.Contains("PopupInAppPurchaseFailed", Show("PopupManager"));
+        Assert.Equal(120, Me.Coin);
+        Assert.Equal(0, host.State.Player.pay_cnt);
+        Player("tap PopupManager/PopupInAppPurchaseFailed/ObjCloseButton");
+
+        Player("tap PopupManager/PopupShopLife2/ButtonPurchaseByCoin");
+        EngineLoop.RunSeconds(3);
+
+        Assert.Equal(96, Me.Coin);
+        Assert.Equal(96, host.State.Player.coin);
+        Assert.Equal(5, Me.LifeCount);
+        Assert.DoesNotContain("PopupShopLife2", Show("PopupManager"));
     }
 
     [Fact]
-    public void TheWeeklyResetCountRestartsInANewWeekOnTheSameWeekday()
+    public void APaidMoneyPackShowsTheCoinsItBroughtOnce()
     {
-        ObscuredPrefs.SetInt(LocalDataString.GetString(StringIndex.LastResetQuestCountTime), Utils.ConvertToTimestamp(DateTime.UtcNow.AddDays(-7).AddMinutes(1)));
-        ObscuredPrefs.SetInt(LocalDataString.GetString(StringIndex.HowManyTimesInAWeekResetQuest), 4);
-        Quests.ResetQuest();
-        Assert.Equal(1, ObscuredPrefs.GetInt(LocalDataString.GetString(StringIndex.HowManyTimesInAWeekResetQuest), 0));
+        StartServer();
+        EnterLobby();
+        FakeStore.NextPurchaseReceipt = "r1";
+        host.MarkPaid("r1");
+        Player("tap Lobby/Canvas/IconLife");
+        Commands.Tap("PopupManager/PopupShopLife2/ButtonPurchaseByCash");
+
+        Assert.True(RunUntil(() => Show("PopupManager").Contains("GetCoinEffect")));
+        Assert.Contains("GetCoinEffect \"+50\"", Show("PopupManager"));
+        Assert.Equal(170, Me.Coin);
     }
 
     [Fact]
@@ -344,14 +244,107 @@ public class QuestShopJobTests : GameTest
     }
 
     [Fact]
-    public void ClaimingTheFinalOneCoinRewardEarlyStillBringsTheMusicBack()
+    public void H2_TheRandomBoxGivesAFreePickThenSellsAnotherForCoins()
     {
-        Resources.RegisterAsset("Sound/Music/Lobby");
-        ContentsEventManager.Instance.IsOpeningPopupRewardFinal = true;
-        OpenLobby();
-        EngineLoop.RunFrames(2);
-        Player("tap PopupManager/PopupOneCoinChallengeReward/ButtonClaim");
+        StartServer();
+        Me.SetCoin(120);
+        ClearLevel23();
+        Assert.Contains("Count \"x20\"", Show("PopupManager/PopupGacha/Rewards10"));
+
+        Player("tap PopupManager/PopupGacha/ButtonsSelect0");
+        EngineLoop.RunSeconds(3);
+        Assert.Equal(140, Me.Coin);
+        Assert.Equal(140, host.State.Player.coin);
+
+        Player("tap PopupManager/PopupGacha/ButtonsPurchase1");
+        EngineLoop.RunSeconds(3);
+        Assert.Equal(125, Me.Coin);
+        Assert.Contains("ObjRestBoxes2\n", Show("PopupManager/PopupGacha"));
+
+        Player("tap PopupManager/PopupGacha/ExitButton");
         EngineLoop.RunSeconds(4);
-        Assert.Contains(SoundManager.Instance.GetComponents<AudioSource>(), s => s.loop && s.isPlaying);
+        Assert.Equal("Lobby", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void WithoutTheNetworkTheRandomBoxTurnsACoinPickIntoMileage()
+    {
+        InternetReachabilityVerifier.Instance.status = InternetReachabilityVerifier.Status.Offline;
+        ClearLevel23();
+        Player("tap PopupManager/PopupGacha/ButtonsSelect0");
+        EngineLoop.RunSeconds(3);
+
+        Assert.Contains("Icon [Mileage]", Show("PopupManager/PopupGacha/Rewards10"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Item_" + (int)ServerItemIndex.Mileage));
+        Assert.Equal(0, Me.Coin);
+    }
+
+    [Fact]
+    public void TooFewCoinsSendTheLifeAndTheBoxBuyerToTheCoinShopThenABoughtCoinBoxCountsItsCoinsOnce()
+    {
+        StartServer();
+        host.State.Player.coin = 10;
+        EnterLobby();
+        Player("tap Lobby/Canvas/IconLife");
+        Player("tap PopupManager/PopupShopLife2/ButtonPurchaseByCoin");
+        Assert.Contains("PopupShopCoin", Show("PopupManager"));
+        Assert.Equal(2, Me.LifeCount);
+
+        ClearLevel23();
+        Player("tap PopupManager/PopupGacha/ButtonsSelect1");
+        EngineLoop.RunSeconds(3);
+        Player("tap PopupManager/PopupGacha/ButtonsPurchase0");
+        Assert.Contains("PopupShopCoin", Show("PopupManager"));
+        Assert.Equal(10, host.State.Player.coin);
+
+        host.State.Player.coin = 30;
+        Me.SetCoin(30);
+        Player("tap PopupManager/PopupShopCoin/ObjCloseButton");
+        Player("tap PopupManager/PopupGacha/ButtonsPurchase0");
+        EngineLoop.RunSeconds(3);
+        Assert.Equal(30 - 15 + 20, Me.Coin);
+    }
+
+    [Fact]
+    public void H3_TheCSRewardIsClaimedThroughTheServerAndEveryItemGranted()
+    {
+        StartServer();
+        EnterLobby();
+        Assert.Contains("TextMessage \"Sorry for the trouble: here is a gift.\"", Show("PopupManager/PopupCSReward"));
+
+        Player("tap PopupManager/PopupCSReward/ButtonOK");
+
+        string rewards = Show("PopupManager/PopupRewardItems");
+        Assert.Contains("Icon [Currency]\n    Count \"x30\"", rewards);
+        Assert.Contains("Icon [Life]\n    Count \"x2\"", rewards);
+        Assert.Equal(150, Me.Coin);
+        Assert.Equal(4, Me.LifeCount);
+        Assert.Null(host.State.Player.notice_text);
+    }
+
+    [Fact]
+    public void H4_TheFirstStepSpinPressOpensTheStagedCoinSpinTutorialThenTheStepSpinTutorialWhoseCloseIsNotCounted()
+    {
+        Me.CurrentLevelNo = 23;
+        OpenLobby();
+        Commands.Tap(LobbyManager.Instance.listLobbyIcons[(int)LobbyIconType.StepSpin]);
+        EngineLoop.RunUntilIdle();
+        string early = Show("PopupManager/PopupCoinSpinTutorial");
+        Assert.Contains("arrow1\n", early);
+        Assert.Contains("gameplay2 (inactive)", early);
+        Assert.Contains("buttonOk (inactive)", early);
+
+        EngineLoop.RunSeconds(3);
+        Assert.DoesNotContain("(inactive)", Show("PopupManager/PopupCoinSpinTutorial"));
+
+        Player("tap PopupManager/PopupCoinSpinTutorial/buttonOk");
+        string popups = Show("PopupManager");
+        Assert.DoesNotContain("PopupCoinSpinTutorial", popups);
+        Assert.Contains("PopupEventStepSpinReward\n    ObjTutorial\n", popups);
+        Assert.Equal(1, ObscuredPrefs.GetInt("StepSpinTutorial", 0));
+
+        Player("tap PopupManager/PopupEventStepSpinReward/ButtonClose");
+        Assert.Equal(0, Me.stepSpinCloseCount);
+        Assert.False(PopupStepSpinReward.isTutorial);
     }
 }

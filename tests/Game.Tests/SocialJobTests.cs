@@ -3,54 +3,34 @@ using System.Linq;
 using Facebook.Unity;
 using GameServer;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class SocialJobTests : GameTest
+public class SocialJobTests : ServerGameTest
 {
     const string Menu = "Lobby/Canvas/RightSubMenu/";
     const string Messages = Menu + "PanelMessage/dynamicScrollRect/Content/";
     const string Ranking = Menu + "PanelRanking/dynamicScrollRect/Content/";
-    readonly GameServerHost host = GameServerHost.Start(0);
 
     public SocialJobTests()
     {
-        GlobalSetting.ServerUrl = host.Url;
         host.State.Player.notice_text = "";
         host.State.Player.help_gid = 0;
     }
 
-    public override void Dispose()
+    /// <summary>Title → Lobby as the player starts, signed in first with the permissions given.</summary>
+    static void EnterLobbySignedIn(params string[] permissions)
     {
-        host.Stop();
-        base.Dispose();
-    }
-
-    /// <summary>Title → Lobby as the player starts, signed in first with the permissions given (none: a guest).</summary>
-    void EnterLobby(params string[] permissions)
-    {
-        if (permissions.Length > 0)
-            FB.LogInWithReadPermissions(permissions, _ => { });
-        LoadScene("Title");
-        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Lobby"));
-        EngineLoop.RunUntilIdle();
-    }
-
-    static void CloseAllPopups()
-    {
-        PopupManager.Instance.CloseAllPopup();
-        EngineLoop.Step();
+        FB.LogInWithReadPermissions(permissions, _ => { });
+        EnterLobby();
     }
 
     static void CloseDownTo(PopupType type)
     {
-        while (PopupManager.Instance.CurrentPopupType != type)
+        while (TopPopup != type)
             PopupManager.Instance.Close(PopupManager.Instance.GetComponentsInChildren<Popup>().First());
         EngineLoop.Step();
     }
-
-    static T At<T>(string path) => Commands.Find(path).GetComponent<T>();
 
     static string[] Texts(string path, string field) =>
         Commands.Find(path).GetComponentsInChildren<Transform>().Where(t => t.name == field && t.gameObject.activeInHierarchy)
@@ -96,7 +76,7 @@ public class SocialJobTests : GameTest
     [Fact]
     public void S2_FriendPermissionPopupAsksForThePermissionOnlyOnline()
     {
-        EnterLobby("public_profile");
+        EnterLobbySignedIn("public_profile");
         CloseDownTo(PopupType.PopupFriendPermission);
         string popup = Player("show PopupManager/PopupFriendPermission");
         Assert.Contains("\"Invite Friends\"", popup);
@@ -104,7 +84,7 @@ public class SocialJobTests : GameTest
 
         InternetReachabilityVerifier.Instance.status = InternetReachabilityVerifier.Status.Offline;
         Player("tap PopupManager/PopupFriendPermission/ButtonOK");
-        Assert.Equal(PopupType.PopupConnectionLost, PopupManager.Instance.CurrentPopupType);
+        Assert.Equal(PopupType.PopupConnectionLost, TopPopup);
         Assert.False(FacebookManager.Instance.Permission_User_Friends);
 
         PopupManager.Instance.Close(PopupManager.Instance.GetComponentInChildren<PopupCombination>());
@@ -115,7 +95,7 @@ public class SocialJobTests : GameTest
     }
 
     [Fact]
-    public void S3_SubMenuTogglesSlideTheMenuAndSwitchPanels()
+    public void S3_SubMenuTogglesSlideTheMenuAndSwitchPanelsWithTheMenuLeftOpen()
     {
         EnterLobby();
         CloseAllPopups();
@@ -132,6 +112,7 @@ public class SocialJobTests : GameTest
         Assert.False(menu.ObjPanelList[0].activeSelf);
         Assert.True(menu.ObjPanelList[2].activeSelf);
         Assert.Equal("Top ranking", menu.TextPanelTitle.text);
+        Assert.Equal(UILobbyRightSubMenu.SubMenuState.Open, menu.subMenuState);
 
         Player("tap " + Menu + "ToggleRanking");
         EngineLoop.RunSeconds(1);
@@ -144,7 +125,7 @@ public class SocialJobTests : GameTest
     [Fact]
     public void S4_MessagePanelListsTheInboxAndAcceptsLivesAndRewards()
     {
-        EnterLobby("public_profile", "user_friends");
+        EnterLobbySignedIn("public_profile", "user_friends");
         CloseAllPopups();
         int lives = PlayerDataManager.Instance.LifeCount, coins = PlayerDataManager.Instance.Coin;
 
@@ -202,7 +183,7 @@ public class SocialJobTests : GameTest
             host.State.Inbox.Add(new Message { mid = 50 + i, type = "cs", action = "claim", send_uid = "cs", item_idx = ItemId.Currency, count = 10 + i });
         for (int i = 0; i < 3; i++)
             host.State.Inbox.Add(new Message { type = "help", action = "help", send_uid = "fb2004", gid = 10 + i, expire = ServerState.Now + 3600 });
-        EnterLobby("public_profile", "user_friends");
+        EnterLobbySignedIn("public_profile", "user_friends");
         CloseAllPopups();
         Player("tap " + Menu + "ToggleMessage");
         Assert.Equal(12, Texts(Messages, "TextMessage").Length);
@@ -218,7 +199,7 @@ public class SocialJobTests : GameTest
     {
         AddFriend("fb3001", "Top", 300);
         AddFriend("fb3002", "Low", 1);
-        EnterLobby("public_profile", "user_friends");
+        EnterLobbySignedIn("public_profile", "user_friends");
         CloseAllPopups();
         Player("tap " + Menu + "ToggleRanking");
 
@@ -232,7 +213,7 @@ public class SocialJobTests : GameTest
         Assert.Equal(PlayerDataManager.Instance.TotalStarPoint, stars[me]);
         Assert.Contains("buttonSend (inactive)", Player("show " + Ranking + "ItemsLobbyRanking(Clone)#" + me));
 
-        Button send = At<Button>(Ranking + "ItemsLobbyRanking(Clone)#0/buttonSend");
+        Button send = Commands.Find(Ranking + "ItemsLobbyRanking(Clone)#0/buttonSend").GetComponent<Button>();
         Commands.Tap(send.gameObject);
         Assert.False(send.interactable);
         Assert.True(RunUntil(() => send.interactable));
@@ -244,7 +225,7 @@ public class SocialJobTests : GameTest
     [Fact]
     public void AFailedSendLeavesTheButtonToTryAgain()
     {
-        EnterLobby("public_profile", "user_friends");
+        EnterLobbySignedIn("public_profile", "user_friends");
         CloseAllPopups();
         Player("tap " + Menu + "ToggleRanking");
         host.Stop();
@@ -268,18 +249,18 @@ public class SocialJobTests : GameTest
 
         Player("tap " + icon);
 
-        Assert.Equal(PopupType.PopupLeagueRanking, PopupManager.Instance.CurrentPopupType);
+        Assert.Equal(PopupType.PopupLeagueRanking, TopPopup);
         Assert.Equal(coins + 30, PlayerDataManager.Instance.Coin);
         Assert.Contains("leagueRankText \"?\"", Player("show " + icon));
         Assert.Matches("leagueTimeText \"16[78]:", Player("show " + icon));
         CloseAllPopups();
         Player("tap " + icon);
-        Assert.Equal(PopupType.PopupLeagueRanking, PopupManager.Instance.CurrentPopupType);
+        Assert.Equal(PopupType.PopupLeagueRanking, TopPopup);
         Assert.Equal(coins + 30, PlayerDataManager.Instance.Coin);
     }
 
     [Fact]
-    public void S6_GameStartLeagueListRanksTheLevelWithThePlayerHereAndTheGuestOffer()
+    public void TheGameStartLeagueListRanksTheLevelWithThePlayerHereAndTheGuestOffer()
     {
         AddFriend("fb3001", "Ace", 3, 9000);
         EnterLobby();
@@ -304,7 +285,7 @@ public class SocialJobTests : GameTest
     {
         host.State.Player.help_gid = 22;
         host.State.Player.help_f_uid = "fb2002";
-        EnterLobby("public_profile", "user_friends");
+        EnterLobbySignedIn("public_profile", "user_friends");
 
         Assert.Contains("\"Mia helped you clear the level!\"", Player("show PopupManager/PopupRecvGetHelp"));
         Assert.True(RunUntil(() => host.State.Player.help_gid == 0));

@@ -1,15 +1,17 @@
 using System;
 using System.IO;
 using Facebook.Unity;
+using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
 /// Base of every test class: a fresh engine (EngineLoop.Reset), PlayerPrefs in a new temp GAME_DATA_DIR,
 /// the player's scenes and prefabs registered once, logs kept in Debug.History instead of printed, the game's statics
-/// a run changes set back (logged out, no stage-clear return, no win streak).
+/// a run changes set back (logged out, no stage-clear return, no win streak), no server reachable.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -25,6 +27,7 @@ public abstract class GameTest : IDisposable
         UILobbyPanelMap.IsInitialize = PlayerDataManager.isRejectCoinVideoPopup = false;
         PlayerDataManager.sequenceWinCount = 0;
         FB.LogOut();
+        GlobalSetting.ServerUrl = "http://127.0.0.1:1";
         Registry.RegisterAll();
     }
 
@@ -51,4 +54,37 @@ public abstract class GameTest : IDisposable
     }
 
     protected static bool RunUntil(Func<bool> condition, float timeoutSeconds = 10f) => EngineLoop.RunUntil(condition, timeoutSeconds);
+
+    /// <summary>Title → Lobby as the player starts (logging in when a server is up), then frames until idle.</summary>
+    protected static void EnterLobby()
+    {
+        LoadScene("Title");
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Lobby"));
+        EngineLoop.RunUntilIdle();
+    }
+
+    protected static PopupType TopPopup => PopupManager.Instance.CurrentPopupType;
+
+    protected static Slot At(int x, int y) => BoardManager.main.GetSlot(x, y);
+
+    protected static void CloseAllPopups()
+    {
+        PopupManager.Instance.CloseAllPopup();
+        EngineLoop.Step();
+    }
+}
+
+/// <summary>A GameTest with the server stand-in running in process (its seed: level 23, 120 coins, 2 lives, friends,
+/// a CS notice, a received help) and the client pointed at it.</summary>
+public abstract class ServerGameTest : GameTest
+{
+    protected readonly GameServerHost host = GameServerHost.Start(0);
+
+    protected ServerGameTest() => GlobalSetting.ServerUrl = host.Url;
+
+    public override void Dispose()
+    {
+        host.Stop();
+        base.Dispose();
+    }
 }

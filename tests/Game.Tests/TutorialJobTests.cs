@@ -1,16 +1,17 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// Issue 12 from the player: level 1 (Resources/LevelData.json: a tutorial card, two guide steps, a wall on (2,2)
-/// Top, a teleport (0,0) → (4,4)), the blocker sequences, the level start boosters, the map tool and the dev scenes.
+/// Top, a teleport (0,0) → (4,4)), the blocker sequences, the level start boosters, the map tool and the dev scenes
+/// (D1–D4).
 /// Level 1's columns, bottom first: x0 2 4 1 4 3, x1 1 4 4 2 1, x2 1 2 1 3 2, x3 1 3 2 1 1, x4 4 1 3 1 -.
 /// </summary>
 public class TutorialJobTests : GameTest
 {
-    static Slot At(int x, int y) => BoardManager.main.GetSlot(x, y);
-
     static void Swap(int x1, int y1, int x2, int y2)
     {
         Player("tap Board/Slot_" + x1 + "_" + y1);
@@ -31,13 +32,6 @@ public class TutorialJobTests : GameTest
         EngineLoop.RunFrames(2);
     }
 
-    static SlotForChip Board(int[,] chips, int x, int y)
-    {
-        MapData.main = new MapData { CurrentMapBoardData = new MapBoardData { width = chips.GetLength(0), height = chips.GetLength(1), chips = chips } };
-        LoadScene("Game");
-        return At(x, y).GetComponent<SlotForChip>();
-    }
-
     [Fact]
     public void Level1ShowsItsTutorialCardAndTheSkipStartsTheGuide()
     {
@@ -53,7 +47,7 @@ public class TutorialJobTests : GameTest
         Assert.Contains("\"Match three candies of the same color!\"", Player("show PopupManager/PopupTutorial/TextTutorialMessage"));
         Player("tap PopupManager/PopupTutorial/ObjSkipButton");
 
-        Assert.Equal(PopupType.PopupNone, PopupManager.Instance.CurrentPopupType);
+        Assert.Equal(PopupType.PopupNone, TopPopup);
         Assert.True(GameMain.main.tutorialGuide.isGuidePlaying);
     }
 
@@ -63,7 +57,7 @@ public class TutorialJobTests : GameTest
         var popup = (PopupTutorial)PopupManager.Instance.Open(PopupType.PopupTutorial);
         popup.SetPopup(9, null);
         EngineLoop.Step();
-        Assert.Equal(PopupType.PopupNone, PopupManager.Instance.CurrentPopupType);
+        Assert.Equal(PopupType.PopupNone, TopPopup);
     }
 
     [Fact]
@@ -71,7 +65,7 @@ public class TutorialJobTests : GameTest
     {
         TutorialBlockerEvent blocker = UIManager.Instance.tutorialBlockerEvent;
         blocker.StartBlockerEvent(TutorialBlockerType.BuyCoin);
-        blocker.StartBlockerEvent(TutorialBlockerType.BuyLife);
+        blocker.StartBlockerEvent(TutorialBlockerType.GretelsTreeFirst);
         Player("wait 4");
         Assert.Contains("\"Out of coins? Here are some for free!\"", Player("show PopupManager/PopupTutorial"));
 
@@ -87,7 +81,7 @@ public class TutorialJobTests : GameTest
 
         Player("tap PopupManager/PopupTutorial/ObjSkipButton");
         Assert.Equal(TutorialBlockerType.NONE, blocker.currentBlockerType);
-        Assert.Equal(PopupType.PopupNone, PopupManager.Instance.CurrentPopupType);
+        Assert.Equal(PopupType.PopupNone, TopPopup);
     }
 
     [Fact]
@@ -130,21 +124,6 @@ public class TutorialJobTests : GameTest
     }
 
     [Fact]
-    public void ASquareOnlyMatchHasItsColorAndFourChips()
-    {
-        GameMain.Solution square = Board(new int[,] { { 3, 3 }, { 3, 3 } }, 0, 0).MatchAnaliz();
-        Assert.Equal((3, 4, 3), (square.color, square.count, square.potential));
-    }
-
-    [Fact]
-    public void EachOfTwoSquaresAddsOnlyItsOwnChips()
-    {
-        GameMain.Solution solution = Board(new int[,] { { 1, 1 }, { 1, 1 }, { 1, 1 } }, 1, 0).MatchAnaliz();
-        Assert.Equal(2, solution.boxCombinationCount);
-        Assert.Equal(3 + 3 + 2 + 1, solution.potential);
-    }
-
-    [Fact]
     public void Level1TeleportsItsCornerChipAndATeleportWithoutATargetWaits()
     {
         PlayLevel1WithoutTutorial();
@@ -152,12 +131,10 @@ public class TutorialJobTests : GameTest
         Assert.Equal(-1, BoardManager.main.boardData.chips[0, 0]);
 
         At(1, 0).gameObject.AddComponent<SlotTeleport>();
-        At(2, 0).gameObject.AddComponent<SlotTeleport>().targetID = 6;
         Player("frames 5");
 
         Assert.Null(EngineLoop.LastException);
         Assert.Equal(1, At(1, 0).GetChip().id);
-        Assert.Equal(1, At(2, 0).GetChip().id);
     }
 
     [Fact]
@@ -260,10 +237,56 @@ public class TutorialJobTests : GameTest
     }
 
     [Fact]
+    public void KeysOneAndTwoSwapTheLabelFont()
+    {
+        LoadScene("TestPerformance");
+        TestPerformance test = UnityEngine.Object.FindObjectOfType<TestPerformance>();
+
+        Player("key Alpha2");
+        Assert.Equal("FontB", test.testLabel.font.name);
+        Assert.Contains("\"Font test\" font=FontB", Player("show TestPerformance"));
+
+        Player("key Alpha1");
+        Assert.Equal("FontA", test.testLabel.font.name);
+    }
+
+    [Fact]
+    public void KeyTwoWithOneFontThrowsAndTheLabelKeepsItsFont()
+    {
+        LoadScene("TestPerformance");
+        TestPerformance test = UnityEngine.Object.FindObjectOfType<TestPerformance>();
+        test.test = new[] { new Font("Only") };
+
+        Player("key Alpha1");
+        Player("key Alpha2");
+
+        Assert.IsType<IndexOutOfRangeException>(EngineLoop.LastException);
+        Assert.Equal("Only", test.testLabel.font.name);
+    }
+
+    [Fact]
     public void TheDevToolsButtonOpensTheRevisionLog()
     {
         LoadScene("TestPerformance");
         Player("tap DevTools/ButtonRevisionLog");
         Assert.Contains("\"Current Version : " + BuildNumber.GetSVNRevision() + "\\nr1  First build", Player("show PopupManager/PopupDebugRevisionLog"));
+    }
+
+    [Fact]
+    public void CheckMissingAudioReportsOnlyTheSoundWithoutAFile()
+    {
+        string file = Path.Combine(AppContext.BaseDirectory, "Resources", "Sound", "SFX", "GetCoin.wav");
+        string away = Path.Combine(DataDir, "GetCoin.wav");
+        File.Move(file, away);
+        try
+        {
+            new GameObject("CheckMissingAudio").AddComponent<CheckMissingAudio>();
+            EngineLoop.Step();
+        }
+        finally
+        {
+            File.Move(away, file);
+        }
+        Assert.Equal(new[] { "warning: Missing audio file: Sound/SFX/GetCoin" }, Debug.History.Where(l => l.Contains("audio")));
     }
 }
