@@ -15,6 +15,9 @@ public static class Placeholder
     /// the fill (or when the surrounding scene build ends).</summary>
     public static T Make<T>(string name, Transform parent = null) where T : Component => (T)Make(typeof(T), name, parent);
 
+    /// <summary>A child Button named <paramref name="name"/> under parent, pressed into onClick.</summary>
+    public static void AddButton(Transform parent, string name, UnityEngine.Events.UnityAction onClick) => Make<Button>(name, parent).onClick.AddListener(onClick);
+
     public static Component Make(Type type, string name, Transform parent = null) => EngineLoop.Deferred(() =>
     {
         var go = new GameObject(name);

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -13,32 +12,32 @@ public static class EventPrefabs
 {
     public static void Register()
     {
-        Popup<PopupOneCoinChallengeCaution>(PopupType.PopupOneCoinChallengeCaution);
-        Popup<PopupOneCoinChallengeEntrance>(PopupType.PopupOneCoinChallengeEntrance, p =>
+        PopupPrefabs.Popup<PopupOneCoinChallengeCaution>(PopupType.PopupOneCoinChallengeCaution);
+        PopupPrefabs.Popup<PopupOneCoinChallengeEntrance>(PopupType.PopupOneCoinChallengeEntrance, p =>
         {
             Rewards(p.transform, "RewardsFinal", true);
             Rewards(p.transform, "RewardsMid", false);
         }, p => p.OnPressButtonOK);
-        Popup<PopupOneCoinChallengeExit>(PopupType.PopupOneCoinChallengeExit, null, p => p.OnPressButtonOK);
-        Popup<PopupOneCoinChallengeFail>(PopupType.PopupOneCoinChallengeFail, p => AddButton(p.transform, "ButtonExit", p.OnPressButtonExit));
-        Popup<PopupOneCoinChallengeReward>(PopupType.PopupOneCoinChallengeReward, p =>
+        PopupPrefabs.Popup<PopupOneCoinChallengeExit>(PopupType.PopupOneCoinChallengeExit, null, p => p.OnPressButtonOK);
+        PopupPrefabs.Popup<PopupOneCoinChallengeFail>(PopupType.PopupOneCoinChallengeFail, p => Placeholder.AddButton(p.transform, "ButtonExit", p.OnPressButtonExit));
+        PopupPrefabs.Popup<PopupOneCoinChallengeReward>(PopupType.PopupOneCoinChallengeReward, p =>
         {
             p.ObjsRewardItems = Slots(p.transform, "Reward");
-            AddButton(p.transform, "ButtonClaim", p.OnPressButtonClaim);
+            Placeholder.AddButton(p.transform, "ButtonClaim", p.OnPressButtonClaim);
         });
-        Popup<PopupOneCoinChallengeStart>(PopupType.PopupOneCoinChallengeStart, p =>
+        PopupPrefabs.Popup<PopupOneCoinChallengeStart>(PopupType.PopupOneCoinChallengeStart, p =>
         {
             Placeholder.Fill(p.preBoosterSetter);
-            AddButton(p.transform, "ButtonPlay", p.OnPressButtonPlay);
+            Placeholder.AddButton(p.transform, "ButtonPlay", p.OnPressButtonPlay);
         });
-        Popup<PopupCoinSale>(PopupType.PopupCoinSale, p => AddButton(p.transform, "ButtonGoCoinShop", p.OnPressButtonGoCoinShop));
-        Popup<PopupCombination>(PopupType.PopupDailyBonusLevelStart, p =>
+        PopupPrefabs.Popup<PopupCoinSale>(PopupType.PopupCoinSale, p => Placeholder.AddButton(p.transform, "ButtonGoCoinShop", p.OnPressButtonGoCoinShop));
+        PopupPrefabs.Popup<PopupCombination>(PopupType.PopupDailyBonusLevelStart, p =>
         {
             p.strTitle = "DailyBonusLevelStart";
-            AddButton(p.transform, "ButtonPlay", PlayDailyBonusLevel);
+            Placeholder.AddButton(p.transform, "ButtonPlay", PlayDailyBonusLevel);
         });
-        Popup<PopupDailyBonusLevelEnd>(PopupType.PopupDailyBonusLevelEnd, p => p.Gingerman3WithEff.SetActive(false));
-        Popup<PopupAppQuitCrossPromotion>(PopupType.PopupAppQuitCrossPromotion, p => AddButton(p.transform, "ButtonExit", p.OnEventExit));
+        PopupPrefabs.Popup<PopupDailyBonusLevelEnd>(PopupType.PopupDailyBonusLevelEnd, p => p.Gingerman3WithEff.SetActive(false));
+        PopupPrefabs.Popup<PopupAppQuitCrossPromotion>(PopupType.PopupAppQuitCrossPromotion, p => Placeholder.AddButton(p.transform, "ButtonExit", p.OnEventExit));
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             if (scene.name == "Game")
@@ -64,12 +63,12 @@ public static class EventPrefabs
         Transform root = new GameObject("OneCoin").transform;
         if (MapData.main != null && MonoSingleton<ContentsEventManager>.Instance.IsOCCLevel(MapData.main.gid))
         {
-            AddButton(root, "ButtonUseBooster", MonoSingleton<ContentsEventManager>.Instance.CheckUsingBooster);
-            AddButton(root, "ButtonClear", () => MonoSingleton<ContentsEventManager>.Instance.OCCSuccessProcess(MapData.main.gid));
-            AddButton(root, "ButtonFail", () => MonoSingleton<ContentsEventManager>.Instance.OCCFailProcess(MapData.main.gid));
+            Placeholder.AddButton(root, "ButtonUseBooster", MonoSingleton<ContentsEventManager>.Instance.CheckUsingBooster);
+            Placeholder.AddButton(root, "ButtonClear", () => MonoSingleton<ContentsEventManager>.Instance.OCCSuccessProcess(MapData.main.gid));
+            Placeholder.AddButton(root, "ButtonFail", () => MonoSingleton<ContentsEventManager>.Instance.OCCFailProcess(MapData.main.gid));
         }
         else
-            AddButton(root, "ButtonToken", MonoSingleton<ContentsEventManager>.Instance.IncreaseOCCToken);
+            Placeholder.AddButton(root, "ButtonToken", MonoSingleton<ContentsEventManager>.Instance.IncreaseOCCToken);
     }
 
     static void PlayDailyBonusLevel()
@@ -95,31 +94,5 @@ public static class EventPrefabs
             Placeholder.Make<Text>("Count", slots[i].transform);
         }
         return slots;
-    }
-
-    /// <summary>
-    /// A popup with its serialized fields as placeholders, ButtonClose (a PopupCombination's ObjCloseButton) wired to
-    /// OnEventClose and ButtonOK to OnEventOK or the given handler.
-    /// </summary>
-    static void Popup<T>(PopupType type, Action<T> setUp = null, Func<T, UnityAction> ok = null) where T : Popup
-    {
-        Resources.RegisterPrefab("Popups/" + type, () =>
-        {
-            T popup = Placeholder.Make<T>(type.ToString());
-            PopupCombination combination = popup as PopupCombination;
-            if (combination != null)
-                combination.ObjCloseButton.AddComponent<Button>().onClick.AddListener(popup.OnEventClose);
-            else
-                AddButton(popup.transform, "ButtonClose", popup.OnEventClose);
-            AddButton(popup.transform, "ButtonOK", ok != null ? ok(popup) : popup.OnEventOK);
-            if (setUp != null)
-                setUp(popup);
-            return popup.gameObject;
-        });
-    }
-
-    static void AddButton(Transform parent, string name, UnityAction onClick)
-    {
-        Placeholder.Make<Button>(name, parent).onClick.AddListener(onClick);
     }
 }

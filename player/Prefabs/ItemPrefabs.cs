@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -16,7 +15,7 @@ public static class ItemPrefabs
         Item<ItemsLobbyMessage>(row =>
         {
             row.buttonAccept.AddComponent<Button>().onClick.AddListener(row.OnPressButtonAccept);
-            AddButton(row.friendPermissionUI.transform, "ButtonPermission", row.OnPressButtonPermission);
+            Placeholder.AddButton(row.friendPermissionUI.transform, "ButtonPermission", row.OnPressButtonPermission);
             row.friendPermissionUI.SetActive(false);
         });
         Item<LobbyIconStepSpin>(icon => icon.gameObject.AddComponent<Button>().onClick.AddListener(icon.OnPressButtonStepSpin));
@@ -35,23 +34,23 @@ public static class ItemPrefabs
             Placeholder.Fill(league);
             league.dynamicScrollRect.content = Placeholder.Make<RectTransform>("Content", league.dynamicScrollRect.transform);
             SocialPrefabs.SetUpLeagueList(league);
-            AddButton(popup.transform, "ButtonPlay", popup.OnPressButtonPlay);
+            Placeholder.AddButton(popup.transform, "ButtonPlay", popup.OnPressButtonPlay);
             return popup;
         });
-        Popup<PopupRating>(PopupType.PopupRating, popup => AddButton(popup.transform, "ButtonOK", popup.OnEventOK));
-        Popup<PopupRecvGetHelp>(PopupType.PopupRecvGetHelp, popup => AddButton(popup.transform, "ButtonOK", popup.OnEventOK));
+        Popup<PopupRating>(PopupType.PopupRating, popup => Placeholder.AddButton(popup.transform, "ButtonOK", popup.OnEventOK));
+        Popup<PopupRecvGetHelp>(PopupType.PopupRecvGetHelp, popup => Placeholder.AddButton(popup.transform, "ButtonOK", popup.OnEventOK));
         Popup<PopupCohortSale>(PopupType.PopupCohortSale);
         Popup<PopupRewardItems>(PopupType.PopupRewardItems, popup =>
         {
             Placeholder.Make<Image>("Icon", popup.ItemTemplate.transform);
             Placeholder.Make<Text>("Count", popup.ItemTemplate.transform);
             popup.ItemTemplate.SetActive(false);
-            AddButton(popup.transform, "ButtonOK", popup.OnEventOK);
+            Placeholder.AddButton(popup.transform, "ButtonOK", popup.OnEventOK);
         });
         Popup<PopupStepSpinReward>(PopupType.PopupEventStepSpinReward);
-        Popup<PopupVideoCoin>(PopupType.PopupVideoCoin, popup => AddButton(popup.transform, "ButtonWatch", popup.OnPressButtonWatch));
-        Popup<PopupVideoLife>(PopupType.PopupVideoLife, popup => AddButton(popup.transform, "ButtonWatch", popup.OnPressButtonWatch));
-        Popup<PopupVideoOneCoin>(PopupType.PopupVideoOneCoin, popup => AddButton(popup.transform, "ButtonWatch", popup.OnPressButtonWatch));
+        Popup<PopupVideoCoin>(PopupType.PopupVideoCoin, popup => Placeholder.AddButton(popup.transform, "ButtonWatch", popup.OnPressButtonWatch));
+        Popup<PopupVideoLife>(PopupType.PopupVideoLife, popup => Placeholder.AddButton(popup.transform, "ButtonWatch", popup.OnPressButtonWatch));
+        Popup<PopupVideoOneCoin>(PopupType.PopupVideoOneCoin, popup => Placeholder.AddButton(popup.transform, "ButtonWatch", popup.OnPressButtonWatch));
     }
 
     /// <summary>
@@ -73,7 +72,7 @@ public static class ItemPrefabs
         Resources.RegisterPrefab("Popups/" + type, () =>
         {
             Popup popup = make();
-            AddButton(popup.transform, "ButtonClose", popup.OnEventClose);
+            Placeholder.AddButton(popup.transform, "ButtonClose", popup.OnEventClose);
             return popup.gameObject;
         });
     }
@@ -88,10 +87,5 @@ public static class ItemPrefabs
                 setUp(item);
             return item.gameObject;
         });
-    }
-
-    static void AddButton(Transform parent, string name, UnityAction onClick)
-    {
-        Placeholder.Make<Button>(name, parent).onClick.AddListener(onClick);
     }
 }

@@ -38,13 +38,13 @@ public static class PopupPrefabs
             p.Rewards1 = new GameObject[3];
             p.Rewards2 = new GameObject[3];
             Placeholder.Fill(p);
-            AddButton(p.transform, "ButtonX", p.OnPressXButton);
+            Placeholder.AddButton(p.transform, "ButtonX", p.OnPressXButton);
             QuestShopPrefabs.WireGacha(p);
         });
         Popup<PopupShopLife2>(PopupType.PopupShopLife2, p =>
         {
-            AddButton(p.transform, "ButtonPurchaseByCoin", p.OnPressButtonPurchaseByCoin);
-            AddButton(p.transform, "ButtonPurchaseByCash", p.OnPressButtonPurchaseByCash);
+            Placeholder.AddButton(p.transform, "ButtonPurchaseByCoin", p.OnPressButtonPurchaseByCoin);
+            Placeholder.AddButton(p.transform, "ButtonPurchaseByCash", p.OnPressButtonPurchaseByCash);
         });
         Popup<PopupTutorial>(PopupType.PopupTutorial, p =>
         {
@@ -79,7 +79,7 @@ public static class PopupPrefabs
         Resources.RegisterPrefab("UI/UIDownloadEpisode", () =>
         {
             UIDownloadEpisode ui = Placeholder.Make<UIDownloadEpisode>("UIDownloadEpisode");
-            AddButton(ui.transform, "ButtonDownload", ui.OnPressDownload);
+            Placeholder.AddButton(ui.transform, "ButtonDownload", ui.OnPressDownload);
             Wire(ui.ObjButtonCancel, ui.OnPressCancel);
             return ui.gameObject;
         });
@@ -89,7 +89,7 @@ public static class PopupPrefabs
     /// A popup with its serialized fields as placeholders, ButtonClose wired to OnEventClose (a
     /// PopupCombination's ObjCloseButton instead) and ButtonOK to OnEventOK or the given handler.
     /// </summary>
-    static void Popup<T>(PopupType type, Action<T> setUp = null, Func<T, UnityAction> ok = null) where T : Popup
+    internal static void Popup<T>(PopupType type, Action<T> setUp = null, Func<T, UnityAction> ok = null) where T : Popup
     {
         Resources.RegisterPrefab("Popups/" + type, () =>
         {
@@ -98,8 +98,8 @@ public static class PopupPrefabs
             if (combination != null)
                 Wire(combination.ObjCloseButton, popup.OnEventClose);
             else
-                AddButton(popup.transform, "ButtonClose", popup.OnEventClose);
-            AddButton(popup.transform, "ButtonOK", ok != null ? ok(popup) : popup.OnEventOK);
+                Placeholder.AddButton(popup.transform, "ButtonClose", popup.OnEventClose);
+            Placeholder.AddButton(popup.transform, "ButtonOK", ok != null ? ok(popup) : popup.OnEventOK);
             if (setUp != null)
                 setUp(popup);
             return popup.gameObject;
@@ -114,10 +114,5 @@ public static class PopupPrefabs
     static void Wire(GameObject obj, UnityAction onClick)
     {
         obj.AddComponent<Button>().onClick.AddListener(onClick);
-    }
-
-    static void AddButton(Transform parent, string name, UnityAction onClick)
-    {
-        Placeholder.Make<Button>(name, parent).onClick.AddListener(onClick);
     }
 }

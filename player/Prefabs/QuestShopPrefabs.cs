@@ -1,6 +1,5 @@
 using ServerPacketInfo;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -18,8 +17,8 @@ public static class QuestShopPrefabs
             popup.strTitle = "QuestList";
             popup.ObjCloseButton.AddComponent<Button>().onClick.AddListener(popup.OnEventClose);
             popup.ButtonAllClear.onClick.AddListener(popup.AllClear);
-            AddButton(popup.transform, "ButtonClaim", popup.Claim);
-            AddButton(popup.transform, "ButtonReset", popup.ResetQuests);
+            Placeholder.AddButton(popup.transform, "ButtonClaim", popup.Claim);
+            Placeholder.AddButton(popup.transform, "ButtonReset", popup.ResetQuests);
             return popup.gameObject;
         });
     }
@@ -28,8 +27,8 @@ public static class QuestShopPrefabs
     public static void AddToGame()
     {
         LevelEnd end = Placeholder.Make<LevelEnd>("GameResult");
-        AddButton(end.transform, "ButtonClear", end.Clear);
-        AddButton(end.transform, "ButtonFail", end.Fail);
+        Placeholder.AddButton(end.transform, "ButtonClear", end.Clear);
+        Placeholder.AddButton(end.transform, "ButtonFail", end.Fail);
     }
 
     /// <summary>Called from the Lobby scene's builder.</summary>
@@ -62,11 +61,6 @@ public static class QuestShopPrefabs
         box.popup = popup;
         box.index = index;
         return box;
-    }
-
-    static void AddButton(Transform parent, string name, UnityAction onClick)
-    {
-        Placeholder.Make<Button>(name, parent).onClick.AddListener(onClick);
     }
 }
 

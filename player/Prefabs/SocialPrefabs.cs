@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Dorteria.UnityEngine.UI.Ext;
 
@@ -24,11 +23,11 @@ public static class SocialPrefabs
         UILobbyPanelRanking ranking = lobby.lobbyRightSubMenu.uiLobbyPanelRanking;
         message.content = List(message.dynamicScrollRect, out message.ItemSize, out message.ItemSpacing).gameObject;
         message.PrefabItemsFriendRanking = Resources.Load<GameObject>("Items/ItemsLobbyMessage");
-        AddButton(message.guestLoginUI, "ButtonLogin", message.OnPressButtonLogin);
+        Placeholder.AddButton(message.guestLoginUI.transform, "ButtonLogin", message.OnPressButtonLogin);
 
         List(ranking.dynamicScrollRect, out ranking.ItemSize, out ranking.ItemSpacing);
         ranking.PrefabItemsFriendRanking = Resources.Load<GameObject>("Items/ItemsLobbyRanking");
-        AddButton(ranking.guestLoginUI, "ButtonLogin", ranking.OnPressButtonLogin);
+        Placeholder.AddButton(ranking.guestLoginUI.transform, "ButtonLogin", ranking.OnPressButtonLogin);
         WireRanking(ranking.MyBottomRankingInfo).transform.localPosition = new Vector3(0f, -VisibleRows * (RowSize + RowSpacing), 0f);
     }
 
@@ -36,8 +35,8 @@ public static class SocialPrefabs
     {
         league.ItemSize = RowSize;
         league.ItemSpacing = RowSpacing;
-        AddButton(league.guestLoginUI, "ButtonLogin", league.OnPressButtonLogin);
-        AddButton(league.friendPermissionUI, "ButtonPermission", league.OnPressButtonGetFriendPermission);
+        Placeholder.AddButton(league.guestLoginUI.transform, "ButtonLogin", league.OnPressButtonLogin);
+        Placeholder.AddButton(league.friendPermissionUI.transform, "ButtonPermission", league.OnPressButtonGetFriendPermission);
         foreach (Component part in new Component[] { league.guestAdsImage, league.guestAdsCountText, league.guestAdsDescText })
             part.transform.SetParent(league.guestAdsUI.transform, false);
     }
@@ -55,10 +54,5 @@ public static class SocialPrefabs
         row.buttonSend.AddComponent<Button>().onClick.AddListener(row.OnPressSendLifeButton);
         row.Img_Check.SetActive(false);
         return row;
-    }
-
-    static void AddButton(GameObject parent, string name, UnityAction onClick)
-    {
-        Placeholder.Make<Button>(name, parent.transform).onClick.AddListener(onClick);
     }
 }
