@@ -86,7 +86,7 @@ namespace GameServer
         object Cohort()
         {
             long remain = Math.Max(0, s.CohortStart + s.CohortBuyTime - ServerState.Now);
-            return new { cid = s.CohortId, buy_time = s.CohortBuyTime, remain_time = remain, set_time = 0, set_flag = 0, is_type = s.CohortType };
+            return new { cid = s.CohortId, buy_time = s.CohortBuyTime, remain_time = remain, set_time = s.CohortSetTime, set_flag = s.CohortSetFlag, is_type = s.CohortType };
         }
 
         object UsersInfo(string appUsers)

@@ -61,7 +61,7 @@ namespace GameServer
         public int LeagueId = 7, LeagueCookie;
         public long LeagueEnd;
         public Dictionary<string, int> LeagueScores = new Dictionary<string, int>();
-        public int CohortId = 3, CohortBuyTime = 6 * 3600, CohortType;
+        public int CohortId = 3, CohortBuyTime = 6 * 3600, CohortType, CohortSetTime, CohortSetFlag;
         public long CohortStart;
         public long CoinSaleEnd;
         public int[] CoinSaleCoins = { 60, 130, 280, 600, 1300 }, CoinSaleRates = { 10, 20, 30, 40, 50 };
