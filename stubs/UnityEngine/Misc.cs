@@ -51,22 +51,11 @@ public class Application
 
     /// <summary>Host API: set by Quit(); the player stops on it.</summary>
     public static bool QuitRequested { get; set; }
-    /// <summary>Host API: every URL passed to OpenURL.</summary>
-    public static readonly List<string> OpenedURLs = new List<string>();
-
-    public static void OpenURL(string url)
-    {
-        OpenedURLs.Add(url);
-        Debug.Log("OpenURL " + url);
-    }
+    public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
 
     public static void Quit() => QuitRequested = true;
 
-    internal static void Reset()
-    {
-        QuitRequested = false;
-        OpenedURLs.Clear();
-    }
+    internal static void Reset() => QuitRequested = false;
 }
 
 public class Screen

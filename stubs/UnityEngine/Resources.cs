@@ -50,9 +50,9 @@ public class Material : Object
     public Material(Shader shader) { }
 }
 
-/// <summary>Text assets from files under &lt;BaseDirectory&gt;/Resources (any extension); GameObject prefabs and
-/// blank assets from host registrations; a blank named Sprite/AudioClip (the asset types the callers load) where a
-/// file or a registration exists; null otherwise.</summary>
+/// <summary>Text assets from files under &lt;BaseDirectory&gt;/Resources (any extension); GameObject prefabs from host
+/// registrations; a blank named Sprite/AudioClip (the asset types the callers load) where a file exists; null
+/// otherwise.</summary>
 public class Resources
 {
     static readonly Dictionary<string, object> s_Registered = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
@@ -60,9 +60,6 @@ public class Resources
 
     /// <summary>Host API: a prefab built on first Load, with everything build creates made an asset.</summary>
     public static void RegisterPrefab(string path, Func<GameObject> build) => s_Registered[path] = build;
-
-    /// <summary>Host API: a blank asset of whatever type is asked for at path.</summary>
-    public static void RegisterAsset(string path) => s_Registered[path] = typeof(Object);
 
     public static Object Load(string path) => Load(path, typeof(Object));
     public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
@@ -75,8 +72,6 @@ public class Resources
                 s_Registered[path] = reg = EngineLoop.BuildAsset(build);
             if (reg is Object o && type.IsInstanceOfType(o))
                 return o;
-            if (reg is Type)
-                return Blank(path, type, null);
         }
         string file = FindFile(path);
         return file == null ? null : Blank(path, type, file);
@@ -89,7 +84,7 @@ public class Resources
         var key = (path.ToLowerInvariant(), type);
         if (s_Cache.TryGetValue(key, out Object cached) && cached)
             return cached;
-        Object asset = type == typeof(TextAsset) ? new TextAsset { m_Bytes = file != null ? File.ReadAllBytes(file) : new byte[0] } : (Object)Activator.CreateInstance(type);
+        Object asset = type == typeof(TextAsset) ? new TextAsset { m_Bytes = File.ReadAllBytes(file) } : (Object)Activator.CreateInstance(type);
         asset.name = Path.GetFileName(path);
         return s_Cache[key] = asset;
     }

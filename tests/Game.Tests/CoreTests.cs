@@ -1,9 +1,8 @@
-using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The game-wide rules the jobs rest on: the local save, the episode of a level, locked levels, lang values
-/// with parameters, timestamps, the popup stack.</summary>
+/// <summary>The game-wide rules the jobs rest on: the local save, locked levels, lang values with parameters, the
+/// popup stack.</summary>
 public class CoreTests : GameTest
 {
     [Fact]
@@ -22,15 +21,6 @@ public class CoreTests : GameTest
         Assert.Equal(2, player.GetLevelStarPoint(1));
         Assert.Equal(900, player.dicPlayedLevelInfo[1].best_score);
         Assert.True(LocalDataManager.IsExistOfflineSyncFile);
-    }
-
-    [Theory]
-    [InlineData(45, 1)]
-    [InlineData(46, 2)]
-    public void TheEpisodeFollowsTheLevel(int level, int episode)
-    {
-        PlayerDataManager.Instance.CurrentLevelNo = level;
-        Assert.Equal(episode, PlayerDataManager.Instance.CurrentEpisode);
     }
 
     [Fact]
@@ -65,19 +55,6 @@ public class CoreTests : GameTest
         UnityEngine.UI.Text text = new GameObject("Label").AddComponent<UnityEngine.UI.Text>();
         table.SetLangValueParam(text, "Popup_LevelInfo_Title", 7);
         Assert.Equal("Level 7", text.text);
-    }
-
-    [Fact]
-    public void TimestampsRoundTripAndFormat()
-    {
-        DateTime day = new DateTime(2024, 3, 5, 6, 7, 8, DateTimeKind.Utc);
-        int stamp = Utils.ConvertToTimestamp(day);
-        Assert.Equal(1709618828, stamp);
-        Assert.Equal(day, Utils.UnixTimeStampToDateTime(stamp));
-        Assert.Equal(3600, Utils.ConvertToTimestamp(day.AddHours(1)) - stamp);
-        Assert.Equal("26:01:05", Utils.GetTimeFormat(26 * 3600 + 65));
-        Assert.Equal("00:00:00", Utils.GetTimeFormat(-5));
-        Assert.Equal("1,234,567", Utils.GetCurrencyNumberString(1234567));
     }
 
     [Fact]

@@ -129,7 +129,6 @@ public class EventJobTests : ServerGameTest
     [Fact]
     public void ClaimingTheFinalOneCoinRewardEarlyStillBringsTheMusicBack()
     {
-        Resources.RegisterAsset("Sound/Music/Lobby");
         Events.IsOpeningPopupRewardFinal = true;
         LoadScene("Lobby");
         EngineLoop.RunSeconds(1);
@@ -294,7 +293,7 @@ public class EventJobTests : ServerGameTest
         Player("key Escape");
         Assert.Contains("ImageBanner [CM_LageBanner]", Player("show PopupManager/PopupAppQuitCrossPromotion"));
         Player("tap PopupManager/PopupAppQuitCrossPromotion/ButtonOK");
-        Assert.Contains(CM_main.instance.TargetAppUrl, Application.OpenedURLs);
+        Assert.Contains("log: OpenURL " + CM_main.instance.TargetAppUrl, Debug.History);
         Assert.False(Application.QuitRequested);
         Player("key Escape");
         Player("tap PopupManager/PopupAppQuitCrossPromotion/ButtonExit");

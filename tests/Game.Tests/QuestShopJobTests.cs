@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using AnalyticsSdk;
 using CodeStage.AntiCheat.ObscuredTypes;
 using GameServer;
 using UnityEngine;
@@ -73,7 +72,7 @@ public class QuestShopJobTests : GameTest
         Assert.Contains("TextQuestAllClearRewardCount \"x30\"", popup);
 
         Player("tap PopupManager/PopupFortuneCookie/ObjButtonChallenge");
-        Assert.Equal("[analytics] QuestAccept button=ACCEPT", Analytics.Logged.Last());
+        Assert.Equal("log: [analytics] QuestAccept button=ACCEPT", Debug.History.Last(l => l.Contains("[analytics]")));
         Assert.DoesNotContain("PopupFortuneCookie", Show("PopupManager"));
     }
 
@@ -85,7 +84,7 @@ public class QuestShopJobTests : GameTest
 
         Player("tap PopupManager/PopupFortuneCookie/ObjButtonClose");
 
-        Assert.Equal("[analytics] QuestAccept button=CANCEL", Analytics.Logged.Last());
+        Assert.Equal("log: [analytics] QuestAccept button=CANCEL", Debug.History.Last(l => l.Contains("[analytics]")));
         Assert.Equal(PopupType.PopupNone, TopPopup);
     }
 
@@ -148,7 +147,7 @@ public class QuestShopJobTests : GameTest
         Quests.Process(QuestType.ClearLevel1Star, true);
         Quests.Process(QuestType.ClearLevel1Star);
         Assert.Equal(5, Quests.m_QuestUserData[1].progressNum);
-        Assert.Single(Analytics.Logged, "[analytics] QuestClearSingle quest=6");
+        Assert.Single(Debug.History, "log: [analytics] QuestClearSingle quest=6");
     }
 
     [Fact]
@@ -170,7 +169,7 @@ public class QuestShopJobTests : GameTest
 
         Player("tap PopupManager/PopupQuestList/ButtonReset");
         Player("tap PopupManager/PopupQuestList/ButtonReset");
-        Assert.Contains(Analytics.Logged, line => line.StartsWith("[analytics] QuestClaimAgain times_in_week=2,"));
+        Assert.Contains(Debug.History, line => line.StartsWith("log: [analytics] QuestClaimAgain times_in_week=2,"));
         Assert.Contains("ButtonAllClear (button) (disabled)", Show("PopupManager/PopupQuestList"));
         Assert.Equal(3, Quests.m_QuestUserData.Count(q => q.progressNum == 0));
     }

@@ -71,6 +71,9 @@ public class SocialJobTests : ServerGameTest
         EngineLoop.RunSeconds(2.5f);
         Assert.Null(Commands.Find("PopupManager/PopupInductFacebookLogin"));
         Assert.True(UnityEngine.EventSystems.EventSystem.current.enabled);
+
+        EngineLoop.Reset();
+        Assert.True(FacebookManager.Instance.IsLogin);
     }
 
     [Fact]
@@ -157,7 +160,13 @@ public class SocialJobTests : ServerGameTest
         Assert.True(LobbyManager.Instance.lobbyRightSubMenu.uiLobbyPanelMessage.guestLoginUI.activeSelf);
         Assert.Empty(Texts(Messages, "TextMessage"));
 
-        FB.LogInWithReadPermissions(new[] { "public_profile", "user_friends" }, _ => { });
+        FB.LogInWithReadPermissions(new[] { "public_profile" }, _ => { });
+        Player("tap " + Menu + "ToggleMessage");
+        Player("tap " + Menu + "ToggleMessage");
+        Assert.Equal(new[] { "Allow access to your friends list to play with your friends." }, Texts(Messages, "TextMessage"));
+        Player("tap " + Messages + "ItemsLobbyMessage(Clone)/friendPermissionUI/ButtonPermission");
+        Assert.True(FacebookManager.Instance.Permission_User_Friends);
+
         Player("tap " + Menu + "ToggleMessage");
         Player("tap " + Menu + "ToggleMessage");
         string[] rows = Texts(Messages, "TextMessage");
@@ -167,13 +176,6 @@ public class SocialJobTests : ServerGameTest
         Assert.DoesNotContain(rows, r => r.Contains("Karl"));
         Assert.Contains("A lucky letter is waiting for you! ", rows);
         Assert.Equal(PlayerDataManager.Instance.MessageCount, 1 + 1 + 3 + 2 + 1 + (UILobbyPanelMessage.showMessageViral ? 1 : 0));
-
-        AccessToken.CurrentAccessToken.Permissions.Remove("user_friends");
-        Player("tap " + Menu + "ToggleMessage");
-        Player("tap " + Menu + "ToggleMessage");
-        Assert.Equal(new[] { "Allow access to your friends list to play with your friends." }, Texts(Messages, "TextMessage"));
-        Player("tap " + Messages + "ItemsLobbyMessage(Clone)/friendPermissionUI/ButtonPermission");
-        Assert.True(FacebookManager.Instance.Permission_User_Friends);
     }
 
     [Fact]

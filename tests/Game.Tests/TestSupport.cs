@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Facebook.Unity;
 using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,7 +10,8 @@ using Xunit;
 /// <summary>
 /// Base of every test class: a fresh engine (EngineLoop.Reset), PlayerPrefs in a new temp GAME_DATA_DIR,
 /// the player's scenes and prefabs registered once, logs kept in Debug.History instead of printed, the game's statics
-/// a run changes set back (logged out, no stage-clear return, no win streak), no server reachable.
+/// a run changes set back (no stage-clear return, no win streak), no server reachable; a fresh data folder starts
+/// signed out.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -26,7 +26,6 @@ public abstract class GameTest : IDisposable
         SceneTitle.IsGameServerLogined = LobbyManager.WaitStageClearLobbyEffect = PopupStepSpinReward.isTutorial = false;
         UILobbyPanelMap.IsInitialize = PlayerDataManager.isRejectCoinVideoPopup = false;
         PlayerDataManager.sequenceWinCount = 0;
-        FB.LogOut();
         GlobalSetting.ServerUrl = "http://127.0.0.1:1";
         Registry.RegisterAll();
     }

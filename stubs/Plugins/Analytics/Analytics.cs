@@ -1,4 +1,4 @@
-// Stand-in for the analytics SDKs, written for this project from its callers: each event goes to Debug.Log and is kept.
+// Stand-in for the analytics SDKs, written for this project from its callers: each event goes to Debug.Log.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -7,13 +7,6 @@ namespace AnalyticsSdk
 {
     public static class Analytics
     {
-        private static readonly List<string> logged = new List<string>();
-
-        public static IReadOnlyList<string> Logged
-        {
-            get { return logged; }
-        }
-
         public static void LogEvent(string name, IDictionary<string, object> parameters)
         {
             string line = "[analytics] " + name;
@@ -21,7 +14,6 @@ namespace AnalyticsSdk
             {
                 line += " " + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value));
             }
-            logged.Add(line);
             Debug.Log(line);
         }
     }

@@ -1,9 +1,11 @@
 // Stand-in for the Facebook SDK's sign-in and Graph API, written for this project from its callers: a login
 // always succeeds as one user (id and name from the "FacebookUserId"/"FacebookUserName" settings of
 // Resources/GameSetting.json, else an id generated once and kept in PlayerPrefs), grants every permission asked,
-// "/me" answers the id and name, and any other query or URL (a picture) answers a blank texture.
+// keeps the access token (id and permissions) in PlayerPrefs as the SDK keeps its token, so a fresh data folder
+// starts signed out; "/me" answers the id and name, and any other query or URL (a picture) answers a blank texture.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
@@ -16,7 +18,26 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
-        public static AccessToken CurrentAccessToken { get; internal set; }
+        const string KeptKey = "FacebookStandInAccessToken";
+
+        public static AccessToken CurrentAccessToken
+        {
+            get
+            {
+                string[] kept = PlayerPrefs.GetString(KeptKey, "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (kept.Length == 0)
+                {
+                    return null;
+                }
+                AccessToken token = new AccessToken { UserId = kept[0] };
+                token.Permissions.AddRange(kept.Skip(1));
+                return token;
+            }
+            internal set
+            {
+                PlayerPrefs.SetString(KeptKey, value.UserId + " " + string.Join(" ", value.Permissions));
+            }
+        }
 
         public string UserId { get; internal set; }
 
@@ -55,11 +76,6 @@ namespace Facebook.Unity
             }
             AccessToken.CurrentAccessToken = token;
             callback(new LoginResult { AccessToken = token });
-        }
-
-        public static void LogOut()
-        {
-            AccessToken.CurrentAccessToken = null;
         }
 
         public static void API(string query, HttpMethod method, Action<GraphResult> callback)
