@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Builds the placeholder objects that stand where the game's scenes and prefabs would be: a GameObject with
-/// one component whose serialized fields are filled with blank objects (see /work/notes/engine.md).
+/// one component whose serialized fields are filled with blank objects.
 /// </summary>
 public static class Placeholder
 {
