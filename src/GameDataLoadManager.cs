@@ -5,14 +5,14 @@ public class GameDataLoadManager : MonoSingleton<GameDataLoadManager>
     public void ProcessNetworkSyncLocalGameData(Action<ResPacketLogin> onSynced)
     {
         LocalDataManager.IsProcessOffileSync = true;
-        ReqPacketLogin packet = new ReqPacketLogin { uid = MonoSingleton<PlayerDataManager>.Instance.UserSignedKey, fb_id = MonoSingleton<PlayerDataManager>.Instance.FbID };
+        ReqPacketLogin packet = new ReqPacketLogin { uid = MonoSingleton<PlayerDataManager>.Instance.UserSignedKey, fb_id = MonoSingleton<PlayerDataManager>.Instance.FbID, items = LocalDataManager.OfflineSyncItems.ToArray() };
         NetRequestLogin.Request(packet, res =>
         {
             LocalDataManager.IsProcessOffileSync = false;
             MonoSingleton<UIManager>.Instance.HideLoading();
             if (res.IsError())
                 return;
-            LocalDataManager.IsExistOfflineSyncFile = false;
+            LocalDataManager.ClearOfflineSync();
             SceneTitle.IsGameServerLogined = true;
             onSynced(res);
         });

@@ -1,8 +1,10 @@
+using ServerPacketInfo;
 using UnityEngine;
 
 /// <summary>
 /// Runs the Game scene: builds the board of MapData.main (level 1 when none was chosen), shows its tutorial
-/// card, starts its tutorial guide when the level has one, and swaps chips on slot taps.
+/// card, starts its tutorial guide when the level has one, swaps chips on slot taps, and ends the level with
+/// the outcome it is handed.
 /// </summary>
 public class GameMain : MonoBehaviour
 {
@@ -79,6 +81,44 @@ public class GameMain : MonoBehaviour
     public bool CanIGravity()
     {
         return !isGameResult;
+    }
+
+    /// <summary>
+    /// The level is cleared with its stars and score: the clear is recorded, its quests and the win streak move
+    /// on, a clear of the current level asks for the lobby's stage-clear effect, and the random box opens with
+    /// three rewards; closing it goes back to the Lobby.
+    /// </summary>
+    public void GameClear(int starPoint, int score)
+    {
+        isGameResult = true;
+        PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
+        LobbyManager.WaitStageClearLobbyEffect = MapData.main.gid == player.CurrentLevelNo;
+        player.SetLevelClear(MapData.main.gid, starPoint, score);
+        MonoSingleton<QuestManager>.Instance.ProcessGameClear(starPoint);
+        PlayerDataManager.sequenceWinCount++;
+        PopupGacha box = MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupGacha, false, ToLobby) as PopupGacha;
+        box.SetPopup(new[] { Reward(ServerItemIndex.Currency, 20), Reward(ServerItemIndex.Life, 1), Reward(ServerItemIndex.BuffRainbowBomb, 30) });
+    }
+
+    /// <summary>
+    /// The level is failed: the win streak and its quest start again, then back to the Lobby.
+    /// </summary>
+    public void GameFail()
+    {
+        isGameResult = true;
+        PlayerDataManager.sequenceWinCount = 0;
+        MonoSingleton<QuestManager>.Instance.Process(QuestType.ClearLevelContinuosClear, true);
+        ToLobby();
+    }
+
+    static PacketDataGachaItemList Reward(ServerItemIndex item, int count)
+    {
+        return new PacketDataGachaItemList { item_id = (int)item, reward_count = count };
+    }
+
+    static void ToLobby()
+    {
+        MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Lobby);
     }
 
     /// <summary>

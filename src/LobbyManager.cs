@@ -439,8 +439,8 @@ public class LobbyManager : MonoSingleton<LobbyManager>
             }
 
             // The level-start popup opens automatically only when no other popup was opened during
-            // this first entry.
-            if ((MonoSingleton<PopupManager>.Instance.CurrentPopupType == PopupType.PopupNone) && isFirstLoad)
+            // this first entry, and not on a stage-clear return, whose effect opens it.
+            if ((MonoSingleton<PopupManager>.Instance.CurrentPopupType == PopupType.PopupNone) && isFirstLoad && !WaitStageClearLobbyEffect)
             {
                 if (MonoSingleton<PlayerDataManager>.Instance.LifeCount > 0 || MonoSingleton<PlayerDataManager>.Instance.IsUnlimitLife())
                 {
@@ -476,7 +476,6 @@ public class LobbyManager : MonoSingleton<LobbyManager>
 
         if (WaitStageClearLobbyEffect)
         {
-            WaitStageClearLobbyEffect = false;
             StartCoroutine(processStageClearEffect());
         }
 
@@ -490,9 +489,9 @@ public class LobbyManager : MonoSingleton<LobbyManager>
         // remain in this one. This is limited to bundle episodes that are unlocked.
         if (MonoSingleton<PlayerDataManager>.Instance.CurrentEpisode + 1 > BASE_EPISODE_RES_DATA && MonoSingleton<PlayerDataManager>.Instance.CurrentEpisode + 1 <= ServerDataTable.LockedEpisodeNum)
         {
-            // This takes CurrentLevelNo modulo the per-episode count; with 45, level 85 gives 40,
-            // which is at least 40 and starts the prefetch.
-            int restStageAtCurrentEpisode = MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo % MapData.LEVEL_NORMAL_COUNT_PER_EPISODE;
+            // This takes the level's place in its episode (1 to 45); level 85 gives 40 and an
+            // episode's last level 45, which are at least 40 and start the prefetch.
+            int restStageAtCurrentEpisode = (MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo - 1) % MapData.LEVEL_NORMAL_COUNT_PER_EPISODE + 1;
             if (restStageAtCurrentEpisode >= MapData.LEVEL_NORMAL_COUNT_PER_EPISODE - 5)
             {
                 string bundleName = "ep_" + (MonoSingleton<PlayerDataManager>.Instance.CurrentEpisode + 1);
@@ -676,10 +675,12 @@ public class LobbyManager : MonoSingleton<LobbyManager>
     IEnumerator processStageClearEffect()
     {
         // Two frames pass so the map and the popups from OnEnableCoroutine settle before the
-        // effect starts.
+        // effect starts; until then the entry's checks see the stage-clear return.
         yield return null;
 
         yield return null;
+
+        WaitStageClearLobbyEffect = false;
 
         if (ServerDataTable.IsLockedLevel(MapData.main.gid + 1))
         {
@@ -988,22 +989,17 @@ public class LobbyManager : MonoSingleton<LobbyManager>
 
     void SetPlayerProfilePosition(int levelBallIndex)
     {
-        if ((levelBallIndex < 0) || (levelBallIndex >= listLevelBallButton.Count))
-        {
-            return;
-        }
-
         // The marker shows only on the player's own episode map; other maps hide it. If the current
-        // level is locked, the marker goes on the previous level's ball, which at an episode's first
-        // ball is the previous map's last ball.
+        // level is locked (it has no ball), the marker goes on the previous level's ball, which at an
+        // episode's first ball is the previous map's last ball.
         bool isLockedLevel = ServerDataTable.IsLockedLevel(MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo);
+        if (isLockedLevel)
+        {
+            levelBallIndex = (levelBallIndex + LEVEL_COUNT_BY_EPISODE - 1) % LEVEL_COUNT_BY_EPISODE;
+        }
         if (CurrentEpisodeMapNo == (isLockedLevel ? (MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo - 2) / LEVEL_COUNT_BY_EPISODE + 1 : MonoSingleton<PlayerDataManager>.Instance.CurrentEpisode))
         {
-            if (isLockedLevel)
-            {
-                levelBallIndex = (levelBallIndex + LEVEL_COUNT_BY_EPISODE - 1) % LEVEL_COUNT_BY_EPISODE;
-            }
-            if (levelBallIndex < listLevelBallButton.Count)
+            if ((levelBallIndex >= 0) && (levelBallIndex < listLevelBallButton.Count))
             {
                 if (ObjPlayerProfile == null)
                 {
@@ -1083,13 +1079,13 @@ public class LobbyManager : MonoSingleton<LobbyManager>
         {
             int newLevelBallIndex = -1;
             newLevelBallIndex = (MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo - 1) % LEVEL_COUNT_BY_EPISODE;
-            if (newLevelBallIndex > 0)
+            if (newLevelBallIndex > 0 && !ServerDataTable.IsLockedLevel(MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo))
             {
                 processStageClear = true;
             }
         }
         // While the clear effect is pending, the marker starts one ball back so it can be animated
-        // forward.
+        // forward. A locked next level gets no move (Coming Soon opens instead).
         if (processStageClear)
         {
             SetPlayerProfilePosition((MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo - 1) % LEVEL_COUNT_BY_EPISODE - 1);

@@ -1,8 +1,15 @@
+using System.Collections.Generic;
+using JsonFx.Json;
 using UnityEngine;
 
+/// <summary>
+/// The offline sync data: whether the server must be synced (a level cleared offline, a grant it did not make)
+/// and the grants it has not had yet.
+/// </summary>
 public static class LocalDataManager
 {
     const string OfflineSyncKey = "OfflineSyncData";
+    const string OfflineSyncItemsKey = "OfflineSyncItems";
 
     public static bool IsProcessOffileSync;
 
@@ -10,5 +17,24 @@ public static class LocalDataManager
     {
         get { return PlayerPrefs.GetInt(OfflineSyncKey, 0) == 1; }
         set { PlayerPrefs.SetInt(OfflineSyncKey, value ? 1 : 0); }
+    }
+
+    public static List<PacketDataItemList> OfflineSyncItems
+    {
+        get { return JsonReader.Deserialize<List<PacketDataItemList>>(PlayerPrefs.GetString(OfflineSyncItemsKey, "[]")); }
+    }
+
+    public static void AddOfflineSyncItem(ServerItemIndex index, int count)
+    {
+        List<PacketDataItemList> items = OfflineSyncItems;
+        items.Add(new PacketDataItemList { item_idx = (int)index, item_count = count });
+        PlayerPrefs.SetString(OfflineSyncItemsKey, JsonWriter.Serialize(items));
+        IsExistOfflineSyncFile = true;
+    }
+
+    public static void ClearOfflineSync()
+    {
+        PlayerPrefs.DeleteKey(OfflineSyncItemsKey);
+        IsExistOfflineSyncFile = false;
     }
 }

@@ -57,6 +57,7 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
             foreach (PacketDataLevelInfo info in JsonFx.Json.JsonReader.Deserialize<PacketDataLevelInfo[]>(saved))
                 dicPlayedLevelInfo[info.gid] = info;
         }
+        DailyBonusLevelHistory = JsonFx.Json.JsonReader.Deserialize<Dictionary<DayOfWeek, int>>(PlayerPrefs.GetString("DailyBonusLevelHistory", "{}"));
     }
 
     static int Now
@@ -94,6 +95,29 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
     public void IncreaseLife(int count, AppEventManager.ItemEarnedBy earnedBy)
     {
         LifeCount += count;
+        KeepDeviceGrant(ServerItemIndex.Life, count, earnedBy);
+    }
+
+    /// <summary>
+    /// A grant the server did not make is kept as offline sync data, which the lobby's sync hands to the server.
+    /// The server makes CS rewards, purchases and friends' gifts itself, and a random box's coins (it adds them on
+    /// an online pick; an offline pick gives no coins).
+    /// </summary>
+    static void KeepDeviceGrant(ServerItemIndex index, int count, AppEventManager.ItemEarnedBy earnedBy)
+    {
+        switch (earnedBy)
+        {
+            case AppEventManager.ItemEarnedBy.CS_Reward:
+            case AppEventManager.ItemEarnedBy.Purchased_with_Coins:
+            case AppEventManager.ItemEarnedBy.Purchased_with_Real_Money:
+            case AppEventManager.ItemEarnedBy.Friend_Gift:
+                return;
+            case AppEventManager.ItemEarnedBy.Random_Box:
+                if (index == ServerItemIndex.Currency)
+                    return;
+                break;
+        }
+        LocalDataManager.AddOfflineSyncItem(index, count);
     }
 
     public bool IsUnlimitLife()
@@ -279,7 +303,7 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
                 break;
             case ServerItemIndex.Life:
                 IncreaseLife(count, earnedBy);
-                break;
+                return;
             case ServerItemIndex.BuffRainbowBomb:
                 PlayerPrefs.SetInt("GameBuffEnd", (GameBuffID == RainbowBombBuffID ? Now + RemainGameBuffTimeSec() : Now) + count * 60);
                 PlayerPrefs.SetInt("GameBuffID", RainbowBombBuffID);
@@ -289,6 +313,7 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
                 PlayerPrefs.SetInt(key, PlayerPrefs.GetInt(key, 0) + count);
                 break;
         }
+        KeepDeviceGrant(index, count, earnedBy);
     }
 
     public static string GetRewardCountValue(ServerItemIndex index, int count)
@@ -355,5 +380,6 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
     {
         PlayerPrefs.SetInt("DailyBonusLevelTime", Now);
         DailyBonusLevelHistory[DateTime.Now.DayOfWeek] = rewardBoxCount;
+        PlayerPrefs.SetString("DailyBonusLevelHistory", JsonFx.Json.JsonWriter.Serialize(DailyBonusLevelHistory));
     }
 }

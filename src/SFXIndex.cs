@@ -2,6 +2,8 @@ public enum SFXIndex
 {
     ButtonClick,
     EarnStar1,
+    EarnStar2,
+    EarnStar3,
     DailyBonusGet,
     NewLevelOpen,
     Scroll,

@@ -136,8 +136,12 @@ public class Wall : MonoBehaviour
                 side = Side.Bottom;
         }
 
-        // Only parentSlot is reset here, then the new side is recorded.
+        // parentSlot and the slots around it drop the old side, then every wall records its side again.
         parentSlot.ResetWall();
-        Initialize();
+        foreach (Slot near in parentSlot.nearSlot.Values)
+            if (near)
+                near.ResetWall();
+        foreach (Wall wall in BoardManager.main.GetComponentsInChildren<Wall>())
+            wall.Initialize();
     }
 }

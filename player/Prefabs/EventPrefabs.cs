@@ -34,7 +34,7 @@ public static class EventPrefabs
         PopupPrefabs.Popup<PopupCombination>(PopupType.PopupDailyBonusLevelStart, p =>
         {
             p.strTitle = "DailyBonusLevelStart";
-            Placeholder.AddButton(p.transform, "ButtonPlay", PlayDailyBonusLevel);
+            Placeholder.Make<InputField>("ButtonPlay", p.transform).onEndEdit.AddListener(boxes => PlayDailyBonusLevel(int.Parse(boxes)));
         });
         PopupPrefabs.Popup<PopupDailyBonusLevelEnd>(PopupType.PopupDailyBonusLevelEnd, p => p.Gingerman3WithEff.SetActive(false));
         PopupPrefabs.Popup<PopupAppQuitCrossPromotion>(PopupType.PopupAppQuitCrossPromotion, p => Placeholder.AddButton(p.transform, "ButtonExit", p.OnEventExit));
@@ -71,10 +71,11 @@ public static class EventPrefabs
             Placeholder.AddButton(root, "ButtonToken", MonoSingleton<ContentsEventManager>.Instance.IncreaseOCCToken);
     }
 
-    static void PlayDailyBonusLevel()
+    /// <summary>The daily bonus level played with the reward boxes the user types ("tap .../ButtonPlay 2").</summary>
+    static void PlayDailyBonusLevel(int rewardBoxCount)
     {
         MonoSingleton<PopupManager>.Instance.CloseAllPopup();
-        MonoSingleton<PlayerDataManager>.Instance.RecordDailyBonusLevel(PopupDailyBonusLevelReward.MaxRewardBox);
+        MonoSingleton<PlayerDataManager>.Instance.RecordDailyBonusLevel(rewardBoxCount);
         MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupDailyBonusLevelEnd);
     }
 

@@ -43,6 +43,8 @@ public static class PopupPrefabs
         });
         Popup<PopupShopLife2>(PopupType.PopupShopLife2, p =>
         {
+            p.textNeedNumOfLife = new Text[1];
+            Placeholder.Fill(p);
             Placeholder.AddButton(p.transform, "ButtonPurchaseByCoin", p.OnPressButtonPurchaseByCoin);
             Placeholder.AddButton(p.transform, "ButtonPurchaseByCash", p.OnPressButtonPurchaseByCash);
         });

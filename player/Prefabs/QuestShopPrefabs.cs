@@ -1,11 +1,10 @@
-using ServerPacketInfo;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// Quest and shop parts of the player: the quest list popup's prefab, the random box's indexed buttons, and the callers the
-/// first commit does not have: a level end in the Game scene (clear: quest progress + the random box; fail: the
-/// quest fail reset), and the lobby's quest icon.
+/// first commit does not have: a level end in the Game scene, which hands GameMain the outcome the user types (a clear's
+/// "stars [score]", or a fail), and the lobby's quest icon.
 /// </summary>
 public static class QuestShopPrefabs
 {
@@ -23,12 +22,20 @@ public static class QuestShopPrefabs
         });
     }
 
-    /// <summary>Called from the Game scene's builder: the level's end, which nothing in the game makes.</summary>
-    public static void AddToGame()
+    /// <summary>Called from the Game scene's builder: the level's end, which nothing in the game makes (a one-coin level
+    /// ends through the "OneCoin" buttons instead). "tap GameResult/ButtonClear 2 1500" clears with 2 stars and 1500
+    /// points.</summary>
+    public static void AddToGame(GameMain game)
     {
-        LevelEnd end = Placeholder.Make<LevelEnd>("GameResult");
-        Placeholder.AddButton(end.transform, "ButtonClear", end.Clear);
-        Placeholder.AddButton(end.transform, "ButtonFail", end.Fail);
+        if (MapData.main != null && MonoSingleton<ContentsEventManager>.Instance.IsOCCLevel(MapData.main.gid))
+            return;
+        Transform end = new GameObject("GameResult").transform;
+        Placeholder.Make<InputField>("ButtonClear", end).onEndEdit.AddListener(outcome =>
+        {
+            string[] values = outcome.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
+            game.GameClear(int.Parse(values[0]), values.Length > 1 ? int.Parse(values[1]) : 0);
+        });
+        Placeholder.AddButton(end, "ButtonFail", game.GameFail);
     }
 
     /// <summary>Called from the Lobby scene's builder.</summary>
@@ -72,34 +79,4 @@ public class GachaBox : MonoBehaviour
     public void Select() => popup.OnPressSelectButton(index);
     public void More() => popup.OnPressGetMoreGiftButton(index);
     public void Idle() => popup.OnPressIdleBox(index);
-}
-
-/// <summary>
-/// The end of the level in the Game scene (the board plays no match to its end here): a 3-star clear counts
-/// the clear and its quests, then opens the random box with three rewards; a fail resets the winning-streak
-/// quest. Both go back to the Lobby.
-/// </summary>
-public class LevelEnd : MonoBehaviour
-{
-    public void Clear()
-    {
-        GameMain.main.isGameResult = true;
-        MonoSingleton<PlayerDataManager>.Instance.SetLevelClear(MapData.main.gid, 3, 1000);
-        MonoSingleton<QuestManager>.Instance.ProcessGameClear(3);
-        PlayerDataManager.sequenceWinCount++;
-        LobbyManager.WaitStageClearLobbyEffect = true;
-        PopupGacha box = MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupGacha, false, ToLobby) as PopupGacha;
-        box.SetPopup(new[] { Reward(ServerItemIndex.Currency, 20), Reward(ServerItemIndex.Life, 1), Reward(ServerItemIndex.BuffRainbowBomb, 30) });
-    }
-
-    public void Fail()
-    {
-        PlayerDataManager.sequenceWinCount = 0;
-        MonoSingleton<QuestManager>.Instance.Process(QuestType.ClearLevelContinuosClear, true);
-        ToLobby();
-    }
-
-    static PacketDataGachaItemList Reward(ServerItemIndex item, int count) => new PacketDataGachaItemList { item_id = (int)item, reward_count = count };
-
-    static void ToLobby() => MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Lobby);
 }

@@ -21,7 +21,7 @@ public static class GameScene
             game.tutorialGuide.gameObject.SetActive(false);
             // A tap on the guide screen moves a highlight-only step on.
             game.tutorialGuide.gameObject.AddComponent<Button>().onClick.AddListener(game.tutorialGuide.NextGuideWhenOnlyHighlightGuide);
-            QuestShopPrefabs.AddToGame();
+            QuestShopPrefabs.AddToGame(game);
         });
 
         // The tutorial card's art (ServerDataTable tutorial's resource_file_m).

@@ -21,7 +21,10 @@ namespace GameServer
         {
             switch (command)
             {
-                case "login": return Answer(Ok, "myinfo", MyInfo(), "friends", s.Friends.Select(AppFriend).ToList(), "ad_option", s.AdOptions, "ad_reward", s.AdRewards,
+                case "login":
+                    foreach (JToken item in req["items"] as JArray ?? new JArray())
+                        Grant((int)item["item_idx"], (int)item["item_count"]);
+                    return Answer(Ok, "myinfo", MyInfo(), "friends", s.Friends.Select(AppFriend).ToList(), "ad_option", s.AdOptions, "ad_reward", s.AdRewards,
                     "league", League(), "cohort", Cohort(), "help", s.Player.help_gid == 0 ? null : new { f_uid = s.Player.help_f_uid, gid = s.Player.help_gid },
                     "server_time", ServerState.Now);
                 case "users_info": return UsersInfo((string)req["app_users"] ?? "");
@@ -191,15 +194,9 @@ namespace GameServer
             ShopItem box = s.Shop.First(i => i.iid == ItemId.RandomBox);
             if (rewardCoin != 0 && !s.GachaTable.Any(r => r[0] == ItemId.Currency && r[1] == rewardCoin))
                 return Answer(BadRequest);
-            if (price == 0)
-            {
-                if (s.Player.free_gacha_day == DateTime.UtcNow.Date)
-                    return Answer(Refused);
-                s.Player.free_gacha_day = DateTime.UtcNow.Date;
-            }
-            else if (price != box.price)
+            if (price != 0 && price != box.price)
                 return Answer(BadRequest);
-            else if (s.Player.coin < price)
+            if (s.Player.coin < price)
                 return Answer(NotEnoughCoin);
             s.Player.coin += rewardCoin - price;
             var next = s.GachaTable.OrderBy(r => random.Next()).Take(3).Select(r => new { item_id = r[0], reward_count = r[1] });

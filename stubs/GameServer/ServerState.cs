@@ -21,7 +21,6 @@ namespace GameServer
         public List<int[]> notice_items = new List<int[]> { new[] { ItemId.Currency, 30 }, new[] { ItemId.Life, 2 } };
         public string help_f_uid = "fb2002";
         public int help_gid = 22;
-        public DateTime free_gacha_day;
     }
 
     public class Friend

@@ -96,6 +96,7 @@ public class EventJobTests : ServerGameTest
         Player("tap PopupManager/PopupOneCoinChallengeStart/ButtonPlay");
         Assert.Equal(new[] { 450001 }, host.State.OccStarts);
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
+        Assert.Null(Commands.Find("GameResult"));
         Player("tap OneCoin/ButtonClear");
         Assert.Equal(2, Events.OCCGetCurrentLevel());
         Assert.Contains("OCCTextClear \"Clear!\"", Player("show OneCoinChallenge/LevelBalls0"));
@@ -250,13 +251,19 @@ public class EventJobTests : ServerGameTest
         Assert.NotNull(Opened<PopupCombination>(PopupType.PopupDailyBonusLevelStart));
 
         ShowOnly(PopupType.PopupDailyBonusLevelStart);
-        Player("tap PopupManager/PopupDailyBonusLevelStart/ButtonPlay");
+        Player("tap PopupManager/PopupDailyBonusLevelStart/ButtonPlay 3");
         int today = (int)DateTime.Now.DayOfWeek;
         string end = Player("show PopupManager/PopupDailyBonusLevelEnd");
         Assert.Contains("ObjDayOfWeek" + today + "\n    Gingerman3WithEff(Clone)", end);
         for (int day = 0; day < 7; day++)
             if (day != today)
                 Assert.Equal(day < today, end.Contains("ObjDayOfWeek" + day + "\n    GingermanLevel0(Clone)"));
+
+        ShowOnly(PopupType.PopupDailyBonusLevelStart);
+        Player("tap PopupManager/PopupDailyBonusLevelStart/ButtonPlay 2");
+        EngineLoop.Reset();
+        ShowOnly(PopupType.PopupDailyBonusLevelEnd);
+        Assert.Contains("ObjDayOfWeek" + today + "\n    GingermanLevel1(Clone)", Player("show PopupManager/PopupDailyBonusLevelEnd"));
 
         ServerDataTable.Instance.DailyBonusLevelNotiMinDay = 2;
         PlayerPrefs.SetInt("DailyBonusLevelTime", Utils.ConvertToTimestamp(DateTime.UtcNow.AddDays(-1)));

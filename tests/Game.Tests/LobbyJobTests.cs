@@ -88,7 +88,7 @@ public class LobbyJobTests : ServerGameTest
     }
 
     [Fact]
-    public void ALockedFirstBallOfAnEpisodeKeepsTheMarkerOnThePreviousEpisodesLastBall()
+    public void ALockedLevelKeepsTheMarkerOnTheLastOpenBallEvenOnThePreviousEpisode()
     {
         host.State.Player.level = 91;
         EnterLobby();
@@ -97,23 +97,48 @@ public class LobbyJobTests : ServerGameTest
         Player("scene Lobby");
         Assert.Equal("Episode_2", LobbyManager.Instance.ObjEpisodeMap.name);
         MarkerOn(Balls()[44]);
+
+        ServerDataTable.LockedStageNum = 2;
+        PlayerDataManager.Instance.CurrentLevelNo = 76;
+        Player("scene Lobby");
+        Assert.Equal(30, Balls().Length);
+        MarkerOn(Balls()[29]);
     }
 
     [Fact]
     public void L2_AStageClearReturnPlaysTheStarsMovesTheMarkerAndOpensTheNextStart()
     {
+        host.State.Player.level = 6;
+        host.State.OccOpen = host.State.OccClose = 0;
+        PlayerPrefs.SetInt("StepSpinTime", Utils.ConvertToTimestamp(System.DateTime.UtcNow));
         Enter();
         CloseAllPopups();
-        Tap(Map + "Episode_1/ObjLevelBallGroupNormal/LevelBall(Clone)#22");
+        Tap(Map + "Episode_1/ObjLevelBallGroupNormal/LevelBall(Clone)#5");
         Tap("PopupManager/PopupGameStart/ButtonPlay");
-        Tap("GameResult/ButtonClear");
+        Tap("GameResult/ButtonClear 2 1500");
         Player("tap PopupManager/PopupGacha/ButtonClose");
+        Assert.True(RunUntil(() => SoundManager.Instance.GetComponents<AudioSource>().Any(s => s.isPlaying && s.clip.name == "EarnStar2")));
         EngineLoop.RunSeconds(4);
         UILevelBallButton[] balls = Balls();
-        Assert.Equal(3, Stars(balls[22]));
-        Assert.True(balls[23].GetComponent<Button>().interactable);
-        MarkerOn(balls[23]);
-        Assert.Contains(PopupManager.Instance.GetComponentsInChildren<PopupGameStart>(true), p => p.TextLevel.text == "Level 24");
+        Assert.Equal(2, Stars(balls[5]));
+        Assert.True(balls[6].GetComponent<Button>().interactable);
+        MarkerOn(balls[6]);
+        Assert.Equal("Level 7", PopupManager.Instance.GetComponentsInChildren<PopupGameStart>(true).Single().TextLevel.text);
+    }
+
+    [Fact]
+    public void AStageClearIntoTheTreeLevelsStartsTheTreeSequenceOnlyAfterTheEffect()
+    {
+        host.State.Player.level = 30;
+        Enter();
+        CloseAllPopups();
+        Tap(Map + "Episode_1/ObjLevelBallGroupNormal/LevelBall(Clone)#29");
+        Tap("PopupManager/PopupGameStart/ButtonPlay");
+        Tap("GameResult/ButtonClear 1");
+        Player("tap PopupManager/PopupGacha/ButtonClose");
+        Assert.Equal(TutorialBlockerType.NONE, UIManager.Instance.tutorialBlockerEvent.currentBlockerType);
+        EngineLoop.RunSeconds(4);
+        Assert.Equal(TutorialBlockerType.GretelsTreeFirst, UIManager.Instance.tutorialBlockerEvent.currentBlockerType);
     }
 
     [Fact]
@@ -129,6 +154,7 @@ public class LobbyJobTests : ServerGameTest
         Player("scene Lobby");
         Assert.Equal(PopupType.PopupComingSoon, TopPopup);
         Assert.False(LobbyManager.Instance.IsNextStageMovingEvent);
+        MarkerOn(Balls()[29]);
     }
 
     [Fact]
@@ -231,11 +257,13 @@ public class LobbyJobTests : ServerGameTest
     [Fact]
     public void L5_L6_ArrowsSwitchEpisodesAndTheLockedEpisodeShowsComingSoon()
     {
+        host.State.Player.level = 40;
         Enter();
         CloseAllPopups();
         ServerDataTable.LockedEpisodeNum = 2;
         Tap("Lobby/Canvas/EpisodeArrows/ButtonNext");
         Assert.Equal(2, LobbyManager.Instance.CurrentEpisodeMapNo);
+        Assert.DoesNotContain(Frames("ProfileFrameUser"), t => t.gameObject.activeInHierarchy);
         Assert.True(Commands.Find(Map + "ComingSoonCloud1").activeSelf);
         Assert.False(Commands.Find(Map + "ComingSoonCloud0").activeSelf);
         Tap(Map + "ButtonComingSoon");
@@ -286,6 +314,17 @@ public class LobbyJobTests : ServerGameTest
         Tap("UIDownloadEpisode(Clone)/ObjButtonCancel");
         Assert.Equal("Episode_2", LobbyManager.Instance.ObjEpisodeMap.name);
         Assert.Equal(5, LobbyManager.Instance.CurrentEpisodeMapNo);
+    }
+
+    [Fact]
+    public void AnEpisodesLastLevelFetchesTheNextEpisodeSoItsFirstLevelAsksNothing()
+    {
+        host.State.Player.level = 135;
+        EnterLobby();
+        PlayerDataManager.Instance.CurrentLevelNo = 136;
+        Player("scene Lobby");
+        Assert.Null(Commands.Find("UIDownloadEpisode(Clone)"));
+        Assert.Equal("Episode_4", LobbyManager.Instance.ObjEpisodeMap.name);
     }
 
     [Fact]

@@ -42,7 +42,7 @@ public class QuestShopJobTests : GameTest
         MapData.main = new MapData(23);
         SceneControlManager.Instance.LoadScene(SceneType.Game);
         EngineLoop.Step();
-        Player("tap GameResult/ButtonClear");
+        Player("tap GameResult/ButtonClear 3 1000");
     }
 
     /// <summary>The Lobby scene alone, after its entry popups.</summary>
@@ -138,10 +138,12 @@ public class QuestShopJobTests : GameTest
         GiveQuests((5, 0), (6, 4));
         Quests.Process(QuestType.ClearLevelContinuosClear);
         Quests.Process(QuestType.ClearLevelContinuosClear);
+        PlayerDataManager.sequenceWinCount = 2;
         Assert.Equal(2, Quests.m_QuestUserData[0].progressNum);
         LoadScene("Game");
         Player("tap GameResult/ButtonFail");
         Assert.Equal(0, Quests.m_QuestUserData[0].progressNum);
+        Assert.Equal(0, PlayerDataManager.sequenceWinCount);
 
         Quests.Process(QuestType.ClearLevel1Star);
         Quests.Process(QuestType.ClearLevel1Star, true);
@@ -196,12 +198,40 @@ public class QuestShopJobTests : GameTest
     }
 
     [Fact]
+    public void AQuestRewardReachesTheServerAtTheNextLobbyEntryAndOutlivesALifePurchaseAndARestart()
+    {
+        StartServer();
+        host.State.Player.notice_text = "";
+        host.State.Player.help_gid = 0;
+        GiveQuests((5, 3));
+        EnterLobby();
+        Player("tap IconQuest");
+        Player("tap PopupManager/PopupQuestList/ButtonClaim");
+        Assert.Equal(130, Me.Coin);
+
+        Player("scene Lobby");
+        Assert.Equal(130, host.State.Player.coin);
+        Player("tap Lobby/Canvas/IconLife");
+        Player("tap PopupManager/PopupShopLife2/ButtonPurchaseByCoin");
+        EngineLoop.RunSeconds(3);
+        Assert.Equal(106, Me.Coin);
+
+        EngineLoop.Reset();
+        EnterLobby();
+        Assert.Equal(106, Me.Coin);
+        Assert.Equal(106, host.State.Player.coin);
+    }
+
+    [Fact]
     public void H1_LivesAreBoughtWithCoinsThroughTheServerAndTheUnpaidMoneyPackFails()
     {
         StartServer();
         EnterLobby();
         Player("tap Lobby/Canvas/IconLife");
-        Assert.Contains("textNeedNumOfCoin \"24\"", Show("PopupManager/PopupShopLife2"));
+        string shop = Show("PopupManager/PopupShopLife2");
+        Assert.Contains("textNeedNumOfCoin \"24\"", shop);
+        Assert.Contains("textNeedNumOfLife0 \"3 Lives\"", shop);
+        Assert.Contains("PackageCost \"$2.99\"", shop);
         Player("tap PopupManager/PopupShopLife2/ButtonPurchaseByCash");
         Assert.Contains("PopupInAppPurchaseFailed", Show("PopupManager"));
         Assert.Equal(120, Me.Coin);
@@ -260,6 +290,14 @@ public class QuestShopJobTests : GameTest
         Assert.Equal(125, Me.Coin);
         Assert.Contains("ObjRestBoxes2\n", Show("PopupManager/PopupGacha"));
 
+        Player("tap PopupManager/PopupGacha/ExitButton");
+        EngineLoop.RunSeconds(4);
+        Assert.Equal("Lobby", SceneManager.GetActiveScene().name);
+
+        ClearLevel23();
+        Player("tap PopupManager/PopupGacha/ButtonsSelect0");
+        EngineLoop.RunSeconds(3);
+        Assert.Equal(145, Me.Coin);
         Player("tap PopupManager/PopupGacha/ExitButton");
         EngineLoop.RunSeconds(4);
         Assert.Equal("Lobby", SceneManager.GetActiveScene().name);

@@ -72,6 +72,10 @@ public class SocialJobTests : ServerGameTest
         Assert.Null(Commands.Find("PopupManager/PopupInductFacebookLogin"));
         Assert.True(UnityEngine.EventSystems.EventSystem.current.enabled);
 
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", System.IO.Path.Combine(DataDir, "other"));
+        EngineLoop.Reset();
+        Assert.False(FacebookManager.Instance.IsLogin);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
         EngineLoop.Reset();
         Assert.True(FacebookManager.Instance.IsLogin);
     }

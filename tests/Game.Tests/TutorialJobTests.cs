@@ -147,6 +147,7 @@ public class TutorialJobTests : GameTest
         Player("tap Board/Slot_2_2/Wall_Top");
         Assert.Contains("Wall_Right", Player("show Board/Slot_2_2"));
         Assert.True(At(2, 2).existWall);
+        Assert.Same(At(2, 2), At(2, 3).nearSlot[Side.Bottom]);
         Swap(2, 2, 3, 2);
         Assert.Equal(2, At(3, 2).GetChip().id);
 

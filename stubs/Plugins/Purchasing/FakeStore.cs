@@ -1,10 +1,12 @@
 // Stand-in for Unity IAP's store, written for this project from its callers. Billing answers UNPAID: every
 // purchase fails with PurchaseFailureReason.Unknown, one frame after it is asked, unless a test's own call has
 // set NextPurchaseReceipt; then that one purchase succeeds and the product's receipt carries that text as its
-// Payload (the server stand-in accepts it only if the test also marked it paid there).
+// Payload (the server stand-in accepts it only if the test also marked it paid there). Each product answers the
+// price the game handed to Initialize.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine.Purchasing
@@ -17,11 +19,12 @@ namespace UnityEngine.Purchasing
 
         public static bool IsInitialized { get; private set; }
 
-        public static void Initialize(IEnumerable<string> productIds)
+        /// <summary>The products with their prices in US dollars, as the game hands them over.</summary>
+        public static void Initialize(IDictionary<string, decimal> prices)
         {
-            foreach (string id in productIds)
+            foreach (KeyValuePair<string, decimal> price in prices)
             {
-                products[id] = new Product(id, new ProductMetadata("$0.99", "USD", 0.99m));
+                products[price.Key] = new Product(price.Key, new ProductMetadata("$" + price.Value.ToString("0.00", CultureInfo.InvariantCulture), "USD", price.Value));
             }
             IsInitialized = true;
         }
