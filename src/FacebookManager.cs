@@ -29,6 +29,19 @@ public class FacebookManager : MonoSingleton<FacebookManager>
         get { return FB.IsLoggedIn && AccessToken.CurrentAccessToken.Permissions.Contains("user_friends"); }
     }
 
+    public override void Awake()
+    {
+        base.Awake();
+        // A sign-in kept from an earlier run has no name yet.
+        if (FB.IsLoggedIn)
+            FetchName();
+    }
+
+    static void FetchName()
+    {
+        FB.API("/me?fields=name", HttpMethod.GET, me => FBName = me.ResultDictionary["name"] as string);
+    }
+
     public void CallFBLogin(AppEventManager.FacebookLoginFromWhere fromWhere)
     {
         FB.LogInWithReadPermissions(new[] { "public_profile" }, OnLogin);
@@ -40,7 +53,7 @@ public class FacebookManager : MonoSingleton<FacebookManager>
         if (result.Cancelled || !string.IsNullOrEmpty(result.Error))
             return;
 
-        FB.API("/me?fields=name", HttpMethod.GET, me => FBName = me.ResultDictionary["name"] as string);
+        FetchName();
         MonoSingleton<PlayerDataManager>.Instance.FbID = result.AccessToken.UserId;
         LobbyManager.onAskLoginResultPopup = true;
         if (MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Lobby)

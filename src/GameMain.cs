@@ -85,8 +85,8 @@ public class GameMain : MonoBehaviour
 
     /// <summary>
     /// The level is cleared with its stars and score: the clear is recorded, its quests and the win streak move
-    /// on, a clear of the current level asks for the lobby's stage-clear effect, and the random box opens with
-    /// three rewards; closing it goes back to the Lobby.
+    /// on, a clear of the current level asks for the lobby's stage-clear effect, and the level's result popup
+    /// opens; closing it opens the random box with three rewards, and closing that goes back to the Lobby.
     /// </summary>
     public void GameClear(int starPoint, int score)
     {
@@ -96,19 +96,32 @@ public class GameMain : MonoBehaviour
         player.SetLevelClear(MapData.main.gid, starPoint, score);
         MonoSingleton<QuestManager>.Instance.ProcessGameClear(starPoint);
         PlayerDataManager.sequenceWinCount++;
-        PopupGacha box = MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupGacha, false, ToLobby) as PopupGacha;
-        box.SetPopup(new[] { Reward(ServerItemIndex.Currency, 20), Reward(ServerItemIndex.Life, 1), Reward(ServerItemIndex.BuffRainbowBomb, 30) });
+        OpenResult(PopupGameStart.PoupGameStartType.GameResult, OpenRandomBox);
     }
 
     /// <summary>
-    /// The level is failed: the win streak and its quest start again, then back to the Lobby.
+    /// The level is failed: the win streak and its quest start again, and the level's retry popup opens; its
+    /// play replays the level and closing it goes back to the Lobby.
     /// </summary>
     public void GameFail()
     {
         isGameResult = true;
         PlayerDataManager.sequenceWinCount = 0;
         MonoSingleton<QuestManager>.Instance.Process(QuestType.ClearLevelContinuosClear, true);
-        ToLobby();
+        OpenResult(PopupGameStart.PoupGameStartType.GameRetry, ToLobby);
+    }
+
+    static void OpenResult(PopupGameStart.PoupGameStartType type, System.Action onClose)
+    {
+        int gid = MapData.main.gid;
+        PopupGameStart popup = MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupGameStart, false, onClose) as PopupGameStart;
+        popup.SetPopupLevelStart(gid, MapData.GetGoalTarget(gid), MonoSingleton<PlayerDataManager>.Instance.GetLevelStarPoint(gid), type, MapData.IsHardLevel(gid));
+    }
+
+    static void OpenRandomBox()
+    {
+        PopupGacha box = MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupGacha, false, ToLobby) as PopupGacha;
+        box.SetPopup(new[] { Reward(ServerItemIndex.Currency, 20), Reward(ServerItemIndex.Life, 1), Reward(ServerItemIndex.BuffRainbowBomb, 30) });
     }
 
     static PacketDataGachaItemList Reward(ServerItemIndex item, int count)

@@ -5,7 +5,7 @@ using Dorteria.UnityEngine.UI.Ext;
 /// <summary>
 /// The social area's parts: the friends-ranking row ("Items/ItemsLobbyRanking"), the insides of the lobby's
 /// message and ranking panels and of the game-start popup's league list (scroll lists of 6 visible rows,
-/// row prefabs, login and permission buttons).
+/// row prefabs, login, permission and invite buttons, the level-rating question).
 /// </summary>
 public static class SocialPrefabs
 {
@@ -37,6 +37,18 @@ public static class SocialPrefabs
         league.ItemSpacing = RowSpacing;
         Placeholder.AddButton(league.guestLoginUI.transform, "ButtonLogin", league.OnPressButtonLogin);
         Placeholder.AddButton(league.friendPermissionUI.transform, "ButtonPermission", league.OnPressButtonGetFriendPermission);
+        Placeholder.AddButton(league.transform, "ButtonInvite", league.OnPressButtonInvite);
+        league.levelRatingSubMainUI.transform.SetParent(league.levelRatingUI.transform, false);
+        league.levelRatingSubResultUI.transform.SetParent(league.levelRatingUI.transform, false);
+        league.textLevelRatingResult.transform.SetParent(league.levelRatingSubResultUI.transform, false);
+        foreach (bool yes in new[] { true, false })
+        {
+            Button button = Placeholder.Make<Button>(yes ? "ButtonYes" : "ButtonNo", league.levelRatingSubMainUI.transform);
+            LevelRatingAnswer answer = button.gameObject.AddComponent<LevelRatingAnswer>();
+            answer.league = league;
+            answer.yes = yes;
+            button.onClick.AddListener(answer.Answer);
+        }
         foreach (Component part in new Component[] { league.guestAdsImage, league.guestAdsCountText, league.guestAdsDescText })
             part.transform.SetParent(league.guestAdsUI.transform, false);
     }
@@ -55,4 +67,13 @@ public static class SocialPrefabs
         row.Img_Check.SetActive(false);
         return row;
     }
+}
+
+/// <summary>A level-rating button: answers the league list with its own answer.</summary>
+public class LevelRatingAnswer : MonoBehaviour
+{
+    public ViewLeagueList league;
+    public bool yes;
+
+    public void Answer() => league.OnPressLevelRatingYesOrNo(yes);
 }

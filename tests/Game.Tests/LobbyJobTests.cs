@@ -116,6 +116,7 @@ public class LobbyJobTests : ServerGameTest
         Tap(Map + "Episode_1/ObjLevelBallGroupNormal/LevelBall(Clone)#5");
         Tap("PopupManager/PopupGameStart/ButtonPlay");
         Tap("GameResult/ButtonClear 2 1500");
+        Tap("PopupManager/PopupGameStart/ButtonClose");
         Player("tap PopupManager/PopupGacha/ButtonClose");
         Assert.True(RunUntil(() => SoundManager.Instance.GetComponents<AudioSource>().Any(s => s.isPlaying && s.clip.name == "EarnStar2")));
         EngineLoop.RunSeconds(4);
@@ -135,6 +136,7 @@ public class LobbyJobTests : ServerGameTest
         Tap(Map + "Episode_1/ObjLevelBallGroupNormal/LevelBall(Clone)#29");
         Tap("PopupManager/PopupGameStart/ButtonPlay");
         Tap("GameResult/ButtonClear 1");
+        Tap("PopupManager/PopupGameStart/ButtonClose");
         Player("tap PopupManager/PopupGacha/ButtonClose");
         Assert.Equal(TutorialBlockerType.NONE, UIManager.Instance.tutorialBlockerEvent.currentBlockerType);
         EngineLoop.RunSeconds(4);

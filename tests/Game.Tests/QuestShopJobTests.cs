@@ -37,12 +37,15 @@ public class QuestShopJobTests : GameTest
         Quests.SaveData();
     }
 
-    void ClearLevel23()
+    /// <summary>Clears level 23 with 3 stars and, unless toTheBox is false, closes its result popup for the random box.</summary>
+    void ClearLevel23(bool toTheBox = true)
     {
         MapData.main = new MapData(23);
         SceneControlManager.Instance.LoadScene(SceneType.Game);
         EngineLoop.Step();
         Player("tap GameResult/ButtonClear 3 1000");
+        if (toTheBox)
+            Player("tap PopupManager/PopupGameStart/ButtonClose");
     }
 
     /// <summary>The Lobby scene alone, after its entry popups.</summary>
@@ -117,7 +120,7 @@ public class QuestShopJobTests : GameTest
     public void Q2_ALevelClearMovesItsQuestsShowsTheBannerAndTheProgressOutlivesARestart()
     {
         GiveQuests((5, 2), (6, 0), (1, 0));
-        ClearLevel23();
+        ClearLevel23(false);
 
         Assert.Contains("TextMessage \"3 / 3\"", Show("BannerManager"));
 

@@ -297,4 +297,38 @@ public class SocialJobTests : ServerGameTest
         Assert.True(RunUntil(() => host.State.Player.help_gid == 0));
         Assert.Null(PlayerDataManager.Instance.recvFriendHelpLevel);
     }
+
+    [Fact]
+    public void S8_ALevelsEndOpensItsResultThatAsksTheRatingAndThanksByTheKeptSignInsNameOrItsRetryWithTheInvite()
+    {
+        host.State.Player.level = 20;
+        host.State.Player.stars.Clear();
+        EnterLobbySignedIn("public_profile");
+        CloseAllPopups();
+        MapData.main = new MapData(20);
+        SceneControlManager.Instance.LoadScene(SceneType.Game);
+        EngineLoop.Step();
+        string result = "PopupManager/PopupGameStart/";
+        Player("tap GameResult/ButtonClear 2 1500");
+        string popup = Player("show " + result);
+        Assert.Contains("TextLevel \"Level 20\"", popup);
+        Assert.Contains("ObjStars2 (inactive)", popup);
+        Player("tap " + result + "ViewLeagueList/levelRatingUI/levelRatingSubMainUI/ButtonYes");
+        Assert.Contains("\"Thank you for your answer, Player!\"", Player("show " + result + "ViewLeagueList/levelRatingUI"));
+        Player("tap " + result + "ButtonClose");
+        Assert.Contains("log: [analytics] LevelRatingConversionRate level=20, answered=True, star=2", Debug.History);
+        Assert.Equal(PopupType.PopupGacha, TopPopup);
+
+        CloseAllPopups();
+        MapData.main = new MapData(21);
+        SceneControlManager.Instance.LoadScene(SceneType.Game);
+        EngineLoop.Step();
+        Player("tap GameResult/ButtonFail");
+        Assert.Equal(PopupGameStart.PoupGameStartType.GameRetry, Commands.Find(result).GetComponent<PopupGameStart>().m_Type);
+        Player("tap " + result + "ViewLeagueList/ButtonInvite");
+        Assert.Equal(PopupType.PopupInviteFriends, TopPopup);
+        Player("tap PopupManager/PopupInviteFriends/ObjCloseButton");
+        Player("tap " + result + "ButtonClose");
+        Assert.Equal("Lobby", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
 }

@@ -10,7 +10,7 @@ using Xunit;
 /// <summary>
 /// Base of every test class: a fresh engine (EngineLoop.Reset), PlayerPrefs in a new temp GAME_DATA_DIR,
 /// the player's scenes and prefabs registered once, logs kept in Debug.History instead of printed, the game's statics
-/// a run changes set back (no stage-clear return, no win streak), no server reachable; a fresh data folder starts
+/// a run changes set back (no stage-clear return, no win streak, no signed-in name), no server reachable; a fresh data folder starts
 /// signed out.
 /// </summary>
 public abstract class GameTest : IDisposable
@@ -26,6 +26,7 @@ public abstract class GameTest : IDisposable
         SceneTitle.IsGameServerLogined = LobbyManager.WaitStageClearLobbyEffect = PopupStepSpinReward.isTutorial = false;
         UILobbyPanelMap.IsInitialize = PlayerDataManager.isRejectCoinVideoPopup = false;
         PlayerDataManager.sequenceWinCount = 0;
+        FacebookManager.FBName = null;
         GlobalSetting.ServerUrl = "http://127.0.0.1:1";
         Registry.RegisterAll();
     }
