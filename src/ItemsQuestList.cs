@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// One quest row: icon, title, description and progress of the player's quest at listIndex.
+/// One quest row: icon, title, description and progress (text and slider) of the player's quest at listIndex.
 /// </summary>
 public class ItemsQuestList : MonoBehaviour
 {
@@ -10,6 +10,7 @@ public class ItemsQuestList : MonoBehaviour
     public Text TextTitle;
     public Text TextDesc;
     public Text TextProgress;
+    public Slider SliderProgress;
 
     public void SetItem(int listIndex, int questIndex)
     {
@@ -18,5 +19,6 @@ public class ItemsQuestList : MonoBehaviour
         QuestManager.SetQuestTitleText(TextTitle, questIndex);
         QuestManager.SetQuestDescText(TextDesc, questIndex);
         TextProgress.text = data.GetProgressSliderValueText();
+        SliderProgress.value = data.GetProgressSliderValue();
     }
 }

@@ -479,7 +479,7 @@ public class LobbyManager : MonoSingleton<LobbyManager>
             StartCoroutine(processStageClearEffect());
         }
 
-        if ((MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.NetVerified) && !string.IsNullOrEmpty(MonoSingleton<PlayerDataManager>.Instance.UserSignedKey) && !string.IsNullOrEmpty(MonoSingleton<PlayerDataManager>.Instance.UserSignedKeyEncrypt) && LocalDataManager.IsExistOfflineSyncFile && !LocalDataManager.IsProcessOffileSync)
+        if (GameDataLoadManager.CanSyncLocalGameData && LocalDataManager.IsExistOfflineSyncFile)
         {
             MonoSingleton<UIManager>.Instance.ShowLoading();
             MonoSingleton<GameDataLoadManager>.Instance.ProcessNetworkSyncLocalGameData(MonoSingleton<PlayerDataManager>.Instance.RefreshServerPlayerInfoData);

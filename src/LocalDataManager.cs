@@ -32,9 +32,12 @@ public static class LocalDataManager
         IsExistOfflineSyncFile = true;
     }
 
-    public static void ClearOfflineSync()
+    /// <summary>The server has had the first sentCount grants; the sync is still due for those kept since.</summary>
+    public static void ClearOfflineSync(int sentCount)
     {
-        PlayerPrefs.DeleteKey(OfflineSyncItemsKey);
-        IsExistOfflineSyncFile = false;
+        List<PacketDataItemList> items = OfflineSyncItems;
+        items.RemoveRange(0, sentCount);
+        PlayerPrefs.SetString(OfflineSyncItemsKey, JsonWriter.Serialize(items));
+        IsExistOfflineSyncFile = items.Count > 0;
     }
 }

@@ -57,7 +57,8 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
             foreach (PacketDataLevelInfo info in JsonFx.Json.JsonReader.Deserialize<PacketDataLevelInfo[]>(saved))
                 dicPlayedLevelInfo[info.gid] = info;
         }
-        DailyBonusLevelHistory = JsonFx.Json.JsonReader.Deserialize<Dictionary<DayOfWeek, int>>(PlayerPrefs.GetString("DailyBonusLevelHistory", "{}"));
+        if (IsDailyBonusLevelPlayedThisWeek())
+            DailyBonusLevelHistory = JsonFx.Json.JsonReader.Deserialize<Dictionary<DayOfWeek, int>>(PlayerPrefs.GetString("DailyBonusLevelHistory", "{}"));
     }
 
     static int Now
@@ -99,11 +100,12 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
     }
 
     /// <summary>
-    /// A grant the server did not make is kept as offline sync data, which the lobby's sync hands to the server.
-    /// The server makes CS rewards, purchases and friends' gifts itself, and a random box's coins (it adds them on
-    /// an online pick; an offline pick gives no coins).
+    /// A grant the server did not make is kept as offline sync data and handed to the server by the sync, at once
+    /// when the lobby's sync could run now, else by the lobby's next one. The server makes CS rewards, purchases
+    /// and friends' gifts itself, and a random box's coins (it adds them on an online pick; an offline pick gives
+    /// no coins).
     /// </summary>
-    static void KeepDeviceGrant(ServerItemIndex index, int count, AppEventManager.ItemEarnedBy earnedBy)
+    void KeepDeviceGrant(ServerItemIndex index, int count, AppEventManager.ItemEarnedBy earnedBy)
     {
         switch (earnedBy)
         {
@@ -118,6 +120,8 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
                 break;
         }
         LocalDataManager.AddOfflineSyncItem(index, count);
+        if (GameDataLoadManager.CanSyncLocalGameData)
+            MonoSingleton<GameDataLoadManager>.Instance.ProcessNetworkSyncLocalGameData(RefreshServerPlayerInfoData);
     }
 
     public bool IsUnlimitLife()
@@ -376,8 +380,19 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
         return Utils.UnixTimeStampToDateTime(PlayerPrefs.GetInt("DailyBonusLevelTime", 0)).ToLocalTime();
     }
 
+    /// <summary>
+    /// The daily bonus history holds the week (Sunday to Saturday) of its last play; a later week begins it empty.
+    /// </summary>
+    bool IsDailyBonusLevelPlayedThisWeek()
+    {
+        DateTime last = GetLastPlayedDailyBonusLevelDate();
+        return last.Date.AddDays(-(int)last.DayOfWeek) == DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek);
+    }
+
     public void RecordDailyBonusLevel(int rewardBoxCount)
     {
+        if (!IsDailyBonusLevelPlayedThisWeek())
+            DailyBonusLevelHistory.Clear();
         PlayerPrefs.SetInt("DailyBonusLevelTime", Now);
         DailyBonusLevelHistory[DateTime.Now.DayOfWeek] = rewardBoxCount;
         PlayerPrefs.SetString("DailyBonusLevelHistory", JsonFx.Json.JsonWriter.Serialize(DailyBonusLevelHistory));

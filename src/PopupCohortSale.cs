@@ -7,7 +7,7 @@ public class PopupCohortSale : Popup
     public void SetPopup(PacketDataCohortSale data)
     {
         // ContentsEventManager holds set_flag at 1 until the sale has been shown.
-        data.set_flag = 0;
+        MonoSingleton<ContentsEventManager>.Instance.CheckFirstPopup();
         Update();
     }
 

@@ -91,9 +91,14 @@ public class PopupManager : MonoSingleton<PopupManager>
         Open(popupType, false, null, title, desc);
     }
 
+    /// <summary>
+    /// The coin shop for a player who lacks coins; with cohort data the sale's own rules may restart it on top.
+    /// </summary>
     public void OpenPopupShopCoin()
     {
         Open(PopupType.PopupShopCoin);
+        if (MonoSingleton<ContentsEventManager>.Instance.IsThereCohortData())
+            MonoSingleton<ContentsEventManager>.Instance.OnCohortSaleNeedCoinForSomething();
     }
 
     /// <summary>

@@ -1,7 +1,9 @@
 // Stand-in for the game's server: starts the service on --port N, or on the "ServerPort" of the GameSetting.json
-// passed with --settings; --state file.json is merged into the seed state (fields set, lists appended, dictionaries merged).
+// passed with --settings; --state file.json is merged into the seed state (fields set, lists appended, dictionaries merged;
+// the seed's stars and scores stop below the file's level).
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -28,7 +30,15 @@ namespace GameServer
             GameServerHost host = GameServerHost.Start(port);
             if (state != null)
                 lock (host.State)
-                    JsonConvert.PopulateObject(File.ReadAllText(state), host.State);
+                {
+                    string json = File.ReadAllText(state);
+                    // The seed's played levels stop below the file's level; the stars and scores the file gives are merged after.
+                    int level = (int?)JObject.Parse(json)["Player"]?["level"] ?? host.State.Player.level;
+                    foreach (var levels in new[] { host.State.Player.stars, host.State.Player.scores })
+                        foreach (int gid in levels.Keys.Where(gid => gid >= level).ToList())
+                            levels.Remove(gid);
+                    JsonConvert.PopulateObject(json, host.State);
+                }
             Console.WriteLine("game server stand-in listening on " + host.Url);
             Thread.Sleep(Timeout.Infinite);
         }

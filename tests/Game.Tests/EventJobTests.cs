@@ -204,7 +204,7 @@ public class EventJobTests : ServerGameTest
     }
 
     [Fact]
-    public void E3_CohortSaleCountsDownThenStaysEnded_TimeSyncRestartsIt()
+    public void E3_CohortSaleCountsDownThenStaysEnded_TooFewCoinsRestartItWithTheTimeSync()
     {
         host.State.CohortId = 3;
         host.State.CohortBuyTime = 4;
@@ -215,12 +215,15 @@ public class EventJobTests : ServerGameTest
         Assert.True(RunUntil(() => !Events.isOnCohortSale, 6));
         Assert.Equal(0, Events.GetCohortSaleRemainTimeSec());
 
-        Events.OnCohortSaleNeedCoinForSomething();
-        EngineLoop.RunUntilIdle();
+        CloseAllPopups();
+        PlayerDataManager.Instance.SetCoin(10);
+        Player("tap Lobby/Canvas/IconLife");
+        Player("tap PopupManager/PopupShopLife2/ButtonPurchaseByCoin");
         Assert.Equal(2, host.State.CohortType);
         Assert.True(Events.isOnCohortSale);
         Assert.InRange(Events.GetCohortSaleRemainTimeSec(), 3, 4);
         Assert.Equal(PopupType.PopupCohortSale, TopPopup);
+        Assert.Contains("PopupShopCoin (inactive)", Player("show PopupManager"));
     }
 
     [Fact]
@@ -243,7 +246,7 @@ public class EventJobTests : ServerGameTest
     }
 
     [Fact]
-    public void E5_DailyBonusIconNoticeByDaysSinceLastPlay_EndPopupShowsTheWeek()
+    public void E5_DailyBonusIconNoticeByDaysSinceLastPlay_EndPopupShowsThisWeek()
     {
         PlayerPrefs.SetInt("DailyBonusLevelTime", Utils.ConvertToTimestamp(DateTime.UtcNow.AddDays(-1)));
         EnterLobby();
@@ -264,6 +267,16 @@ public class EventJobTests : ServerGameTest
         EngineLoop.Reset();
         ShowOnly(PopupType.PopupDailyBonusLevelEnd);
         Assert.Contains("ObjDayOfWeek" + today + "\n    GingermanLevel1(Clone)", Player("show PopupManager/PopupDailyBonusLevelEnd"));
+
+        // A play or a start in a later week begins the history empty.
+        PlayerDataManager.Instance.DailyBonusLevelHistory[(DayOfWeek)((today + 1) % 7)] = 3;
+        PlayerPrefs.SetInt("DailyBonusLevelTime", Utils.ConvertToTimestamp(DateTime.UtcNow.AddDays(-7)));
+        ShowOnly(PopupType.PopupDailyBonusLevelStart);
+        Player("tap PopupManager/PopupDailyBonusLevelStart/ButtonPlay 1");
+        Assert.Equal(new[] { (DayOfWeek)today }, PlayerDataManager.Instance.DailyBonusLevelHistory.Keys);
+        PlayerPrefs.SetInt("DailyBonusLevelTime", Utils.ConvertToTimestamp(DateTime.UtcNow.AddDays(-7)));
+        EngineLoop.Reset();
+        Assert.Empty(PlayerDataManager.Instance.DailyBonusLevelHistory);
 
         ServerDataTable.Instance.DailyBonusLevelNotiMinDay = 2;
         PlayerPrefs.SetInt("DailyBonusLevelTime", Utils.ConvertToTimestamp(DateTime.UtcNow.AddDays(-1)));

@@ -201,28 +201,27 @@ public class QuestShopJobTests : GameTest
     }
 
     [Fact]
-    public void AQuestRewardReachesTheServerAtTheNextLobbyEntryAndOutlivesALifePurchaseAndARestart()
+    public void AQuestsTwoRewardsReachTheServerAtOnceSoALifePurchaseInTheSameVisitAndARestartCountBothOnce()
     {
         StartServer();
         host.State.Player.notice_text = "";
         host.State.Player.help_gid = 0;
-        GiveQuests((5, 3));
+        GiveQuests((4, 3));
         EnterLobby();
+        ServerDataTable.Instance.m_dicTableQuest[4].reward_2 = (int)ServerItemIndex.Currency;
         Player("tap IconQuest");
         Player("tap PopupManager/PopupQuestList/ButtonClaim");
-        Assert.Equal(130, Me.Coin);
-
-        Player("scene Lobby");
-        Assert.Equal(130, host.State.Player.coin);
+        Player("tap PopupManager/PopupRewardItems/ButtonOK");
+        Player("tap PopupManager/PopupQuestList/ButtonClose");
         Player("tap Lobby/Canvas/IconLife");
         Player("tap PopupManager/PopupShopLife2/ButtonPurchaseByCoin");
         EngineLoop.RunSeconds(3);
-        Assert.Equal(106, Me.Coin);
+        Assert.Equal(120 + 10 + 15 - 24, Me.Coin);
 
         EngineLoop.Reset();
         EnterLobby();
-        Assert.Equal(106, Me.Coin);
-        Assert.Equal(106, host.State.Player.coin);
+        Assert.Equal(121, Me.Coin);
+        Assert.Equal(121, host.State.Player.coin);
     }
 
     [Fact]
