@@ -65,7 +65,7 @@ public class PopupGameStart : Popup
         }
         ObjHardLevel.SetActive(isHard);
 
-        viewLeagueList.SetLevel(level, type != PoupGameStartType.GameStart);
+        viewLeagueList.SetLevel(level, type == PoupGameStartType.GameResult);
         viewLeagueList.StartLoadingAnimation(false);
         NetRequestGameRank.Request(level, viewLeagueList.recvRankingData);
     }

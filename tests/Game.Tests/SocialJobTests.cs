@@ -299,7 +299,7 @@ public class SocialJobTests : ServerGameTest
     }
 
     [Fact]
-    public void S8_ALevelsEndOpensItsResultThatAsksTheRatingAndThanksByTheKeptSignInsNameOrItsRetryWithTheInvite()
+    public void S8_ALevelsEndOpensItsResultThatAsksTheRatingAndThanksByTheKeptSignInsNameOrItsRetryWithTheInviteAndNoQuestion()
     {
         host.State.Player.level = 20;
         host.State.Player.stars.Clear();
@@ -320,15 +320,17 @@ public class SocialJobTests : ServerGameTest
         Assert.Equal(PopupType.PopupGacha, TopPopup);
 
         CloseAllPopups();
-        MapData.main = new MapData(21);
+        MapData.main = new MapData(20);
         SceneControlManager.Instance.LoadScene(SceneType.Game);
         EngineLoop.Step();
         Player("tap GameResult/ButtonFail");
         Assert.Equal(PopupGameStart.PoupGameStartType.GameRetry, Commands.Find(result).GetComponent<PopupGameStart>().m_Type);
+        Assert.Contains("levelRatingUI (inactive)", Player("show " + result + "ViewLeagueList"));
         Player("tap " + result + "ViewLeagueList/ButtonInvite");
         Assert.Equal(PopupType.PopupInviteFriends, TopPopup);
         Player("tap PopupManager/PopupInviteFriends/ObjCloseButton");
         Player("tap " + result + "ButtonClose");
         Assert.Equal("Lobby", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.DoesNotContain("answered=False", Debug.History);
     }
 }
