@@ -1,5 +1,3 @@
-using ServerPacketInfo;
-
 public class ResPacketGachaResult : ResPacketBase
 {
     public Data m_GIFT_BOX_RESULT;
@@ -7,6 +5,5 @@ public class ResPacketGachaResult : ResPacketBase
     public class Data
     {
         public PacketDataMyInfo myinfo;
-        public PacketDataGachaItemList[] item_list;
     }
 }

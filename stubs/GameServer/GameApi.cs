@@ -10,7 +10,6 @@ namespace GameServer
     {
         public const int Ok = 0, BadRequest = 1, NotEnoughCoin = 2, NotPaid = 3, Refused = 4, NotAvailable = 5;
         readonly ServerState s;
-        readonly Random random = new Random();
 
         public GameApi(ServerState state)
         {
@@ -199,8 +198,7 @@ namespace GameServer
             if (s.Player.coin < price)
                 return Answer(NotEnoughCoin);
             s.Player.coin += rewardCoin - price;
-            var next = s.GachaTable.OrderBy(r => random.Next()).Take(3).Select(r => new { item_id = r[0], reward_count = r[1] });
-            return Answer(Ok, "m_GIFT_BOX_RESULT", new { myinfo = MyInfo(), item_list = next.ToList() });
+            return Answer(Ok, "m_GIFT_BOX_RESULT", new { myinfo = MyInfo() });
         }
 
         object CsRewarded()
