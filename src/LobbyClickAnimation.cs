@@ -28,6 +28,10 @@ public class LobbyClickAnimation : MonoBehaviour {
 				if (obj != null)
 				{
 					obj.SetActive(true);
+					// Without an Animator or its clip info, the click object shows for particlePlayTime;
+					// a clip's own length replaces this timer.
+					CancelInvoke();
+					Invoke("EndOfClickAnimation", particlePlayTime);
 					if (anim)
 					{
 						AnimatorClipInfo[] clipInfo = anim.GetCurrentAnimatorClipInfo(0);

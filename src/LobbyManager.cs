@@ -751,7 +751,7 @@ public class LobbyManager : MonoSingleton<LobbyManager>
                 listLevelBallButton[newLevelBallIndex - 1].ImageStarObjects[i].color = colorAlpha0;
 
                 GameObject objGetStarEffect = Instantiate(PrefabEffectGetStar);
-                Utils.SetLayers(PrefabEffectGetStar, listLevelBallButton[newLevelBallIndex - 1].gameObject.layer);
+                Utils.SetLayers(objGetStarEffect, listLevelBallButton[newLevelBallIndex - 1].gameObject.layer);
                 if (objGetStarEffect)
                 {
                     objGetStarEffect.transform.SetParent(listLevelBallButton[newLevelBallIndex - 1].ImageStarObjects[i].gameObject.transform, false);
@@ -973,7 +973,7 @@ public class LobbyManager : MonoSingleton<LobbyManager>
         mapScrollContent.anchoredPosition = newPosition;
         if (episodeNo == EXTRA_STAGE_EPISODE)
         {
-            mapScrollContent.sizeDelta = new Vector2(1520, 10);
+            mapScrollContent.sizeDelta = new Vector2(1520, mapScrollContent.sizeDelta.y);
         }
         else
         {

@@ -73,7 +73,7 @@ public class PreBoosterSetter : MonoBehaviour
 				chooseBoosterTextObj.SetActive (true);
 			}
 			
-			for (int i=0; i<PlayerDataManager.Instance.markPreBooster.Length; i++)
+			for (int i=0; PlayerDataManager.Instance.markPreBooster != null && i<PlayerDataManager.Instance.markPreBooster.Length; i++)
 			{
 				// Guards against markPreBooster being longer than the built UI array.
 				if(GetComponent<PreBoosterSetter>().preBoosterUI != null && i < GetComponent<PreBoosterSetter>().preBoosterUI.Length)

@@ -61,7 +61,8 @@ public class TutorialGuide : MonoBehaviour
     public void NextGuide()
     {
         currentGuideIndex++;
-        // Past the last step it unlocks orientation, lifts every swap blocker and hides the guide.
+        // Past the last step it unlocks orientation, lifts every swap blocker, hides the guide and drops
+        // its masks.
         if (MapData.main.CurrentMapBoardData.listTutorialGuide.Count <= currentGuideIndex)
         {
             Utils.DeviceOrientationLock(false);
@@ -70,6 +71,8 @@ public class TutorialGuide : MonoBehaviour
             BoardManager.main.ReleaseAllSwapBlocker();
             CurrentCanvas.enabled = false;
             gameObject.SetActive(false);
+            RemoveAllHighlight();
+            listMask.Clear();
             return;
         }
 

@@ -94,7 +94,7 @@ public class UILobbyPanelMap : MonoBehaviour
 
 		for (int i = 0; i < ServerDataTable.LockedEpisodeNum; i++)
 		{
-            if (ServerDataTable.IsLockedEpisode(i)) continue;
+            if (ServerDataTable.IsLockedEpisode(i + 1)) continue;
 
             List<UserInfoInMap> list = new List<UserInfoInMap>();
             int num = MaxUserIconPerEpisode;

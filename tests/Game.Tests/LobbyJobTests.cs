@@ -446,12 +446,16 @@ public class LobbyJobTests : ServerGameTest
     }
 
     [Fact]
-    public void AClickAnimationWithoutAnAnimatorLeavesTheDecorationShown()
+    public void AClickAnimationWithoutAnAnimatorLeavesTheDecorationShownAndHidesTheClickAfterItsPlayTime()
     {
         Enter();
         Object.DestroyImmediate(Commands.Find(Map + "Episode_1/TreeShake").GetComponent<Animator>());
+        Commands.Find(Map + "Episode_1/Tree").GetComponent<LobbyClickAnimation>().particlePlayTime = 3;
         Tap(Map + "Episode_1/Tree");
         Assert.True(Commands.Find(Map + "Episode_1/Tree").activeSelf);
+        Assert.True(Commands.Find(Map + "Episode_1/TreeShake").activeSelf);
+        EngineLoop.RunSeconds(3);
+        Assert.False(Commands.Find(Map + "Episode_1/TreeShake").activeSelf);
     }
 
     [Fact]
