@@ -297,15 +297,19 @@ public class ContentsEventManager : MonoSingleton<ContentsEventManager> {
 			DidAnyBoosterUse = PlayerPrefs.GetInt(LocalDataString.GetString(StringIndex.OCCDidAnyBoosterUse), 0) == 1 ? true : false;
 			DIdUseRetryChance = PlayerPrefs.GetInt(LocalDataString.GetString(StringIndex.OCCDidUseRetryChance), 0) == 1 ? true : false;
 			// TempBox
+			AppEventManager.m_TempBox.ClearCountPerLevel = ParsePlayCountPerLevel(PlayerPrefs.GetString(LocalDataString.GetString(StringIndex.OCCClearCountPerDungeonLevel), "0,0,0,0,0"));
+			AppEventManager.m_TempBox.FailCountPerLevel = ParsePlayCountPerLevel(PlayerPrefs.GetString(LocalDataString.GetString(StringIndex.OCCFailCountPerDungeonLevel), "0,0,0,0,0"));
 			isClearOneCoinChallenge = PlayerPrefs.GetInt(LocalDataString.GetString(StringIndex.OCCIsClearOneCoinChallenge), 0) == 1 ? true : false;
 			isOpeningDungeon = PlayerPrefs.GetInt(LocalDataString.GetString(StringIndex.OCCIsOpeningDungeon), 0) == 1 ? true : false;
 
 			// The event only opens if time remains and this event is not yet cleared. A cleared or
 			// expired event with a new oid is closed, which also resets the local data.
 			if (remainTime > 0 && !isClearOneCoinChallenge) {		// 끝났다면 1코인 이벤트로 들어온 것.
-				// This runs before OCCClosingTime is set, so a dungeon that has already run out
-				// can close before the event state is rebuilt.
-				RefreshOCCDungeonRemainTime();
+				// This runs before OCCClosingTime is set, so an open dungeon that has already run
+				// out can close before the event state is rebuilt.
+				if (IsOpeningOCCDungeon() == true) {
+					RefreshOCCDungeonRemainTime();
+				}
 				OCCClosingTime = Utils.ConvertToTimestamp(DateTime.UtcNow) + remainTime;
 				OpenOCCEvent();
 			} else if (IsChangedOCCID) {

@@ -204,6 +204,26 @@ public class EventJobTests : ServerGameTest
     }
 
     [Fact]
+    public void ARestartInTheSameEventKeepsTheTokensSinceTheLastDungeonAndTheOpenDungeonsLevelCanBeCleared()
+    {
+        PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.OCCID), host.State.OccId);
+        PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.OCCTokenCount), 1);
+        PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.OCCLastDungeonOpenTime), Utils.ConvertToTimestamp(DateTime.UtcNow) - 4 * 3600);
+        EnterLobby();
+        Assert.Equal(1, Events.GetOCCTokenCount());
+
+        for (int i = 1; i < host.State.OccFee; i++)
+            Events.IncreaseOCCToken();
+        Events.OpenDungeon();
+        EngineLoop.Reset();
+        AppEventManager.m_TempBox = new AppEventTempBox();
+        EnterLobby();
+        Assert.True(Events.IsOpeningOCCDungeon());
+        Events.OCCSuccessProcess(Events.GetOCCGid(1));
+        Assert.Equal(2, Events.OCCGetCurrentLevel());
+    }
+
+    [Fact]
     public void E3_CohortSaleCountsDownThenStaysEnded_TooFewCoinsRestartItWithTheTimeSync()
     {
         host.State.CohortId = 3;
