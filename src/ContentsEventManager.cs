@@ -693,7 +693,7 @@ public class ContentsEventManager : MonoSingleton<ContentsEventManager> {
 
 	public void OCCRewardItems(Dictionary<int, int> list) {
 		foreach (var e in list.Keys) {
-			MonoSingleton<PlayerDataManager>.Instance.RewardServerItem((ServerItemIndex)e, (int)list[e], AppEventManager.ItemEarnedBy.OneCoin, -1);
+			MonoSingleton<PlayerDataManager>.Instance.RewardServerItem((ServerItemIndex)e, list[e], AppEventManager.ItemEarnedBy.OneCoin, -1);
 		}
 	}
 	public bool CheckConditionToRetryAd() {

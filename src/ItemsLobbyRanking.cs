@@ -71,7 +71,7 @@ public class ItemsLobbyRanking : MonoBehaviour {
 		if (string.Equals(userID, MonoSingleton<PlayerDataManager>.Instance.FbID))
 		{
 			buttonSend.SetActive(false);
-			MonoSingleton<FacebookManager>.Instance.ReserveDownloadProfileImage(userID, MonoSingleton<FacebookManager>.Instance.GetPictureURL(userID, new int?(0x2e), new int?(0x2e), null, true), imageProfile);
+			MonoSingleton<FacebookManager>.Instance.ReserveDownloadProfileImage(userID, MonoSingleton<FacebookManager>.Instance.GetPictureURL(userID, 46, 46, null, true), imageProfile);
 		}
 		else if (MonoSingleton<PlayerDataManager>.Instance.dicFriendsInfo.ContainsKey(userID) && !string.IsNullOrEmpty(MonoSingleton<PlayerDataManager>.Instance.GetFriendProfileURL(userID)))
 		{

@@ -24,7 +24,7 @@ public class LobbyClickCreateObject : MonoBehaviour {
 			if (createdObj != null) {
 				DestroyImmediate(createdObj);
 			}
-			createdObj = Instantiate(PrefabObject) as GameObject;
+			createdObj = Instantiate(PrefabObject);
 			if (createdObj != null) {
 				createdObj.transform.position = createPosition.position;
 				createdObj.transform.parent = createPosition.transform;

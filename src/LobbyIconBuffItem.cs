@@ -40,7 +40,7 @@ public class LobbyIconBuffItem : LobbyIcon {
                 } else if(MonoSingleton<PlayerDataManager>.Instance.GameBuffID == 12) {
                     buff_index = 5;
                 }
-                ObjItemBuffIcon = Instantiate(PrefabBuffItemIconLists[buff_index]) as GameObject;
+                ObjItemBuffIcon = Instantiate(PrefabBuffItemIconLists[buff_index]);
                 ObjItemBuffIcon.transform.SetParent(ObjItemBuffIconParent, false);
                 ObjItemBuffIcon.transform.localPosition = Vector3.zero;
 

@@ -9,7 +9,7 @@ public class LobbyIconCrossPromotion : LobbyIcon {
 	public void RefreshCrossPromotionIcon()
 	{
         // Uses the small icon from CM_main as it is at the moment of the call.
-        ImageDorteriaCrossPromotionButtonIcon.texture = (Texture)CM_main.instance.CM_SmallIcon;
+        ImageDorteriaCrossPromotionButtonIcon.texture = CM_main.instance.CM_SmallIcon;
     }
 
 	public void OnPressButtonCrossPromotion()

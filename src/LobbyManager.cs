@@ -759,7 +759,7 @@ public class LobbyManager : MonoSingleton<LobbyManager>
                     Destroy(objGetStarEffect, 1.0f);
                 }
 				// Star sounds are consecutive enum values, so star i plays EarnStar1 + i.
-				SoundSFX.Play((SFXIndex)(SFXIndex.EarnStar1 + i));
+				SoundSFX.Play(SFXIndex.EarnStar1 + i);
                 yield return new WaitForSeconds(0.4f);
 
                 listLevelBallButton[newLevelBallIndex - 1].ImageStarObjects[i].color = colorAlpha1;

@@ -61,11 +61,11 @@ public class PopupDailyBonusLevelEnd : Popup
 				// Today at full level gets the variant with the effect.
 				if ((int)System.DateTime.Now.DayOfWeek == i && nLevel == 2)
 				{
-					ObjGinger = Instantiate(Gingerman3WithEff) as GameObject;
+					ObjGinger = Instantiate(Gingerman3WithEff);
 				}
 				else
 				{
-					ObjGinger = Instantiate(GingermanLevel[nLevel]) as GameObject;
+					ObjGinger = Instantiate(GingermanLevel[nLevel]);
 				}
 					
 				// Reset the local transform after parenting so the icon sits centred at unit scale

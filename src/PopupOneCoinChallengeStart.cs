@@ -121,9 +121,8 @@ public class PopupOneCoinChallengeStart : Popup
         MonoSingleton<AppEventManager>.Instance.SendAppEventOneCoinLevelStarted(MonoSingleton<ContentsEventManager>.Instance.GetOCCLevel(OCCGID));
 
         string playCountKey = LocalDataString.GetString(StringIndex.OCCDungeonLevelPlayCount);
-        AppEventTempBox tempBox = AppEventManager.m_TempBox;
         // The play count is increased in memory and saved to PlayerPrefs in one step.
-        PlayerPrefs.SetInt(playCountKey, ++tempBox.DungeonLevelPlayCount);
+        PlayerPrefs.SetInt(playCountKey, ++AppEventManager.m_TempBox.DungeonLevelPlayCount);
 
         NetRequestOneCoinChallengeStart.Request(OCCGID, MonoSingleton<ContentsEventManager>.Instance.oid, GameMain.OnNetworkCompleteOneCoinChallengeStart);
 

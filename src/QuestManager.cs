@@ -162,10 +162,9 @@ public class QuestManager : MonoSingleton<QuestManager>
         }
 
         List<PacketDataSpecQuest> tempQuestList = new List<PacketDataSpecQuest>();
-        int maxQuestCount = QuestManager.MaxQuestCount;
         // Each draw removes every candidate with the chosen questType, so the drawn quests never
         // share a type.
-        for (int i = 0; i < maxQuestCount; i++)
+        for (int i = 0; i < MaxQuestCount; i++)
         {
             // Any exception stops the drawing and keeps the quests drawn so far.
             try
@@ -511,23 +510,22 @@ public class QuestManager : MonoSingleton<QuestManager>
         return Resources.Load<Sprite>("UI/QuestIcon/" + index);
     }
 
-    public static void SetQuestDescText(Text obj, int questIndex)
+    public static void SetQuestDescText(Text descText, int questIndex)
     {
-        MonoSingleton<ServerDataTable>.Instance.SetFont(obj);
+        MonoSingleton<ServerDataTable>.Instance.SetFont(descText);
 
         // The key is built from category and clear_type, so category 2 with clear_type 3 reads
         // LIST_QUEST_DESC_2_3. clear_num then fills {0}. questIndex must be a key of
         // m_dicTableQuest, or the indexer throws.
         string text = MonoSingleton<ServerDataTable>.Instance.GetLangValue(string.Format("LIST_QUEST_DESC_{0}_{1}", MonoSingleton<ServerDataTable>.Instance.m_dicTableQuest[questIndex].category, MonoSingleton<ServerDataTable>.Instance.m_dicTableQuest[questIndex].clear_type));
-        obj.text = string.Format(text, MonoSingleton<ServerDataTable>.Instance.m_dicTableQuest[questIndex].clear_num);
+        descText.text = string.Format(text, MonoSingleton<ServerDataTable>.Instance.m_dicTableQuest[questIndex].clear_num);
     }
 
-    public static void SetQuestTitleText(Text obj, int questIndex)
+    public static void SetQuestTitleText(Text titleText, int questIndex)
     {
-        MonoSingleton<ServerDataTable>.Instance.SetFont(obj);
+        MonoSingleton<ServerDataTable>.Instance.SetFont(titleText);
 
-        string text = MonoSingleton<ServerDataTable>.Instance.GetLangValue(string.Format("LIST_QUEST_TITLE_{0}_{1}", MonoSingleton<ServerDataTable>.Instance.m_dicTableQuest[questIndex].category, MonoSingleton<ServerDataTable>.Instance.m_dicTableQuest[questIndex].clear_type));
-        obj.text = text;
+        titleText.text = MonoSingleton<ServerDataTable>.Instance.GetLangValue(string.Format("LIST_QUEST_TITLE_{0}_{1}", MonoSingleton<ServerDataTable>.Instance.m_dicTableQuest[questIndex].category, MonoSingleton<ServerDataTable>.Instance.m_dicTableQuest[questIndex].clear_type));
     }
 
     public void ResetQuest()
@@ -544,10 +542,10 @@ public class QuestManager : MonoSingleton<QuestManager>
         int howManyTimesInAWeek = ObscuredPrefs.GetInt(LocalDataString.GetString(StringIndex.HowManyTimesInAWeekResetQuest), 0);
 
         int timeStampLastResetQuestCount = ObscuredPrefs.GetInt(LocalDataString.GetString(StringIndex.LastResetQuestCountTime), 0);
-        DateTime DateTime7DBeforeLastResetQuest = Utils.UnixTimeStampToDateTime(timeStampLastResetQuestCount);
+        DateTime lastResetQuestCountTime = Utils.UnixTimeStampToDateTime(timeStampLastResetQuestCount);
 
         //초기화 시간 7일 + 월요일 체크
-        if (DateTime7DBeforeLastResetQuest < DateTime.UtcNow.Date.AddDays(-(((int)DateTime.UtcNow.DayOfWeek + 6) % 7)))
+        if (lastResetQuestCountTime < DateTime.UtcNow.Date.AddDays(-(((int)DateTime.UtcNow.DayOfWeek + 6) % 7)))
         {
             // The weekly count restarts when the stored time is before this week's Monday 00:00
             // (UTC). The stored time moves only here, so it marks the week's first reset.

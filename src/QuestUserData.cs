@@ -19,7 +19,7 @@ public class QuestUserData {
     public QuestUserData(PacketDataSpecQuest data)
     {
         index = data.id;
-        questType = (QuestType)data.questType;
+        questType = data.questType;
         clearNum = data.clear_num;
         progressNum = 0;
     }

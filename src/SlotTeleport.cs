@@ -59,7 +59,7 @@ public class SlotTeleport : MonoBehaviour
     public static int2 ConvertIDtoPosition(int teleportID)
     {
         int2 result = new int2();
-        result.y = Mathf.FloorToInt(((float)(teleportID - 1) / (float)12));
+        result.y = Mathf.FloorToInt(((float)(teleportID - 1) / 12));
         result.x = teleportID - 1 - result.y * 12;
 
         return result;

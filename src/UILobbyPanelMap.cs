@@ -123,7 +123,7 @@ public class UILobbyPanelMap : MonoBehaviour
 		for (int k = 0; k < ServerDataTable.LockedEpisodeNum; k++)
 		{
 			GameObject button = Object.Instantiate(PrefabItemsEpisodeButton);
-			if ((bool)button)
+			if (button)
 			{
 				button.transform.SetParent(PostionEpisodeButton, false);
                 // Buttons are spaced 280 units apart, starting 160 units up.

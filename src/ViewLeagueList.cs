@@ -141,7 +141,7 @@ public class ViewLeagueList : MonoBehaviour, IEventDynamicScrollRect
 	{
 		if (objLoading == null)
 		{
-			objLoading = (GameObject)Instantiate(MonoSingleton<UIManager>.Instance.PrefabLoadingAnimation);
+			objLoading = Instantiate(MonoSingleton<UIManager>.Instance.PrefabLoadingAnimation);
 			objLoading.transform.SetParent(transform, false);
 
 			if (isListHorizontal)
@@ -222,7 +222,7 @@ public class ViewLeagueList : MonoBehaviour, IEventDynamicScrollRect
 		List<GameObject> listObject = new List<GameObject>();
 		for (int i = 0; i < Mathf.Min(12, listItem.Count); i++)
 		{
-			GameObject itemObj = (GameObject)Instantiate(PrefabItemsLeagueName);
+			GameObject itemObj = Instantiate(PrefabItemsLeagueName);
 			itemObj.transform.SetParent(this.dynamicScrollRect.content.transform, false);
 			listObject.Add(GetReplaceObject(itemObj, i));
 		}
@@ -303,8 +303,7 @@ public class ViewLeagueList : MonoBehaviour, IEventDynamicScrollRect
 		{
 			return;
 		}
-		AppEventManager.InvitePopupAccessedBy invitePopupAccessedBy = AppEventManager.InvitePopupAccessedBy.Ranking_UI;
-		MonoSingleton<FacebookManager>.Instance.OpenAPIInvitableFriendsList(invitePopupAccessedBy);
+		MonoSingleton<FacebookManager>.Instance.OpenAPIInvitableFriendsList(AppEventManager.InvitePopupAccessedBy.Ranking_UI);
 	}
 	private void AddListDummyFriends ()
 	{
@@ -404,7 +403,7 @@ public class ViewLeagueList : MonoBehaviour, IEventDynamicScrollRect
 		List<GameObject> listObject = new List<GameObject>();
 		for (int i = 0; i < Mathf.Min(12, listItem.Count); i++)
 		{
-			GameObject itemObj = (GameObject)Instantiate(PrefabItemsLeagueName);
+			GameObject itemObj = Instantiate(PrefabItemsLeagueName);
 			itemObj.transform.SetParent(this.dynamicScrollRect.content.transform, false);
 
 			string name = null;
