@@ -46,9 +46,9 @@ public class LobbyIconBuffItem : LobbyIcon {
 
                 // The prefab for buff 12 has its text set to "+1".
                 if(MonoSingleton<PlayerDataManager>.Instance.GameBuffID == 12) {
-                    Text buff_bsp = ObjItemBuffIcon.GetComponentInChildren<Text>();
-                    if(buff_bsp) {
-                        buff_bsp.text = "+1";
+                    Text buffText = ObjItemBuffIcon.GetComponentInChildren<Text>();
+                    if(buffText) {
+                        buffText.text = "+1";
                     }
                 }
             }

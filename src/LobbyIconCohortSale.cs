@@ -14,8 +14,8 @@ public class LobbyIconCohortSale : LobbyIcon {
 	{
 		if (MonoSingleton<ContentsEventManager>.Instance.isOnCohortSale)
 		{
-			int num = MonoSingleton<ContentsEventManager>.Instance.GetCohortSaleRemainTimeSec();
-			TextCohortSaleRemainTimeSec.text = Utils.GetTimeFormat(num);
+			int remainTimeSec = MonoSingleton<ContentsEventManager>.Instance.GetCohortSaleRemainTimeSec();
+			TextCohortSaleRemainTimeSec.text = Utils.GetTimeFormat(remainTimeSec);
 		}
 	}
 

@@ -31,14 +31,14 @@ public class LobbyIconOneCoinChallenge : LobbyIcon
 			}
 			else
 			{
-				int oCCTokenCount = MonoSingleton<ContentsEventManager>.Instance.GetOCCTokenCount();
+				int tokenCount = MonoSingleton<ContentsEventManager>.Instance.GetOCCTokenCount();
 				int entranceFee = MonoSingleton<ContentsEventManager>.Instance.EntranceFee;
-				TextOCCToken.text = oCCTokenCount + "/" + entranceFee;
+				TextOCCToken.text = tokenCount + "/" + entranceFee;
 				OCCRemainTime = MonoSingleton<ContentsEventManager>.Instance.GetOCCRemainTime();
 				TextOCCRemainTime.text = Utils.GetTimeFormat(OCCRemainTime);
 				// The gauge runs from 0.12 at zero tokens to 0.88 at the entrance fee. Example: 2
 				// of 4 tokens gives 0.5.
-				OCCTokenGage.value = oCCTokenCount * (0.76f / entranceFee) + 0.12f;
+				OCCTokenGage.value = tokenCount * (0.76f / entranceFee) + 0.12f;
 				ObjOCCOpen.SetActive(false);
 				ObjOCCClose.SetActive(true);
 			}

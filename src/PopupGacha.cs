@@ -60,17 +60,17 @@ public class PopupGacha : Popup
 
 
     //Reward items on boxes
-    private void SetRewards(GameObject[] obj)
+    private void SetRewards(GameObject[] rewardObjects)
     {
         for (int i = 0; i < itemList.Length; i++)
         {
-            Image iconObject = (Image)obj[i].GetComponentInChildren(typeof(Image));
+            Image iconObject = (Image)rewardObjects[i].GetComponentInChildren(typeof(Image));
             if (iconObject)
             {
                 iconObject.sprite = MonoSingleton<UIManager>.Instance.GetServerRewardItemTypeSprite((ServerItemIndex)itemList[i].item_id);
             }
 
-            Text countObject = (Text)obj[i].GetComponentInChildren(typeof(Text));
+            Text countObject = (Text)rewardObjects[i].GetComponentInChildren(typeof(Text));
             if (countObject)
             {
                 countObject.text = PlayerDataManager.GetRewardCountValue((ServerItemIndex)itemList[i].item_id, itemList[i].reward_count);

@@ -26,8 +26,8 @@ public class PopupOneCoinChallengeReward : Popup
             ObjsRewardItems[i].SetActive(false);
         }
 
-        int i1 = 0;
-        int num = 0;
+        int slotIndex = 0;
+        int rewardCount = 0;
 
         if (isFinalReward)
         {
@@ -36,23 +36,23 @@ public class PopupOneCoinChallengeReward : Popup
             // slots as there are reward types.
             foreach (int nTypeNum in MonoSingleton<ContentsEventManager>.Instance.listOCCRewards.Keys)
             {
-                num = MonoSingleton<ContentsEventManager>.Instance.listOCCRewards[nTypeNum];
+                rewardCount = MonoSingleton<ContentsEventManager>.Instance.listOCCRewards[nTypeNum];
 
 
-                ObjsRewardItems[i1].SetActive(true);
-                Image rewardIcon = ObjsRewardItems[i1].GetComponentInChildren<Image>();
+                ObjsRewardItems[slotIndex].SetActive(true);
+                Image rewardIcon = ObjsRewardItems[slotIndex].GetComponentInChildren<Image>();
                 if (rewardIcon)
                 {
                     rewardIcon.sprite = MonoSingleton<UIManager>.Instance.GetServerRewardItemTypeSprite((ServerItemIndex)nTypeNum);
                 }
-                Text rewardText = ObjsRewardItems[i1].GetComponentInChildren<Text>();
+                Text rewardText = ObjsRewardItems[slotIndex].GetComponentInChildren<Text>();
                 if (rewardText)
                 {
-                    rewardText.text = num.ToString();
+                    rewardText.text = rewardCount.ToString();
                 }
 
 
-                i1++;
+                slotIndex++;
             }
 
             // Only a final reward counts toward an unfinished mission.
@@ -67,23 +67,23 @@ public class PopupOneCoinChallengeReward : Popup
         {
             foreach (int nTypeNum in MonoSingleton<ContentsEventManager>.Instance.listOCCMidRewards.Keys)
             {
-                num = MonoSingleton<ContentsEventManager>.Instance.listOCCMidRewards[nTypeNum];
+                rewardCount = MonoSingleton<ContentsEventManager>.Instance.listOCCMidRewards[nTypeNum];
 
 
-                ObjsRewardItems[i1].SetActive(true);
-                Image rewardIcon = ObjsRewardItems[i1].GetComponentInChildren<Image>();
+                ObjsRewardItems[slotIndex].SetActive(true);
+                Image rewardIcon = ObjsRewardItems[slotIndex].GetComponentInChildren<Image>();
                 if (rewardIcon)
                 {
                     rewardIcon.sprite = MonoSingleton<UIManager>.Instance.GetServerRewardItemTypeSprite((ServerItemIndex)nTypeNum);
                 }
-                Text rewardText = ObjsRewardItems[i1].GetComponentInChildren<Text>();
+                Text rewardText = ObjsRewardItems[slotIndex].GetComponentInChildren<Text>();
                 if (rewardText)
                 {
-                    rewardText.text = num.ToString();
+                    rewardText.text = rewardCount.ToString();
                 }
 
 
-                i1++;
+                slotIndex++;
             }
         }
 

@@ -17,54 +17,54 @@ public class ShowOneCoinChallengeRewards : MonoBehaviour
             ObjsRewardItems[i].SetActive(false);
         }
 
-        int i1 = 0;
-        int num = 0;
+        int slotIndex = 0;
+        int rewardCount = 0;
 
         if (isFinalReward)
         {
             // Needs at least as many slots as there are reward types.
             foreach (int nTypeNum in MonoSingleton<ContentsEventManager>.Instance.listOCCRewards.Keys)
             {
-                num = MonoSingleton<ContentsEventManager>.Instance.listOCCRewards[nTypeNum];
+                rewardCount = MonoSingleton<ContentsEventManager>.Instance.listOCCRewards[nTypeNum];
 
 
-                ObjsRewardItems[i1].SetActive(true);
-                Image rewardIcon = ObjsRewardItems[i1].GetComponentInChildren<Image>();
+                ObjsRewardItems[slotIndex].SetActive(true);
+                Image rewardIcon = ObjsRewardItems[slotIndex].GetComponentInChildren<Image>();
                 if (rewardIcon)
                 {
                     rewardIcon.sprite = MonoSingleton<UIManager>.Instance.GetServerRewardItemTypeSprite((ServerItemIndex)nTypeNum);
                 }
-                Text rewardText = ObjsRewardItems[i1].GetComponentInChildren<Text>();
+                Text rewardText = ObjsRewardItems[slotIndex].GetComponentInChildren<Text>();
                 if (rewardText)
                 {
-                    rewardText.text = num.ToString();
+                    rewardText.text = rewardCount.ToString();
                 }
 
 
-                i1++;
+                slotIndex++;
             }
         }
         else
         {
             foreach (int nTypeNum in MonoSingleton<ContentsEventManager>.Instance.listOCCMidRewards.Keys)
             {
-                num = MonoSingleton<ContentsEventManager>.Instance.listOCCMidRewards[nTypeNum];
+                rewardCount = MonoSingleton<ContentsEventManager>.Instance.listOCCMidRewards[nTypeNum];
 
 
-                ObjsRewardItems[i1].SetActive(true);
-                Image rewardIcon = ObjsRewardItems[i1].GetComponentInChildren<Image>();
+                ObjsRewardItems[slotIndex].SetActive(true);
+                Image rewardIcon = ObjsRewardItems[slotIndex].GetComponentInChildren<Image>();
                 if (rewardIcon)
                 {
                     rewardIcon.sprite = MonoSingleton<UIManager>.Instance.GetServerRewardItemTypeSprite((ServerItemIndex)nTypeNum);
                 }
-                Text rewardText = ObjsRewardItems[i1].GetComponentInChildren<Text>();
+                Text rewardText = ObjsRewardItems[slotIndex].GetComponentInChildren<Text>();
                 if (rewardText)
                 {
-                    rewardText.text = num.ToString();
+                    rewardText.text = rewardCount.ToString();
                 }
 
 
-                i1++;
+                slotIndex++;
             }
         }
 

@@ -83,10 +83,10 @@ public class UILobbyPanelMap : MonoBehaviour
             allUsers.Add(userInfoInMap);
         }
         // The player is added as a user too, placed by their current level.
-        UserInfoInMap userInfoInMap2 = new UserInfoInMap();
-        userInfoInMap2.uid = MonoSingleton<PlayerDataManager>.Instance.FbID;
-        userInfoInMap2.gid = MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo;
-        allUsers.Add(userInfoInMap2);
+        UserInfoInMap myUserInfo = new UserInfoInMap();
+        myUserInfo.uid = MonoSingleton<PlayerDataManager>.Instance.FbID;
+        myUserInfo.gid = MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo;
+        allUsers.Add(myUserInfo);
 
         // Sorted by descending gid, so the users furthest ahead take the limited icon slots first.
         if (allUsers.Count > 0)
@@ -97,14 +97,14 @@ public class UILobbyPanelMap : MonoBehaviour
             if (ServerDataTable.IsLockedEpisode(i + 1)) continue;
 
             List<UserInfoInMap> list = new List<UserInfoInMap>();
-            int num = MaxUserIconPerEpisode;
+            int remainIconCount = MaxUserIconPerEpisode;
 
             for (int j = 0; j < allUsers.Count; j++)
 			{
 				// An episode shows at most MaxUserIconPerEpisode users; the rest are dropped.
-				if (num <= 0)
+				if (remainIconCount <= 0)
 				{
-					num = MaxUserIconPerEpisode;
+					remainIconCount = MaxUserIconPerEpisode;
 					break;
 				}
 				// Episode i+1 owns gids in (i*N, (i+1)*N], where N is the normal level count per
@@ -112,7 +112,7 @@ public class UILobbyPanelMap : MonoBehaviour
 				if (allUsers[j].gid <= (i + 1) * MapData.LEVEL_NORMAL_COUNT_PER_EPISODE && allUsers[j].gid > i * MapData.LEVEL_NORMAL_COUNT_PER_EPISODE)
 				{
 					list.Add(allUsers[j]);
-					num--;
+					remainIconCount--;
 				}
 			}
 			if (list.Count > 0)
@@ -188,31 +188,31 @@ public class UILobbyPanelMap : MonoBehaviour
 	{
         // Slot index: (episode-1)%3 picks the section and the order fills slots from the back;
         // episode 4, order 1 gives slot 9.
-        int num = ((episode - 1)%3 ) * MaxUserIconPerEpisode + (MaxUserIconPerEpisode - order);
-        int num2 = num * 2;
+        int slotIndex = ((episode - 1)%3 ) * MaxUserIconPerEpisode + (MaxUserIconPerEpisode - order);
+        int offsetIndex = slotIndex * 2;
         // Each three episodes form a section 820 units tall, so episode 4 reuses episode 1's
         // offsets 820 higher.
-        Vector2 position = new Vector2(userIconOffsetXY[num2], userIconOffsetXY[num2 + 1] + 820f * ((episode - 1) / 3) );
+        Vector2 position = new Vector2(userIconOffsetXY[offsetIndex], userIconOffsetXY[offsetIndex + 1] + 820f * ((episode - 1) / 3) );
 
         
         // Even slots use the left-facing icon prefab and odd slots the right-facing one.
-        GameObject original = ((num % 2 == 0) ? PrefabItemsUserIconL : PrefabItemsUserIconR);
-        GameObject gameObject = Object.Instantiate(original);
-        gameObject.transform.SetParent(PositionUserIcon, false);
-        gameObject.transform.localPosition = position;
+        GameObject prefabUserIcon = ((slotIndex % 2 == 0) ? PrefabItemsUserIconL : PrefabItemsUserIconR);
+        GameObject userIcon = Object.Instantiate(prefabUserIcon);
+        userIcon.transform.SetParent(PositionUserIcon, false);
+        userIcon.transform.localPosition = position;
 
-        RawImage componentInChildren = gameObject.transform.Find("UserProfile").GetComponentInChildren<RawImage>();
+        RawImage imageUserProfile = userIcon.transform.Find("UserProfile").GetComponentInChildren<RawImage>();
         if (!string.IsNullOrEmpty(uid))
         {
             // The player's own picture comes from the Facebook picture URL at 46x46; friends use
             // their stored profile URL.
             if (string.Equals(uid, MonoSingleton<PlayerDataManager>.Instance.FbID))
             {
-                MonoSingleton<FacebookManager>.Instance.ReserveDownloadProfileImage(uid, MonoSingleton<FacebookManager>.Instance.GetPictureURL(uid, 46, 46), componentInChildren);
+                MonoSingleton<FacebookManager>.Instance.ReserveDownloadProfileImage(uid, MonoSingleton<FacebookManager>.Instance.GetPictureURL(uid, 46, 46), imageUserProfile);
             }
             else if (MonoSingleton<PlayerDataManager>.Instance.dicFriendsInfo.ContainsKey(uid) && !string.IsNullOrEmpty(MonoSingleton<PlayerDataManager>.Instance.GetFriendProfileURL(uid)))
             {
-                MonoSingleton<FacebookManager>.Instance.ReserveDownloadProfileImage(uid, MonoSingleton<PlayerDataManager>.Instance.GetFriendProfileURL(uid), componentInChildren);
+                MonoSingleton<FacebookManager>.Instance.ReserveDownloadProfileImage(uid, MonoSingleton<PlayerDataManager>.Instance.GetFriendProfileURL(uid), imageUserProfile);
             }
         }
 	}

@@ -221,7 +221,7 @@ public class UILobbyPanelRanking : MonoBehaviour, IEventDynamicScrollRect
 
         ReqPacketUsersInfo reqPacketUsersInfo = new ReqPacketUsersInfo();
         int i = 0;
-        foreach (PacketDataAppFriend friendUId in MonoSingleton<PlayerDataManager>.Instance.dicFriendsInfo.Values)
+        foreach (PacketDataAppFriend friend in MonoSingleton<PlayerDataManager>.Instance.dicFriendsInfo.Values)
         {
             // The comma goes before every uid except the first, so there is no trailing separator.
             if(0<i)
@@ -229,7 +229,7 @@ public class UILobbyPanelRanking : MonoBehaviour, IEventDynamicScrollRect
                 uids.Append(",");
             }
 
-            uids.Append(friendUId.uid);
+            uids.Append(friend.uid);
             i++;
         }
 

@@ -181,7 +181,7 @@ public class ViewLeagueList : MonoBehaviour, IEventDynamicScrollRect
 				AddListDummyFriends ();
 
 				//	Sort by score
-				listItem.Sort (this.CompareGid);
+				listItem.Sort (this.CompareScore);
 
 				CreateItems ();
 			} else {
@@ -209,7 +209,7 @@ public class ViewLeagueList : MonoBehaviour, IEventDynamicScrollRect
 		AddListDummyFriends ();
 
 		//	Sort by score
-		listItem.Sort (this.CompareGid);
+		listItem.Sort (this.CompareScore);
 
 		CreateItems ();
 	}
@@ -349,10 +349,6 @@ public class ViewLeagueList : MonoBehaviour, IEventDynamicScrollRect
 				return "Oris";	
 		}
 		return null;
-	}
-	private int CompareGid(PacketDataRankInfo x, PacketDataRankInfo y)
-	{
-		return -x.score.CompareTo(y.score);
 	}
 	public void RemoveItemList()
 	{

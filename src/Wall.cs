@@ -98,7 +98,7 @@ public class Wall : MonoBehaviour
     /// On first use an empty pivot is created at the origin of the wall's former parent, so the
     /// wall turns about that point rather than its own centre.
     /// </summary>
-    public void RotationWall(bool clockwork)
+    public void RotationWall(bool clockwise)
     {
         if (objParentEmpty == null)
         {
@@ -111,7 +111,7 @@ public class Wall : MonoBehaviour
 
         // Clockwise moves Top to Right, Right to Bottom, Bottom to Left and Left to Top, matching
         // the -90 degree turn. Diagonal sides are left unchanged.
-        if (clockwork)
+        if (clockwise)
         {
             objParentEmpty.transform.Rotate(0, 0, -90);
             if (side == Side.Top)
