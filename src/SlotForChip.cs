@@ -175,13 +175,13 @@ public class SlotForChip : MonoBehaviour
         }
 
         //가로 수평선 만들기 & 세로 수직선 만들기
-        int rpcl = 0;
-        // rncr counts same-id cells to the right, rpcr to the left, rncl upward and rpcl downward.
+        int downCount = 0;
+        // Each count holds the same-id cells in its own direction.
         // This cell is never included. Each scan stops at the first cell that is missing,
         // uncrushable, empty, of another id or unmatchable.
-        int rncl = 0;
-        int rpcr = 0;
-        int rncr = 0;
+        int upCount = 0;
+        int leftCount = 0;
+        int rightCount = 0;
 
         int potentialRight = 0;
         int potentialLeft = 0;
@@ -209,7 +209,7 @@ public class SlotForChip : MonoBehaviour
                 break;
 
             potentialRight += checkSlot.GetChip().GetPotential();
-            rncr++;
+            rightCount++;
         }
 
         //왼쪽
@@ -233,7 +233,7 @@ public class SlotForChip : MonoBehaviour
                 break;
 
             potentialLeft += checkSlot.GetChip().GetPotential();
-            rpcr++;
+            leftCount++;
         }
 
         //위쪽 -> 층으로 계산하면 됨......
@@ -257,7 +257,7 @@ public class SlotForChip : MonoBehaviour
                 break;
 
             potentialUp += checkSlot.GetChip().GetPotential();
-            rncl++;
+            upCount++;
         }
 
         //아래쪽
@@ -280,31 +280,31 @@ public class SlotForChip : MonoBehaviour
                 break;
 
             potentialDown += checkSlot.GetChip().GetPotential();
-            rpcl++;
+            downCount++;
         }
 
         //조합계산
-        if ((rncr + rpcr >= 2) || (rncl + rpcl >= 2))
+        if ((rightCount + leftCount >= 2) || (upCount + downCount >= 2))
         {
             if (solution == null)
                 solution = new GameMain.Solution();
 
-            solution.h = (rncr + rpcr >= 2);
-            solution.v = (rncl + rpcl >= 2);
+            solution.h = (rightCount + leftCount >= 2);
+            solution.v = (upCount + downCount >= 2);
             solution.x = this.slot.x;
             solution.y = this.slot.y;
             // Only axes that form a line are counted. For example, 2 right, 1 left and 1 up gives
             // h true, v false and count = 1 + 3 = 4.
-            solution.count = 1 + (solution.v ? rncl + rpcl : 0) + (solution.h ? rncr + rpcr : 0);
+            solution.count = 1 + (solution.v ? upCount + downCount : 0) + (solution.h ? rightCount + leftCount : 0);
 
             solution.color = chip.id;
 
             // posH/negH and posV/negV keep the right/left and up/down run lengths, whether or not
             // that axis formed a line.
-            solution.posH = rncr;
-            solution.negH = rpcr;
-            solution.posV = rncl;
-            solution.negV = rpcl;
+            solution.posH = rightCount;
+            solution.negH = leftCount;
+            solution.posV = upCount;
+            solution.negV = downCount;
 
 
             // Potential from an axis is added only if that axis forms a line, and this chip's own
@@ -319,18 +319,18 @@ public class SlotForChip : MonoBehaviour
 
             // Each axis is judged on its own: 4 or more others (five in a row) counts toward
             // itemBlock51, exactly 3 (four in a row) toward itemBlock41. Both axes can add.
-            if (rncr + rpcr >= 4)
+            if (rightCount + leftCount >= 4)
                 solution.itemBlock51Count++;
-            else if (rncr + rpcr >= 3)
+            else if (rightCount + leftCount >= 3)
                 solution.itemBlock41Count++;
 
-            if (rncl + rpcl >= 4)
+            if (upCount + downCount >= 4)
                 solution.itemBlock51Count++;
-            else if (rncl + rpcl >= 3)
+            else if (upCount + downCount >= 3)
                 solution.itemBlock41Count++;
 
             // Lines on both axes through this cell also count as a 33 shape.
-            if (rncr + rpcr >= 2 && rncl + rpcl >= 2)
+            if (rightCount + leftCount >= 2 && upCount + downCount >= 2)
                 solution.itemBlock33Count++;
 
             if (cpuAI)
@@ -341,7 +341,7 @@ public class SlotForChip : MonoBehaviour
                     // Walks the whole horizontal run, this cell included. Each cell counts toward
                     // either aiBackStoneCount or aiBackStoneNullCount, and a non-zero
                     // rescueGinerManSize also adds to the include count.
-                    for (int i = this.slot.x - rpcr; i <= this.slot.x + rncr; i++)
+                    for (int i = this.slot.x - leftCount; i <= this.slot.x + rightCount; i++)
                     {
                         Slot currentSlot = BoardManager.main.GetSlot(i, this.slot.y);
 
@@ -366,7 +366,7 @@ public class SlotForChip : MonoBehaviour
                 // When both axes form lines, this cell lies on both runs and is counted in each.
                 if (solution.v)
                 {
-                    for (int i = this.slot.y - rpcl; i <= this.slot.y + rncl; i++)
+                    for (int i = this.slot.y - downCount; i <= this.slot.y + upCount; i++)
                     {
                         Slot currentSlot = BoardManager.main.GetSlot(this.slot.x, i);
 
