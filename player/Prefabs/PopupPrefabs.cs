@@ -4,7 +4,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
-/// Prefabs of the ui area: the first commit's popups, the plain info popups, the banners and the
+/// Prefabs of the ui area: the game's popups, the plain info popups, the banners and the
 /// objects UIManager and the lobby load ("UI/...").
 /// </summary>
 public static class PopupPrefabs

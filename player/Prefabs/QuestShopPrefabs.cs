@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Quest and shop parts of the player: the quest list popup's prefab, the random box's indexed buttons, and the callers the
-/// first commit does not have: a level end in the Game scene, which hands GameMain the outcome the user types (a clear's
+/// game's code does not have: a level end in the Game scene, which hands GameMain the outcome the user types (a clear's
 /// "stars [score]", or a fail), and the lobby's quest icon.
 /// </summary>
 public static class QuestShopPrefabs

@@ -54,8 +54,8 @@ public static class LobbyScene
             Object.Instantiate(Resources.Load<GameObject>("Items/LobbyIconStepSpin"), icons),
             Object.Instantiate(Resources.Load<GameObject>("Items/LobbyIconSweetGarden"), icons),
         };
-        lobby.listLobbyIcons[7].name = "IconStepSpin";
-        lobby.listLobbyIcons[8].name = "IconSweetGarden";
+        lobby.listLobbyIcons[(int)LobbyIconType.StepSpin].name = "IconStepSpin";
+        lobby.listLobbyIcons[(int)LobbyIconType.SweetGarden].name = "IconSweetGarden";
 
         Placeholder.Make<LobbyIconCoin>("IconCoin", canvas);
         Placeholder.Make<Text>("TextCoin", canvas).gameObject.AddComponent<UpdateCoin>();
@@ -64,7 +64,7 @@ public static class LobbyScene
         UpdateCookieCurrency cookie = Placeholder.Make<UpdateCookieCurrency>("Cookie", canvas);
         cookie.cookieCurrencyButton.AddComponent<Button>();
         lobby.ObjOptionButton = Placeholder.Make<UIOptionButton>("ButtonOption", canvas);
-        // Nothing in the first commit starts the story-telling witch run: the host's button stands in for its caller.
+        // Nothing in the game's code starts the story-telling witch run: the host's button stands in for its caller.
         Button(canvas, "HostStoryTelling", lobby.StartLobbyMapStoryTellingWitch);
 
         lobby.lobbyRightSubMenu = RightSubMenu(canvas, lobby);

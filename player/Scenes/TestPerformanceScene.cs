@@ -18,7 +18,7 @@ public static class TestPerformanceScene
             test.test = new[] { new Font("FontA"), new Font("FontB") };
 
             // The other dev tools: the missing-audio check (runs on start), the revision log popup's button and
-            // the first commit's empty dev components.
+            // the game's empty dev components.
             Transform dev = new GameObject("DevTools").transform;
             foreach (Type tool in new[] { typeof(CheckMissingAudio), typeof(CheckPoolData), typeof(CroppedSprite), typeof(SaveLocalTable), typeof(AVITutorialMain) })
                 Placeholder.Make(tool, tool.Name, dev);
