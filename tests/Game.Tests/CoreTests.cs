@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The game-wide rules the jobs rest on: the local save, locked levels, lang values with parameters, the
+/// <summary>The game-wide rules: the local save, locked levels, lang values with parameters, the
 /// popup stack.</summary>
 public class CoreTests : GameTest
 {

@@ -4,11 +4,11 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class EventJobTests : ServerGameTest
+public class EventTests : ServerGameTest
 {
     ContentsEventManager Events => ContentsEventManager.Instance;
 
-    public EventJobTests()
+    public EventTests()
     {
         MapData.main = null;
         PopupVideoOneCoin.isAdCompleted = false;
@@ -34,7 +34,7 @@ public class EventJobTests : ServerGameTest
     }
 
     [Fact]
-    public void E1_InfoOpensTheEventWithItsGidsAndRewards_IconAndEntranceShowTokens()
+    public void InfoOpensTheEventWithItsGidsAndRewardsAndTheIconAndEntranceShowTokens()
     {
         host.State.OccFee = 4;
         EnterLobby();
@@ -70,7 +70,7 @@ public class EventJobTests : ServerGameTest
     }
 
     [Fact]
-    public void E2_TokensUpToTheFeeOpenTheDungeon_StartPopupSendsTheStart_ClearMovesToTheNextLevel()
+    public void TokensUpToTheFeeOpenTheDungeonTheStartPopupSendsTheStartAndAClearMovesToTheNextLevel()
     {
         host.State.OccFee = 2;
         EnterLobby();
@@ -121,8 +121,7 @@ public class EventJobTests : ServerGameTest
         Assert.True(PlayerDataManager.Instance.IsActiveGameBuff());
         Assert.True(Events.DoesClearOneCoinChallenge());
         Assert.False(Events.IsStartedOneCoinChallengeEvent());
-        PopupOneCoinChallengeReward final = Opened<PopupOneCoinChallengeReward>(PopupType.PopupOneCoinChallengeReward);
-        Assert.NotNull(final);
+        Assert.NotNull(Opened<PopupOneCoinChallengeReward>(PopupType.PopupOneCoinChallengeReward));
         Assert.Null(Opened<Popup>(PopupType.PopupOneCoinChallengeExit));
         Assert.Contains("IconBuffItem (button)", Player("show Lobby/Canvas/SideIcons"));
     }
@@ -224,7 +223,7 @@ public class EventJobTests : ServerGameTest
     }
 
     [Fact]
-    public void E3_CohortSaleCountsDownThenStaysEnded_TooFewCoinsRestartItWithTheTimeSync()
+    public void CohortSaleCountsDownThenStaysEndedAndTooFewCoinsRestartItWithTheTimeSync()
     {
         host.State.CohortId = 3;
         host.State.CohortBuyTime = 4;
@@ -247,7 +246,7 @@ public class EventJobTests : ServerGameTest
     }
 
     [Fact]
-    public void E4_CoinSaleShowsTheHighestRate_GoesToTheShop_EndsOnTime()
+    public void CoinSaleShowsTheHighestRateGoesToTheShopAndEndsOnTime()
     {
         host.State.CohortId = 3;
         host.State.CoinSaleEnd = ServerState.Now + 3;
@@ -266,7 +265,7 @@ public class EventJobTests : ServerGameTest
     }
 
     [Fact]
-    public void E5_DailyBonusIconNoticeByDaysSinceLastPlay_EndPopupShowsThisWeek()
+    public void DailyBonusIconNoticeByDaysSinceLastPlayAndTheEndPopupShowsThisWeek()
     {
         PlayerPrefs.SetInt("DailyBonusLevelTime", Utils.ConvertToTimestamp(DateTime.UtcNow.AddDays(-1)));
         EnterLobby();
@@ -305,7 +304,7 @@ public class EventJobTests : ServerGameTest
     }
 
     [Fact]
-    public void E6_BuffIconShowsTheActiveBuffAndItsTimeAndASecondBuffAddsItsTime()
+    public void BuffIconShowsTheActiveBuffAndItsTimeAndASecondBuffAddsItsTime()
     {
         EnterLobby();
         Assert.Contains("IconBuffItem (inactive)", Player("show Lobby/Canvas/SideIcons"));
@@ -321,7 +320,7 @@ public class EventJobTests : ServerGameTest
     }
 
     [Fact]
-    public void E7_CrossPromotionIconPopupAndAppQuitPopup()
+    public void CrossPromotionIconPopupAndAppQuitPopup()
     {
         EnterLobby();
         CloseAllPopups();
@@ -341,7 +340,7 @@ public class EventJobTests : ServerGameTest
     }
 
     [Fact]
-    public void E8_CoinAndLifeIcons_LifeOpensTheLifeShop()
+    public void CoinAndLifeIconsShowAndTheLifeIconOpensTheLifeShop()
     {
         EnterLobby();
         CloseAllPopups();

@@ -6,7 +6,7 @@ using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 
-public class LobbyJobTests : ServerGameTest
+public class LobbyTests : ServerGameTest
 {
     const string Map = "Lobby/Canvas/MapScroll/Map/";
     const string Menu = "Lobby/Canvas/RightSubMenu/";
@@ -39,7 +39,7 @@ public class LobbyJobTests : ServerGameTest
     static void Tap(string path) => Assert.Equal("", Player("tap " + path));
 
     [Fact]
-    public void L1_EnteringBuildsTheMapOfThePlayersLevelWithFriendsIconsAndEntryPopups()
+    public void EnteringBuildsTheMapOfThePlayersLevelWithFriendsIconsAndEntryPopups()
     {
         Enter(quiet: false);
         UILevelBallButton[] balls = Balls();
@@ -106,7 +106,7 @@ public class LobbyJobTests : ServerGameTest
     }
 
     [Fact]
-    public void L2_AStageClearReturnPlaysTheStarsMovesTheMarkerAndOpensTheNextStart()
+    public void AStageClearReturnPlaysTheStarsMovesTheMarkerAndOpensTheNextStart()
     {
         host.State.Player.level = 6;
         host.State.OccOpen = host.State.OccClose = 0;
@@ -160,7 +160,7 @@ public class LobbyJobTests : ServerGameTest
     }
 
     [Fact]
-    public void L3_ALevelBallOpensItsStartWithItsStarsTheCoinVideoUntilClosedTheLifeVideoOrTheChallengeStart()
+    public void ALevelBallOpensItsStartWithItsStarsTheCoinVideoUntilClosedTheLifeVideoOrTheChallengeStart()
     {
         Enter();
         CloseAllPopups();
@@ -218,7 +218,7 @@ public class LobbyJobTests : ServerGameTest
     }
 
     [Fact]
-    public void L4_TheEpisodePanelListsEpisodesAndSwitchesTheMapOrAsksForAnUpdate()
+    public void TheEpisodePanelListsEpisodesAndSwitchesTheMapOrAsksForAnUpdate()
     {
         Enter();
         CloseAllPopups();
@@ -257,7 +257,7 @@ public class LobbyJobTests : ServerGameTest
     }
 
     [Fact]
-    public void L5_L6_ArrowsSwitchEpisodesAndTheLockedEpisodeShowsComingSoon()
+    public void ArrowsSwitchEpisodesAndTheLockedEpisodeShowsComingSoon()
     {
         host.State.Player.level = 40;
         Enter();
@@ -298,7 +298,7 @@ public class LobbyJobTests : ServerGameTest
     }
 
     [Fact]
-    public void L7_APastTheThirdEpisodeAsksToDownloadItsBundleElseFallsBackToTheLocalMap()
+    public void AnEpisodePastTheThirdAsksToDownloadItsBundleElseFallsBackToTheLocalMap()
     {
         host.State.Player.level = 140;
         LoadScene("Title");
@@ -341,7 +341,7 @@ public class LobbyJobTests : ServerGameTest
     }
 
     [Fact]
-    public void L8_TheStoryTellingWitchRunsOverTheMapThenTheStoryPopupOpens()
+    public void TheStoryTellingWitchRunsOverTheMapThenTheStoryPopupOpens()
     {
         Enter();
         CloseAllPopups();
@@ -354,7 +354,7 @@ public class LobbyJobTests : ServerGameTest
     }
 
     [Fact]
-    public void L9_TheRatingPopupTellsNewFromUpdateAndWaitsForTheGapTheStartLevelAndARating()
+    public void TheRatingPopupTellsNewFromUpdateAndWaitsForTheGapTheStartLevelAndARating()
     {
         LobbyManager lobby = Enter();
         CloseAllPopups();
@@ -378,7 +378,7 @@ public class LobbyJobTests : ServerGameTest
     }
 
     [Fact]
-    public void L10_TheUxTestPutsTheNoticeOnTheFirstActiveIconElseOnARandomActiveOne()
+    public void TheUxTestPutsTheNoticeOnTheFirstActiveIconElseOnARandomActiveOne()
     {
         LobbyManager lobby = Enter();
         ServerDataTable.Instance.EnableLobbyIconUXTest = true;
@@ -409,7 +409,7 @@ public class LobbyJobTests : ServerGameTest
     }
 
     [Fact]
-    public void L11_StepSpinShowsItsIconOpensOnceADayUnderTheCloseLimitAndTheUpdateBanner()
+    public void StepSpinShowsItsIconOpensOnceADayUnderTheCloseLimitAndTheUpdateBanner()
     {
         host.State.Player.level = 8;
         host.State.OccOpen = host.State.OccClose = 0;
@@ -431,7 +431,7 @@ public class LobbyJobTests : ServerGameTest
     }
 
     [Fact]
-    public void L12_DecorationsPlayAClickAnimationThenComeBackAndSpawnAnEffectForItsTime()
+    public void DecorationsPlayAClickAnimationThenComeBackAndSpawnAnEffectForItsTime()
     {
         Enter();
         Tap(Map + "Episode_1/Tree");
@@ -459,7 +459,7 @@ public class LobbyJobTests : ServerGameTest
     }
 
     [Fact]
-    public void L13_L14_ADraggedScrollViewPlaysTheScrollSoundAndTheLabelsFollowThePlayer()
+    public void ADraggedScrollViewPlaysTheScrollSoundAndTheLabelsFollowThePlayer()
     {
         host.State.LeagueCookie = 40;
         Enter();

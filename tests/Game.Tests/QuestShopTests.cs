@@ -8,10 +8,10 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Issue 11 from the player: fortune cookie and quests (Q1, Q2), life shop, random box, CS reward and coin spin
-/// tutorial (H1-H4), the rules they rest on and the faults mended on the way.
+/// Fortune cookie and quests, life shop, random box, CS reward and coin spin tutorial, and the rules they rest
+/// on.
 /// </summary>
-public class QuestShopJobTests : GameTest
+public class QuestShopTests : GameTest
 {
     GameServerHost host;
 
@@ -58,7 +58,7 @@ public class QuestShopJobTests : GameTest
     static string Show(string path) => Commands.Show(path);
 
     [Fact]
-    public void Q1_TheCookieCracksIntoAFortuneAndListsTheDrawnQuestsRowByRow()
+    public void TheCookieCracksIntoAFortuneAndListsTheDrawnQuestsRowByRow()
     {
         Me.CurrentLevelNo = 23;
         EnterLobby();
@@ -117,7 +117,7 @@ public class QuestShopJobTests : GameTest
     }
 
     [Fact]
-    public void Q2_ALevelClearMovesItsQuestsShowsTheBannerAndTheProgressOutlivesARestart()
+    public void ALevelClearMovesItsQuestsShowsTheBannerAndTheProgressOutlivesARestart()
     {
         GiveQuests((5, 2), (6, 0), (1, 0));
         ClearLevel23(false);
@@ -225,7 +225,7 @@ public class QuestShopJobTests : GameTest
     }
 
     [Fact]
-    public void H1_LivesAreBoughtWithCoinsThroughTheServerAndTheUnpaidMoneyPackFails()
+    public void LivesAreBoughtWithCoinsThroughTheServerAndTheUnpaidMoneyPackFails()
     {
         StartServer();
         EnterLobby();
@@ -275,7 +275,7 @@ public class QuestShopJobTests : GameTest
     }
 
     [Fact]
-    public void H2_TheRandomBoxGivesAFreePickThenSellsAnotherForCoins()
+    public void TheRandomBoxGivesAFreePickThenSellsAnotherForCoins()
     {
         StartServer();
         Me.SetCoin(120);
@@ -345,7 +345,7 @@ public class QuestShopJobTests : GameTest
     }
 
     [Fact]
-    public void H3_TheCSRewardIsClaimedThroughTheServerAndEveryItemGranted()
+    public void TheCSRewardIsClaimedThroughTheServerAndEveryItemGranted()
     {
         StartServer();
         EnterLobby();
@@ -362,7 +362,7 @@ public class QuestShopJobTests : GameTest
     }
 
     [Fact]
-    public void H4_TheFirstStepSpinPressOpensTheStagedCoinSpinTutorialThenTheStepSpinTutorialWhoseCloseIsNotCounted()
+    public void TheFirstStepSpinPressOpensTheStagedCoinSpinTutorialThenTheStepSpinTutorialWhoseCloseIsNotCounted()
     {
         Me.CurrentLevelNo = 23;
         OpenLobby();

@@ -6,13 +6,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class SocialJobTests : ServerGameTest
+public class SocialTests : ServerGameTest
 {
     const string Menu = "Lobby/Canvas/RightSubMenu/";
     const string Messages = Menu + "PanelMessage/dynamicScrollRect/Content/";
     const string Ranking = Menu + "PanelRanking/dynamicScrollRect/Content/";
 
-    public SocialJobTests()
+    public SocialTests()
     {
         host.State.Player.notice_text = "";
         host.State.Player.help_gid = 0;
@@ -46,7 +46,7 @@ public class SocialJobTests : ServerGameTest
     }
 
     [Fact]
-    public void S1_LoginPopupSignsInThenTheResultPopupClaimsWithTheEffect()
+    public void LoginPopupSignsInThenTheResultPopupClaimsWithTheEffect()
     {
         EnterLobby();
         CloseAllPopups();
@@ -81,7 +81,7 @@ public class SocialJobTests : ServerGameTest
     }
 
     [Fact]
-    public void S2_FriendPermissionPopupAsksForThePermissionOnlyOnline()
+    public void FriendPermissionPopupAsksForThePermissionOnlyOnline()
     {
         EnterLobbySignedIn("public_profile");
         CloseDownTo(PopupType.PopupFriendPermission);
@@ -102,7 +102,7 @@ public class SocialJobTests : ServerGameTest
     }
 
     [Fact]
-    public void S3_SubMenuTogglesSlideTheMenuAndSwitchPanelsWithTheMenuLeftOpen()
+    public void SubMenuTogglesSlideTheMenuAndSwitchPanelsWithTheMenuLeftOpen()
     {
         EnterLobby();
         CloseAllPopups();
@@ -130,7 +130,7 @@ public class SocialJobTests : ServerGameTest
     }
 
     [Fact]
-    public void S4_MessagePanelListsTheInboxAndAcceptsLivesAndRewards()
+    public void MessagePanelListsTheInboxAndAcceptsLivesAndRewards()
     {
         EnterLobbySignedIn("public_profile", "user_friends");
         CloseAllPopups();
@@ -201,7 +201,7 @@ public class SocialJobTests : ServerGameTest
     }
 
     [Fact]
-    public void S5_RankingPanelRanksFriendsWithThePlayerAndSendsALife()
+    public void RankingPanelRanksFriendsWithThePlayerAndSendsALife()
     {
         AddFriend("fb3001", "Top", 300);
         AddFriend("fb3002", "Low", 1);
@@ -243,7 +243,7 @@ public class SocialJobTests : ServerGameTest
     }
 
     [Fact]
-    public void S6_LeagueIconShowsRankAndOpensTheRankingOrFetchesTheEndedResult()
+    public void LeagueIconShowsRankAndOpensTheRankingOrFetchesTheEndedResult()
     {
         host.State.LeagueEnd = 1;
         EnterLobby();
@@ -287,7 +287,7 @@ public class SocialJobTests : ServerGameTest
     }
 
     [Fact]
-    public void S7_ReceivedHelpNamesTheFriendThenClearsTheFlag()
+    public void ReceivedHelpNamesTheFriendThenClearsTheFlag()
     {
         host.State.Player.help_gid = 22;
         host.State.Player.help_f_uid = "fb2002";
@@ -299,7 +299,7 @@ public class SocialJobTests : ServerGameTest
     }
 
     [Fact]
-    public void S8_ALevelsEndOpensItsResultThatAsksTheRatingAndThanksByTheKeptSignInsNameOrItsRetryWithTheInviteAndNoQuestion()
+    public void ALevelsEndOpensItsResultThatAsksTheRatingAndThanksByTheKeptSignInsNameOrItsRetryWithTheInviteAndNoQuestion()
     {
         host.State.Player.level = 20;
         host.State.Player.stars.Clear();

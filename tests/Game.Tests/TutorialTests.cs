@@ -5,12 +5,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 12 from the player: level 1 (Resources/LevelData.json: a tutorial card, two guide steps, a wall on (2,2)
-/// Top, a teleport (0,0) → (4,4)), the blocker sequences, the level start boosters, the map tool and the dev scenes
-/// (D1–D4).
+/// Level 1 (Resources/LevelData.json: a tutorial card, two guide steps, a wall on (2,2) Top, a teleport
+/// (0,0) → (4,4)), the blocker sequences, the level start boosters, the map tool and the dev scenes.
 /// Level 1's columns, bottom first: x0 2 4 1 4 3, x1 1 4 4 2 1, x2 1 2 1 3 2, x3 1 3 2 1 1, x4 4 1 3 1 -.
 /// </summary>
-public class TutorialJobTests : GameTest
+public class TutorialTests : GameTest
 {
     static void Swap(int x1, int y1, int x2, int y2)
     {
